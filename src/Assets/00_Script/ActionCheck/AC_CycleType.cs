@@ -1,0 +1,9 @@
+namespace AC
+{
+    public enum AC_CycleType
+    {
+        Language,
+        CustomScript,
+        Variable
+    }
+}

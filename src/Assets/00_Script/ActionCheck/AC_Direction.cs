@@ -1,0 +1,11 @@
+namespace AC
+{
+    public enum AC_Direction
+    {
+		None,
+		Up,
+		Down,
+		Left,
+		Right
+	}
+}

@@ -1,0 +1,10 @@
+namespace AC
+{
+	public enum AC_ShiftInventory
+	{
+		/** Previous */
+		ShiftPrevious,		
+		/** Next */
+		ShiftNext
+	}
+}

@@ -1,0 +1,11 @@
+namespace AC
+{
+	public enum AC_SliderType
+	{
+		Speech,
+		Music,
+		SFX,
+		CustomScript,
+		FloatVariable
+	}
+}

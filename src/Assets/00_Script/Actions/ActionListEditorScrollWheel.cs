@@ -1,0 +1,8 @@
+namespace AC
+{
+	public enum ActionListEditorScrollWheel
+	{
+		PansWindow,
+		ZoomsWindow
+	}
+}

@@ -1,0 +1,9 @@
+namespace AC
+{
+    public enum AspectRatioEnforcement
+    {
+        NoneEnforced,
+        Fixed,
+        Range
+    }
+}

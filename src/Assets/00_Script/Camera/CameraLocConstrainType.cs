@@ -1,0 +1,12 @@
+namespace AC
+{
+    public enum CameraLocConstrainType
+    {
+        TargetX,
+        TargetZ,
+	    TargetAcrossScreen,
+		TargetIntoScreen,
+	    SideScrolling,
+	    TargetHeight
+    }
+}

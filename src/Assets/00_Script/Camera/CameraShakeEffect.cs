@@ -1,0 +1,9 @@
+namespace AC
+{
+    public enum CameraShakeEffect
+    {
+        Translate,
+        Rotate,
+        TranslateAndRotate
+    }
+}

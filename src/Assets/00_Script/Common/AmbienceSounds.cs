@@ -1,0 +1,5 @@
+public enum AmbienceSounds
+{
+    SE_tetyoOpen = 31,
+    SE_sentaku = 33
+}

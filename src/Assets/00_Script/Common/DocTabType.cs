@@ -1,0 +1,7 @@
+public enum DocTabType
+{
+    Research,
+    Diagram,
+    SELROTEC,
+    DataBase
+}

@@ -1,0 +1,10 @@
+public enum InputSourceType
+{
+    MouseOrTap,
+    Keybord,
+    NintndoSwitchController,
+    SonyPS4Controller,
+    SonyPS5Controller,
+    XInput,
+    UnknownController
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct LocalizedAnimationClipData
+{
+    public LocalizeLanguage language;
+    public AnimationClip clip;
+}

@@ -1,0 +1,8 @@
+public enum SNSSearchResult
+{
+    Success,
+    Duplicated,
+    FailedResultOver,
+    FailedNoResult,
+    NoSelect
+}

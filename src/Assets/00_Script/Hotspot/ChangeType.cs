@@ -1,0 +1,10 @@
+namespace AC
+{
+    public enum ChangeType
+    {
+		/** Enables the hotspot */
+		Enable,
+		/** Disables the hotspot */
+		Disable
+    }
+}

@@ -1,0 +1,9 @@
+namespace AC
+{
+	public enum CentrePointOverrides
+	{
+		FacingAndIconPosition,
+		FacingPositionOnly,
+		IconPositionOnly
+	}
+}

@@ -1,0 +1,165 @@
+using EnhancedUI.EnhancedScroller;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AC;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+
+public class DocSelrotecIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
+{
+    [SerializeField] private EnhancedScroller enhancedScroller;
+    [SerializeField] private DocSelrotecIndexCellView cellPrefab;
+    [SerializeField] private ToshikaiAnimation _toshikai = default;
+    [SerializeField] private DocSelrotecInput _docSelrotecInput = default;
+
+    public DocSelrotec DocSelrotec { get; set; }
+    public List<DocSelrotecModel> Models => models;
+
+    List<DocSelrotecModel> models = new List<DocSelrotecModel>();
+
+    public void Init()
+    {
+        enhancedScroller.Delegate = this;
+        enhancedScroller.cellViewInstantiated += OnCellViewInstantiated;
+    }
+
+    public void SetContent()
+    {
+        models.Clear();
+
+        int selrotecId = SelrotecCommonFunc.GetDocType("都市伝説");
+
+        //都市伝説に関連する情報を取り出す
+        var items = KickStarter.runtimeInventory.localItems.Where(x => { return x.GetProperty(3).IntegerValue == selrotecId; }).ToList();
+        //順番を逆転させる
+        items.Reverse();
+        foreach (var item in items)
+        {
+            var titleVar = item.GetProperty(18);
+            var bodyVar = item.GetProperty(19);
+            var pictVar = item.GetProperty(5);
+
+			//手動での翻訳呼び出し
+			string title = KickStarter.runtimeLanguages.GetTranslation(titleVar.TextValue, titleVar.textValLineID, Options.GetLanguage());
+			string body = KickStarter.runtimeLanguages.GetTranslation(bodyVar.TextValue, bodyVar.textValLineID, Options.GetLanguage());
+
+			//カスタムタグに置き換えている
+			title = SelrotecCommonFunc.CustomTagReplace(title);
+			body = SelrotecCommonFunc.CustomTagReplace(body);
+
+			int index = pictVar.IntegerValue;
+
+            //モデルに設定
+            var model = new DocSelrotecModel()
+            {
+                invId = item.id,
+                title = title,
+                body = body,
+                pictIndex = index,
+                order = item.GetProperty(13).IntegerValue,
+                selected = false,
+            };
+            models.Add(model);
+        }
+
+        //公開順にソートをかける
+        models = models.OrderBy(x => x.order).ToList();
+        
+        if (models.Count > 0)
+        {
+            models[0].selected = true;
+        }
+        
+        enhancedScroller.ReloadData();
+    }
+
+    private void OnCellViewInstantiated(EnhancedScroller scroller, EnhancedScrollerCellView cellView)
+    {
+        var cell = cellView as DocSelrotecIndexCellView;
+        
+        cell.CellButton.OnClickAsObservable()
+            .Subscribe(_ =>
+            {
+                var oldModel = models.FirstOrDefault(x => { return x.selected; });
+                if (oldModel != null)
+                {
+                    oldModel.selected = false;
+                    var oldCell = enhancedScroller.GetCellViewAtDataIndex(models.IndexOf(oldModel)) as DocSelrotecIndexCellView;
+                    if (oldCell != null)
+                    {
+                        oldCell.ChangeSelectedState(false);
+                        oldCell.SetNewIconVisible(false);
+                    }
+                }
+
+                _toshikai.AnimeRootBox(); // 解説画面用の背景アニメ
+
+                var model = models[cell.dataIndex];
+                model.selected = true;
+                (cellView as DocSelrotecIndexCellView).ChangeSelectedState(true);
+                DocSelrotec.ShowDetail(model.title, model.body, model.pictIndex);
+                Singleton<ACSoundSupporter>.s_Instance.InteractActionList("DocSelect");
+
+                //indexから目的の情報を探し、無ければnull
+                var info = KickStarter.runtimeInventory.GetInstance(model.invId);
+                if(info != null)
+				{
+                    Debug.Log($"ShowDetail: {model.title}, 既読={info.AlreadyRead}");
+                    info.AlreadyRead = true;
+                }
+                
+                if (_docSelrotecInput != null) {
+					_docSelrotecInput.SetSelectNum(cell.dataIndex);
+				}
+            });
+    }
+
+    #region implements
+    public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
+    {
+        //指定の番号のセルを取得
+        var cell = scroller.GetCellView(cellPrefab) as DocSelrotecIndexCellView;
+        //インデックスからモデルを取得
+        var model = models[dataIndex];
+        //セルにモデルを紐付ける
+        cell.SetView(model.title, model.selected, dataIndex == 0);
+
+        InvInstance invInstance = KickStarter.runtimeInventory.GetInstance(model.invId);
+        if (invInstance != null)
+        {
+            cell.SetNewIconVisible(!invInstance.AlreadyRead);
+        }
+
+        return cell;
+    }
+
+    public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
+    {
+        return cellPrefab.GetComponent<RectTransform>().sizeDelta.y;
+    }
+
+    public int GetNumberOfCells(EnhancedScroller scroller)
+    {
+        return models.Count;
+    }
+
+    public int GetNumberOfModels()
+    {
+        return models.Count;
+    }
+    #endregion implements
+
+    public Button GetCellViewButton(int dataIndex)
+	{
+        var cell = enhancedScroller.GetCellViewAtDataIndex(dataIndex) as DocSelrotecIndexCellView;
+        return cell.CellButton;
+	}
+
+    public void JumpToDataIndex(int dataIndex, Action jumpComplete)
+	{
+        enhancedScroller.JumpToDataIndex(dataIndex, 0.5f, 0.5f, true, EnhancedScroller.TweenType.easeInQuad, 0.1f, jumpComplete);
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Com.LuisPedroFonseca.ProCamera2D;
+
+namespace AC
+{
+    [System.Serializable]
+    public class ActionProCamera2DSetSmoothness : Action
+    {
+        public int parameterID = -1;
+        public float smoothness;
+        private GameObject navcam;
+
+        public ActionProCamera2DSetSmoothness()
+        {
+            this.isDisplayed = true;
+            category = ActionCategory.Custom;
+            title = "ProCamera2D Set Smoothness";
+            description = "This is a blank Action template.";
+        }
+
+        override public void AssignValues(List<ActionParameter> parameters)
+        {
+            navcam = UtilGameObject.Find<GameObject>("_Cameras/_GameCameras/NavCam 1", false, null);
+        }
+
+        override public float Run()
+        {
+            navcam.GetComponent<ProCamera2D>().HorizontalFollowSmoothness = smoothness;
+
+            if (!isRunning)
+            {
+                isRunning = true;
+                return defaultPauseTime;
+            }
+            else
+            {
+                isRunning = false;
+                return 0f;
+            }
+        }
+
+        override public void Skip()
+        {
+            Run();
+        }
+    }
+}

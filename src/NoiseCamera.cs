@@ -1,0 +1,10 @@
+using UnityEngine;
+using DG.Tweening;
+
+
+public class NoiseCamera : MonoBehaviour {
+
+    void Start() {
+
+    }
+}

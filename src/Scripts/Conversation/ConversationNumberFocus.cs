@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ConversationNumberFocus : MonoBehaviour
+{
+
+    [SerializeField] private RectTransform _rectTransform;
+
+    private void Reset()
+    {
+        _rectTransform = this.gameObject.GetComponent<RectTransform>();
+    }
+
+    private void OnEnable()
+    {
+
+        int lastSiblingIndex = this.transform.parent.childCount;
+
+        this.gameObject.transform.SetSiblingIndex(lastSiblingIndex - 1);
+
+    }
+
+}

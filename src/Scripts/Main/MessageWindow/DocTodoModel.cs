@@ -1,0 +1,6 @@
+public class DocTodoModel
+{
+    public bool isChecked;
+    public string label;
+    public int order;
+}

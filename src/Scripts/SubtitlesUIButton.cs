@@ -1,0 +1,11 @@
+using SRDebugger.UI.Controls.Data;
+using SRDebugger.UI.Other;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SubtitlesUIButton : MonoBehaviour
+{
+
+
+}

@@ -1,0 +1,7 @@
+public class DocPictureModel
+{
+    public float cellSize;
+    public string pictureKey;
+    public string body;
+    public int order;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DocDiagramQuestion : MonoBehaviour
+{
+    [SerializeField] public DocDiagramPhoto photo;
+}
