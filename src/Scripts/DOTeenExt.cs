@@ -27,4 +27,8 @@ public static class DOTweenExtensions
             ).SetEase(ease)
             .OnUpdate(() => { target.CallUpdate(); });
     }
+    public static System.Threading.Tasks.Task AwaitCompletion(this Tween tween)
+    {
+        return tween.AsyncWaitForCompletion();
+    }
 }

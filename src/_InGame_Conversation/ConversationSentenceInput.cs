@@ -118,7 +118,7 @@ public class ConversationSentenceInput : MonoBehaviour
 	
 	private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
 	{
-		if (inputType != InputSourceType.Mouse && previousInputType == InputSourceType.Mouse)
+		if (inputType != InputSourceType.MouseOrTap && previousInputType == InputSourceType.MouseOrTap)
 		{
 			if(manager.IsSentenceSelecting)
 			{

@@ -32,7 +32,7 @@ public class ConversationSentenceSelectButton : MonoBehaviour
 
 	public void OnSelect(bool playSelectSe)
 	{
-		if(playSelectSe && InputSourceSeeker.instance.CurrentInputSource != InputSourceType.Mouse)
+		if(playSelectSe && InputSourceSeeker.instance.CurrentInputSource != InputSourceType.MouseOrTap)
 			Singleton<ACSoundSupporter>.s_Instance.InteractActionList("ConversationMenuChange");
 		
 		// アイコンをフォーカス時のにする

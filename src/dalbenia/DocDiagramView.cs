@@ -18,7 +18,7 @@ public class DocDiagramView : MonoBehaviour
     private IDisposable _disposable;
     private GameObject _interaction;
     public DocDiagram DocDiagram { get; set; }
-    public DocDiagramDetail DocDiagramDetail { get; set; }
+    public DocPeopleDetail DocDiagramDetail { get; set; }
 
     #region 関数
 

@@ -1,8 +1,6 @@
 using Febucci.UI;
 using Febucci.UI.Core;
 using AC;
-using GameSeeker;
-using STOMPY;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;

@@ -143,7 +143,7 @@ public class PointClickHorizontal2D : MonoBehaviour
         SceneWidth();
     }
 
-    void OnHotspotInteract(Hotspot hotspot, Button button)
+    void OnHotspotInteract(Hotspot hotspot, Hotspot.Button button)
     {
         Singleton<ACSoundSupporter>.s_Instance.InteractActionList("SearchPointSelect");
     }

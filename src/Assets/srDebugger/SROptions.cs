@@ -227,7 +227,7 @@ public class SROptions : INotifyPropertyChanged
 
 			foreach (Transform tr in go0.transform)
 			{
-				if (tr.gameObject.GetComponent<Char>())
+				if (tr.gameObject.GetComponent<AC.Char>())
 				{
 					Debug.Log(tr.gameObject.name);
 					var conv = tr.gameObject.GetComponentInChildren<Conversation>();
@@ -308,7 +308,7 @@ public class SROptions : INotifyPropertyChanged
 			{
 				foreach (Transform tr in goNew.transform)
 				{
-					if (tr.gameObject.GetComponent<Char>() == null)
+					if (tr.gameObject.GetComponent<AC.Char>() == null)
 						continue;
 
 					var conv = tr.gameObject.GetComponentInChildren<Conversation>();

@@ -103,7 +103,7 @@ public class ConversationQuestionButton : MonoBehaviour
 
         }
 
-        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
             SetButtonDisplayForMouseOrTap();
         }
@@ -120,7 +120,7 @@ public class ConversationQuestionButton : MonoBehaviour
     public void OnSelect()
     {
 
-        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
             return;
         }
@@ -145,7 +145,7 @@ public class ConversationQuestionButton : MonoBehaviour
     public void OnDeselect()
     {
 
-        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
             return;
         }

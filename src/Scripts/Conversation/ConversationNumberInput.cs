@@ -106,7 +106,7 @@ public class ConversationNumberInput : MonoBehaviour
     private void OnMenuTurnOn(Menu _menu, bool isInstant)
     {
 
-        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
 
             FocusOFF();
@@ -114,7 +114,7 @@ public class ConversationNumberInput : MonoBehaviour
 
         }
 
-        if (InputSourceSeeker.instance.CurrentInputSource != InputSourceType.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource != InputSourceType.MouseOrTap)
         {
 
             SetFocus();
@@ -150,14 +150,14 @@ public class ConversationNumberInput : MonoBehaviour
 
         InputSourceType type = InputSourceSeeker.instance.CurrentInputSource;
 
-        if (type == InputSourceType.Mouse)
+        if (type == InputSourceType.MouseOrTap)
         {
 
             _closeButton.gameObject.SetActive(true);
             FocusOFF();
 
         }
-        else if (type != InputSourceType.Mouse)
+        else if (type != InputSourceType.MouseOrTap)
         {
 
             _closeButton.gameObject.SetActive(false);
@@ -172,14 +172,14 @@ public class ConversationNumberInput : MonoBehaviour
     private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
     {
 
-        if (inputType == InputSourceType.Mouse && previousInputType != InputSourceType.Mouse)
+        if (inputType == InputSourceType.MouseOrTap && previousInputType != InputSourceType.MouseOrTap)
         {
 
             _closeButton.gameObject.SetActive(true);
             FocusOFF();
 
         }
-        else if (inputType != InputSourceType.Mouse && previousInputType == InputSourceType.Mouse)
+        else if (inputType != InputSourceType.MouseOrTap && previousInputType == InputSourceType.MouseOrTap)
         {
 
             _closeButton.gameObject.SetActive(false);

@@ -115,7 +115,7 @@ public class DocPictureScroller : MonoBehaviour, IEnhancedScrollerDelegate
     /// </summary>
     /// <param name="dataIndex"></param>
     /// <param name="jumpComplete"></param>
-    public void JumpToDataIndex(int dataIndex, Action jumpComplete)
+    public void JumpToDataIndex(int dataIndex, System.Action jumpComplete)
     {
         enhancedScroller.JumpToDataIndex(dataIndex, 0.5f, 0.5f, true,
             EnhancedScroller.TweenType.easeInQuad, 0.1f, jumpComplete);

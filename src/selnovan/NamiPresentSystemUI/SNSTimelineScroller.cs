@@ -269,7 +269,7 @@ public class SNSTimelineScroller : MonoBehaviour, IEnhancedScrollerDelegate {
 
     #endregion
 
-    public void JumpToDataIndex(int dataIndex, Action jumpComplete) {
+    public void JumpToDataIndex(int dataIndex, System.Action jumpComplete) {
         InvItem item = postGroupModels[dataIndex].postDataItem;
         Sprite image = null;
 
@@ -354,7 +354,7 @@ public class SNSTimelineScroller : MonoBehaviour, IEnhancedScrollerDelegate {
 
     }
 
-    public void PostSubmit(int dataIndex, Action callback){
+    public void PostSubmit(int dataIndex, System.Action callback){
         var postView = enhancedScroller.GetCellViewAtDataIndex(dataIndex) as SNSPostGroupView;
         if (postView == null) {
             return;

@@ -240,7 +240,7 @@ public class OptionsManager : MonoBehaviour
 		// 이니셜라이즈
 		currentWindowedResolution = new Vector2Int(Screen.width, Screen.height);
 		string curResolutionStr = $"{currentWindowedResolution.x}x{currentWindowedResolution.y}";
-		resolutionOption.InitializePrevNext(curResolutionStr, excludeHeaderText: false);
+		resolutionOption.InitializePrevNext(curResolutionStr, isTextChange: false);
 
 		// 좌우 화살표 버튼 클릭 리액션 설정(우버튼이면 파라미터 true)
 		resolutionOption.OnChangePrevNext += x =>
@@ -280,7 +280,7 @@ public class OptionsManager : MonoBehaviour
 
 		int curLanguageIndex = AC.Options.GetLanguage();
 		string curLanguageName = KickStarter.speechManager.Languages[curLanguageIndex].name;
-		language.InitializePrevNext(curLanguageName, excludeHeaderText: true);
+		language.InitializePrevNext(curLanguageName, isTextChange: true);
 
 		// 좌우 화살표 버튼 클릭 리액션 설정(우버튼이면 파라미터 true)
 		language.OnChangePrevNext += x =>
@@ -589,7 +589,7 @@ public class OptionsManager : MonoBehaviour
     /// <param name="previousType">변경 전 입력 장치</param>
     private void OnInputSourceChanged(InputSourceType type, InputSourceType previousType)
     {
-        if (type == InputSourceType.Keyboard)
+        if (type == InputSourceType.Keybord)
         {
             // 프리셋으로 전환
             ToggleGrayOutElements(false);
@@ -602,7 +602,7 @@ public class OptionsManager : MonoBehaviour
             cursor.SizeTween(1f, 0.1f);
         }
         // 키보드 외 다른 장치로 변경했을 때, 서브밋 해제하고 프리셋 상태로 초기화
-        else if (previousType == InputSourceType.Keyboard)
+        else if (previousType == InputSourceType.Keybord)
         {
             // 프리셋으로 전환
             ToggleGrayOutElements(false);

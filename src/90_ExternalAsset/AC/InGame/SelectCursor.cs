@@ -91,7 +91,7 @@ public class SelectCursor : MonoBehaviour
 	private void MoveCursorToObject(GameObject selectedObj)
 	{
 		// 마우스일 땐 커서 작동 중단
-		if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.Keyboard)
+		if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
 			return;
         }
@@ -144,7 +144,7 @@ public class SelectCursor : MonoBehaviour
     /// <param name="previousType">변경 전 입력 장치</param>
     private void OnInputSourceChanged(InputSourceType type, InputSourceType previousType)
     {
-        if (type == InputSourceType.Keyboard)
+        if (type == InputSourceType.MouseOrTap)
         {
             cursor.alpha = 0;
             return;

@@ -48,7 +48,7 @@ public class SNSPopUp : MonoBehaviour
             .Subscribe(_ => { ClosePopUp(); });
 
 
-        if (Options.GetLanguage() == ArabicLanguageIndex)
+        if (AC.Options.GetLanguage() == ArabicLanguageIndex)
         {
             bodyLabel_FailedResultOver.gameObject.SetActive(false);
             bodyLabel_Success.gameObject.SetActive(false);

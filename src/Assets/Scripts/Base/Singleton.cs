@@ -18,6 +18,8 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
         }
     }
 
+    public static T Instance => s_instance;
+
     public static bool s_InstanceExists
     {
         get

@@ -195,7 +195,7 @@ public class IntractIconManager : PersistentSingleton<IntractIconManager>
     void Update_IconDisplayOnController()
     {
         if (KickStarter.playerInteraction.GetHotspotMovingTo()) return;
-        if (InputSourceSeeker.instance.CurrentInputSource == InputSource.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
             nearestHotspot = null;
             return;
@@ -226,7 +226,7 @@ public class IntractIconManager : PersistentSingleton<IntractIconManager>
 
     private Hotspot nearestHotspot;
 
-    void OnHotspotInteract(Hotspot hotspot, Button button)
+    void OnHotspotInteract(Hotspot hotspot, Hotspot.Button button)
     {
         if (SceneManager.GetActiveScene().name.CompareTo("2_MapSelector") == 0 ||
             SceneManager.GetActiveScene().name.CompareTo("3_MapSelector") == 0)
@@ -234,7 +234,7 @@ public class IntractIconManager : PersistentSingleton<IntractIconManager>
         InteractionShow(IntractIconManager.InteractionSpot.Talk, hotspot.gameObject, Vector2.zero);
     }
 
-    void OnHotspotReach(Hotspot hotspot, Button button)
+    void OnHotspotReach(Hotspot hotspot, Hotspot.Button button)
     {
         HideBufferObjectIfExist();
     }

@@ -17,7 +17,7 @@ public class InGameInfoGuide : MonoBehaviour {
     {
         InputSourceSeeker.instance.OnInputSourceChanged += OnInputSourceChanged;
 
-        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.KeyboardMouse)
+        if (InputSourceSeeker.instance.CurrentInputSource == InputSourceType.MouseOrTap)
         {
             GuideDisable();
         }
@@ -29,7 +29,7 @@ public class InGameInfoGuide : MonoBehaviour {
 
     private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
     {
-        if (inputType == InputSourceType.KeyboardMouse && previousInputType != InputSourceType.KeyboardMouse)
+        if (inputType == InputSourceType.MouseOrTap && previousInputType != InputSourceType.MouseOrTap)
         {
             GuideDisable();
         }

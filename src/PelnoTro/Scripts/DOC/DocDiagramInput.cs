@@ -143,7 +143,7 @@ public class DocDiagramInput : MonoBehaviour,IDocInput
             {
                 return;
             }
-            if (InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.Mouse)
+            if (InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.MouseOrTap)
             {
                 currentButton.Select();
             }
@@ -151,7 +151,7 @@ public class DocDiagramInput : MonoBehaviour,IDocInput
     }
     private void OnMenuTurnOff(Menu _menu, bool isInstant)
     {
-        if (_menu.title=="SubtitlesBG" && InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.Mouse)
+        if (_menu.title=="SubtitlesBG" && InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.MouseOrTap)
         {
             Selectable currentButton = GetVisibleButton(_firstSelectables[_episode]);
             if (currentButton == null)

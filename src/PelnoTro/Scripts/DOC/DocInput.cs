@@ -271,7 +271,7 @@ public class DocInput : BaseInput
     }
     private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
     {
-        if (inputType!=InputSourceType.Mouse && previousInputType == InputSourceType.Mouse)
+        if (inputType!=InputSourceType.MouseOrTap && previousInputType == InputSourceType.MouseOrTap)
         {
             SetIndex();
         }

@@ -227,7 +227,7 @@ public class DocResearchInput : MonoBehaviour,IDocInput
         {
             _currentButton = _firstSelectables[0];
         }
-        if (InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.Mouse)
+        if (InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.MouseOrTap)
         {
             _currentButton.Select();
         }
@@ -307,7 +307,7 @@ public class DocResearchInput : MonoBehaviour,IDocInput
 
     private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
     {
-        if (inputType==InputSourceType.Mouse)
+        if (inputType==InputSourceType.MouseOrTap)
         {
             return;
         }

@@ -64,7 +64,7 @@ public class SNSPostView : MonoBehaviour
     private void Initialize()
     {
         bodyRectTr = GetComponent<RectTransform>();
-        textRectTr = (AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic ? bodyText : bodyText_AR).GetComponent<RectTransform>();
+        textRectTr = (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR).GetComponent<RectTransform>();
         photoRectTr = photo.GetComponent<RectTransform>();
 
         initialized = true;
@@ -76,7 +76,7 @@ public class SNSPostView : MonoBehaviour
             // Apply shake effects to individual characters
             foreach ((int start, int end) in wordPositions)
             {
-                var animator = new DOTweenTMPAnimator(AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic ? bodyText : bodyText_AR);
+                var animator = new DOTweenTMPAnimator(AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR);
                 var strength = new Vector3(0.3f, 0.3f, 0);
                 var duration = 1f;
                 for (int j = start; j <= end; ++j)
@@ -105,7 +105,7 @@ public class SNSPostView : MonoBehaviour
     public void GlassSubmit()
     {
         Debug.Log("GlassSubmit");
-        var animator = new DOTweenTMPAnimator(AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic ? bodyText : bodyText_AR);
+        var animator = new DOTweenTMPAnimator(AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR);
 
         Color targetColor;
 
@@ -137,7 +137,7 @@ public class SNSPostView : MonoBehaviour
 
             seq.OnComplete(() =>
             {
-                InsertColorTags(AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic ? bodyText : bodyText_AR, start, end, targetColor);
+                InsertColorTags(AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR, start, end, targetColor);
             });
         }
     }
@@ -242,13 +242,13 @@ public class SNSPostView : MonoBehaviour
         bodyText.GetComponent<LocalizeFontChanger>().StartProc();
 
         // Texts
-        if (AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic)
+        if (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
             userNameText.SetText(selectedLanguage);
         else
             userNameText_AR.text = selectedLanguage;
 
 
-        if (AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic)
+        if (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
             ((RubyTextMeshProUGUI)bodyText).UnditedText = bodyContent;
         else
             bodyText_AR.text = bodyContent;
@@ -283,7 +283,7 @@ public class SNSPostView : MonoBehaviour
     private void SetLayout(bool textExist, bool photoExist, bool burningExist)
     {
         float height = 0;
-        if (AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic)
+        if (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
             height += paddingTop;
         else
             height += paddingTop_AR;
@@ -294,7 +294,7 @@ public class SNSPostView : MonoBehaviour
             textRectTr.anchoredPosition = new Vector2(textRectTr.anchoredPosition.x, -height);
 
             // Calculate height with data
-            var textObj = AC.Options.GetLanguage() != (int)SELROTEC.LanguageType.Arabic ? bodyText : bodyText_AR;
+            var textObj = AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR;
             Vector2 preferedValue = textObj.GetPreferredValues();
 
             float textHeight = preferedValue.y;

@@ -35,7 +35,7 @@ public class SNSSearchResultView : MonoBehaviour
 
     public void Init()
     {
-        if (AC.Options.GetLanguage() == (int)LanguageSet.AR)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             for(int i = 0, cnt = searchWordViews.Count; i < cnt; i++)
             {
@@ -85,7 +85,7 @@ public class SNSSearchResultView : MonoBehaviour
         float currentHeight = 0;
         RectTransform resultFix;
 
-        if (AC.Options.GetLanguage() == (int)LanguageSet.AR)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             this.resultFixText.gameObject.SetActive(false);
             this.resultFixTextAR.gameObject.SetActive(true);

@@ -8,7 +8,7 @@ public class ACInputRewired : MonoBehaviour
 {
     public int playerId = 0;
     [System.NonSerialized]
-    public Player player;
+    public Rewired.Player player;
     public static ACInputRewired instance;
     private GameReset gameReset;
     public bool isMovieSkip;

@@ -30,7 +30,7 @@ public class DocTabButton : MonoBehaviour
     
     void OnEnable()
     {
-        if (AC.Options.GetLanguage() == (int)Localization.Language.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             buttonText.gameObject.SetActive(false);
             buttonTextAR.gameObject.SetActive(true);

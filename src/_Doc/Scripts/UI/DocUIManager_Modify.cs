@@ -1,11 +1,9 @@
 using System;
 using AC;
-using DOTweenSupporter;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static DocProperty;
 
 public class DocUIManager_Modify : MonoBehaviour
 {

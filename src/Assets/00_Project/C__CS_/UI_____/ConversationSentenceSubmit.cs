@@ -21,7 +21,7 @@ public class ConversationSentenceSubmit : MonoBehaviour
         _button.OnSelectAsObservable().Subscribe(_ => { OnSelect(); }).AddTo(this);
         _button.OnDeselectAsObservable().Subscribe(_ => { DeSelect(); }).AddTo(this);
 
-        if (AC.Options.GetLanguage() == (int)Languages.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             buttonText.gameObject.SetActive(false);
             buttonTextAR.gameObject.SetActive(true);

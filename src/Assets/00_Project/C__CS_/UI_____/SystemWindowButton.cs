@@ -48,7 +48,7 @@ public class SystemWindowButton : MonoBehaviour
     {
         gameObject.SetActive(true);
         dialogueOption = dialog.dialogueOption;
-        if (AC.Options.GetLanguage() == (int)Languages.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _label.gameObject.SetActive(false);
             _labelAR.gameObject.SetActive(true);

@@ -15,7 +15,7 @@ public class SystemWindowUI : MonoBehaviour
     /// </summary>
     public void SelectFirstButton()
     {
-        if (AC.Options.GetLanguage() == (int)Languages.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             _buttons[0].button.Select();
         else
             _buttons[1].button.Select();
@@ -52,7 +52,7 @@ public class SystemWindowUI : MonoBehaviour
 
     public void RewriteMessage(string text)
     {
-        if (AC.Options.GetLanguage() == (int)Languages.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _textMessage.gameObject.SetActive(false);
             _textMessageAR.gameObject.SetActive(true);
@@ -71,7 +71,7 @@ public class SystemWindowUI : MonoBehaviour
     /// </summary>
     public void InvokeLastButton()
     {
-        if (AC.Options.GetLanguage() == (int)Languages.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _buttons[0].button.onClick.Invoke();
             return;

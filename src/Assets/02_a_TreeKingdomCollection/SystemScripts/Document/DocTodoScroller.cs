@@ -125,7 +125,7 @@ public class DocTodoScroller : MonoBehaviour, IEnhancedScrollerDelegate
     /// </summary>
     /// <param name="dataIndex">移動先のインデックス</param>
     /// <param name="jumpComplete">移動が完了Hのコールバック</param>
-    public void JumpToDataIndex(int dataIndex, Action jumpComplete)
+    public void JumpToDataIndex(int dataIndex, System.Action jumpComplete)
     {
         enhancedScroller.JumpToDataIndex(dataIndex, 0.5f, 0.5f, true, EnhancedScroller.TweenType.easeInQuad, 0.1f, jumpComplete);
     }

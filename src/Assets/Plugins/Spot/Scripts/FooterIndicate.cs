@@ -148,7 +148,7 @@ public class FooterIndicate : MonoBehaviour
             _footerBandGroup.SetActive(false);
             return;
         }
-        if (inputType == InputSourceType.Keyboard && _actionState == ActionState.EndAction)
+        if (inputType == InputSourceType.MouseOrTap && _actionState == ActionState.EndAction)
         {
             _footerBandGroup.SetActive(false);
         }
@@ -198,7 +198,7 @@ public class FooterIndicate : MonoBehaviour
         {
             _actionState = ActionState.EndAction;
             var inputType = InputSourceSeeker.instance.CurrentInputSource;
-            if (inputType == InputSourceType.Keyboard)
+            if (inputType == InputSourceType.MouseOrTap)
             {
                 _footerBandGroup.SetActive(false);
             }
@@ -250,8 +250,8 @@ public class FooterIndicate : MonoBehaviour
             _footerBandGroup.SetActive(false);
             return;
         }
-        if (inputType == InputSourceType.Keyboard
-            && previousInputType != InputSourceType.Keyboard && _actionState == ActionState.EndAction)
+        if (inputType == InputSourceType.MouseOrTap
+            && previousInputType != InputSourceType.MouseOrTap && _actionState == ActionState.EndAction)
         {
             _footerBandGroup.SetActive(false);
         }

@@ -38,7 +38,7 @@ public class GuideIndicate : MonoBehaviour
 
         var inputType = InputSourceSeeker.instance.CurrentInputSource;
 
-        if (inputType == InputSourceType.Keyboard)
+        if (inputType == InputSourceType.MouseOrTap)
         {
             ImageActive(false);
         }
@@ -82,7 +82,7 @@ public class GuideIndicate : MonoBehaviour
 
         if (_closeCanvasGroup == null) return;
         
-        if (inputType == InputSourceType.Keyboard)
+        if (inputType == InputSourceType.MouseOrTap)
         {
             _closeCanvasGroup.alpha = 1;
         }
@@ -99,8 +99,8 @@ public class GuideIndicate : MonoBehaviour
 
     private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
     {
-        if (inputType == InputSourceType.Keyboard
-            && previousInputType != InputSourceType.Keyboard)
+        if (inputType == InputSourceType.MouseOrTap
+            && previousInputType != InputSourceType.MouseOrTap)
         {
             ImageActive(false);
         }
@@ -151,13 +151,13 @@ public class GuideIndicate : MonoBehaviour
         
         if (_closeCanvasGroup == null) return;
         
-        if (inputType == InputSourceType.Keyboard
-            && previousInputType != InputSourceType.Keyboard)
+        if (inputType == InputSourceType.MouseOrTap
+            && previousInputType != InputSourceType.MouseOrTap)
         {
             _closeCanvasGroup.alpha = 1;
         }
-        else if (inputType != InputSourceType.Keyboard
-                 && previousInputType == InputSourceType.Keyboard)
+        else if (inputType != InputSourceType.MouseOrTap
+                 && previousInputType == InputSourceType.MouseOrTap)
         {
             _closeCanvasGroup.alpha = 0;
         }

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AC;
-using Core;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using Febucci.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UtilsModule;
 
 public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
 {
@@ -335,7 +333,7 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         return models.Count;
     }
 
-    public void JumpToDataIndex(int dataIndex, Action jumpComplete = null)
+    public void JumpToDataIndex(int dataIndex, System.Action jumpComplete = null)
     {
         if (models[dataIndex].tag == "ti")
         {
@@ -353,7 +351,7 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         }
     }
 
-    public void JumpToDataIndexImmediate(int dataIndex, Action jumpComplete = null)
+    public void JumpToDataIndexImmediate(int dataIndex, System.Action jumpComplete = null)
     {
         if (models[dataIndex].tag == "ti")
         {

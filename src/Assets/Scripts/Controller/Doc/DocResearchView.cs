@@ -6,7 +6,6 @@ using System.Threading;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using UtilsModule;
 
 public class DocResearchView : MonoBehaviour
 {

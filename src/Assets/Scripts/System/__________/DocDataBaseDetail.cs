@@ -18,7 +18,7 @@ public class DocDataBaseDetail : MonoBehaviour
     public void ShowDetail(string title, string body)
     {
         title = title.Replace("<br>", "");
-        if (AC.Options.GetLanguage() == (int)Languages.Arabic)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             titleText.gameObject.SetActive(false);
             titleTextAR.gameObject.SetActive(true);
@@ -38,7 +38,7 @@ public class DocDataBaseDetail : MonoBehaviour
             bodyText.UnditedText = body;
             bodyTextRectTr = bodyText.rectTransform;
         }
-        bodyTextRectTr.sizeDelta = new Vector2(bodyTextRectTr.sizeDelta.x, AC.Options.GetLanguage() == (int)Languages.Arabic ? bodyTextAR.preferredHeight : bodyText.preferredHeight);
+        bodyTextRectTr.sizeDelta = new Vector2(bodyTextRectTr.sizeDelta.x, AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic ? bodyTextAR.preferredHeight : bodyText.preferredHeight);
         bodyContentRectTr.sizeDelta = new Vector2(bodyContentRectTr.sizeDelta.x, bodyTextRectTr.sizeDelta.y + paddingBottom);
         
         bodyScroller.value = 1; //上からスタートしてほしいので

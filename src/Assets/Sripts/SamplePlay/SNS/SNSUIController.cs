@@ -292,7 +292,7 @@ public class SNSUIController : MonoBehaviour
     {
         if (searchGuideArrow != null && searchGuideArrowAR != null)
         {
-            if (Options.GetLanguage() == (int)SupportedLanguage.Arabic)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 searchGuideArrowAR.SetActive(true);
             }
@@ -312,7 +312,7 @@ public class SNSUIController : MonoBehaviour
     {
         if (searchGuideArrow != null && searchGuideArrowAR != null)
         {
-            if (Options.GetLanguage() == (int)SupportedLanguage.Arabic)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 searchGuideArrowAR.SetActive(false);
             }

@@ -38,7 +38,7 @@ public class SpeechLogCellView : EnhancedScrollerCellView
 
     public void SetView(SpeechLogModel speechLogModel, bool calcurateSize)
     {
-        if(Options.GetLanguage() == (int)SupportedLanguage.Arabic)
+        if(Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             nameText.gameObject.SetActive(false);
             message.gameObject.SetActive(false);

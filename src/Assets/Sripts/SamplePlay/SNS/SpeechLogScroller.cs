@@ -137,7 +137,7 @@ public class SpeechLogScroller : MonoBehaviour, IEnhancedScrollerDelegate
     }
 
     // ログから質問を押した場合のみ
-    public void JumpToDataIndex(int dataIndex, Action jumpComplete = null)
+    public void JumpToDataIndex(int dataIndex, System.Action jumpComplete = null)
     {
         enhancedScroller.JumpToDataIndex(dataIndex, 0.5f, 0.5f, true, EnhancedScroller.TweenType.linear, 0.1f, jumpComplete);
     }

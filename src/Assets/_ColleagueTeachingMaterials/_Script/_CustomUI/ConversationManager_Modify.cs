@@ -7,9 +7,7 @@ using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using Rewired;
 using RTLTMPro;
-using SelrotecPointAndClick;
 using TMPro;
-using UI.ViewTalkable;
 using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
@@ -162,7 +160,7 @@ public class ConversationManager_Modify : MonoBehaviour
 
                       //まだ完成させていない文章の内容を入力
                       var line = sentenceLines[currentLine];
-                      if (Options.GetLanguage() == (int)Language.Arabic)
+                      if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                       {
                           var txt = line.btn.GetComponentInChildren<RTLTextMeshPro>();
                           txt.text = select._text;
@@ -514,7 +512,7 @@ public class ConversationManager_Modify : MonoBehaviour
                               //入力された文章
                               var line = l.GetComponent<ConversationSentenceLine>();
 
-                              if (Options.GetLanguage() == (int)Language.Arabic)
+                              if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                               {
                                   var result = line.btn.GetComponentInChildren<RTLTextMeshPro>();
                                     
@@ -578,7 +576,7 @@ public class ConversationManager_Modify : MonoBehaviour
                               {
                                   line.idxSelect = -1;
 
-                                  if (Options.GetLanguage() == (int)Language.Arabic)
+                                  if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                                   {
                                       var txt = line.btn.GetComponentInChildren<RTLTextMeshPro>();
                                       txt.text = "";
@@ -702,7 +700,7 @@ public class ConversationManager_Modify : MonoBehaviour
                     //会話用の選択ボタンにセット & インデックスをセット
                     option.btn.SetButton(idx);
 
-                    if (Options.GetLanguage() == (int)Language.Arabic)
+                    if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                     {
                         option.txtBeforeAR.text = options.Item2;
                         option.txtAfterAR.text = options.Item1;
@@ -848,7 +846,7 @@ public class ConversationManager_Modify : MonoBehaviour
 
 
             var choices =
-                Options.GetLanguage() == (int)Language.Arabic
+                Options.GetLanguage() == (int)LocalizeLanguage.Arabic
                     ? conversation.options.Where(x => x.CanShow()).Reverse().ToList()
                     : conversation.options.Where(x => x.CanShow()).ToList();
 
@@ -904,17 +902,17 @@ public class ConversationManager_Modify : MonoBehaviour
     {
         if (mode == ShowingMode.Sentence)
         {
-            if (Options.GetLanguage() == (int)Language.Arabic)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 sentence_Text.gameObject.SetActive(false);        
                 sentence_TextAR.gameObject.SetActive(true);
-                sentence_TextAR.text = AC.GlobalVariables.GetVariable("ConversationQuestion", false).TextValue.CustomTagReplace();
+                sentence_TextAR.text = SelrotecCommonFunc.CustomTagReplace(AC.GlobalVariables.GetVariable("ConversationQuestion", false).TextValue);
             }
             else
             {
                 sentence_Text.gameObject.SetActive(true);        
                 sentence_TextAR.gameObject.SetActive(false);
-                sentence_Text.UnditedText = AC.GlobalVariables.GetVariable("ConversationQuestion", false).TextValue.CustomTagReplace();
+                sentence_Text.UnditedText = SelrotecCommonFunc.CustomTagReplace(AC.GlobalVariables.GetVariable("ConversationQuestion", false).TextValue);
             }
         }
         else if (!IsQuestion)
@@ -944,17 +942,17 @@ public class ConversationManager_Modify : MonoBehaviour
         else
         {
             //質問文
-            if (Options.GetLanguage() == (int)Language.Arabic)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 question_Text.gameObject.SetActive(false);
                 question_TextAR.gameObject.SetActive(true);
-                question_TextAR.text = GlobalVariables.GetVariable("ConversationQuestion", false).TextValue.CustomTagReplace();
+                question_TextAR.text = SelrotecCommonFunc.CustomTagReplace(GlobalVariables.GetVariable("ConversationQuestion", false).TextValue);
             }
             else
             {
                 question_Text.gameObject.SetActive(true);
                 question_TextAR.gameObject.SetActive(false);
-                question_Text.UnditedText = GlobalVariables.GetVariable("ConversationQuestion", false).TextValue.CustomTagReplace();
+                question_Text.UnditedText = SelrotecCommonFunc.CustomTagReplace(GlobalVariables.GetVariable("ConversationQuestion", false).TextValue);
             }
 
             //選択肢にフォーカスを当てる

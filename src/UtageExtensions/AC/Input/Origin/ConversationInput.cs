@@ -238,7 +238,7 @@ public class ConversationInput : MenuInput
         InputSourceType inputSourceType = InputSourceSeeker.instance.CurrentInputSource;
         switch (inputSourceType)
         {
-            case InputSourceType.Controller:
+            case InputSourceType.MouseOrTap:
                 _closeImage.SetActive(true);
                 break;
             default:
@@ -257,17 +257,17 @@ public class ConversationInput : MenuInput
 
     private void OnInputSourceChanged(InputSourceType inputType, InputSourceType previousInputType)
     {
-        if (inputType == InputSourceType.Controller && previousInputType != InputSourceType.Controller)
+        if (inputType == InputSourceType.MouseOrTap && previousInputType != InputSourceType.MouseOrTap)
         {
             _closeImage.SetActive(true);
         }
-        else if (inputType != InputSourceType.Controller && previousInputType == InputSourceType.Controller)
+        else if (inputType != InputSourceType.MouseOrTap && previousInputType == InputSourceType.MouseOrTap)
         {
             _closeImage.SetActive(false);
         }
         if (manager.IsQuestion)
         {
-            if (inputType == InputSourceType.Controller && previousInputType != InputSourceType.Controller)
+            if (inputType == InputSourceType.MouseOrTap && previousInputType != InputSourceType.MouseOrTap)
             {
                 Debug.Log(manager.QuestionBtns.Count);
                 foreach (var q in manager.QuestionBtns)
@@ -278,7 +278,7 @@ public class ConversationInput : MenuInput
                 }
                 return;
             }
-            else if (inputType != InputSourceType.Controller && previousInputType == InputSourceType.Controller)
+            else if (inputType != InputSourceType.MouseOrTap && previousInputType == InputSourceType.MouseOrTap)
             {
                 List<ConversationQuestionButton> ques = manager.QuestionBtns;
                 for (int i=0; i<ques.Count; i++)
@@ -304,11 +304,11 @@ public class ConversationInput : MenuInput
         }
         if (manager.IsNumberLock)
         {
-            if (inputType == InputSourceType.Controller && previousInputType != InputSourceType.Controller)
+            if (inputType == InputSourceType.MouseOrTap && previousInputType != InputSourceType.MouseOrTap)
             {
                 numberInput.FocusOFF();
             }
-            else if (inputType != InputSourceType.Controller && previousInputType == InputSourceType.Controller)
+            else if (inputType != InputSourceType.MouseOrTap && previousInputType == InputSourceType.MouseOrTap)
             {
                 numberInput.SetFocus();
             }

@@ -158,7 +158,7 @@ public class DocSelrotecIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
         return cell.CellButton;
 	}
 
-    public void JumpToDataIndex(int dataIndex, Action jumpComplete)
+    public void JumpToDataIndex(int dataIndex, System.Action jumpComplete)
 	{
         enhancedScroller.JumpToDataIndex(dataIndex, 0.5f, 0.5f, true, EnhancedScroller.TweenType.easeInQuad, 0.1f, jumpComplete);
     }

@@ -87,7 +87,7 @@ public class SNSReplyView : MonoBehaviour
     void Initialize()
     {
         bodyRectTr = GetComponent<RectTransform>();
-        textRectTr = (AC.Options.GetLanguage() != (int)LanguageSet.AR ? bodyText : bodyText_AR).GetComponent<RectTransform>();
+        textRectTr = (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR).GetComponent<RectTransform>();
         photoRectTr = photo.GetComponent<RectTransform>();
 
         initialized = true;
@@ -101,7 +101,7 @@ public class SNSReplyView : MonoBehaviour
             int start = pos.Item1;
             int end = pos.Item2;
 
-            DOTweenTMPAnimator animator = new DOTweenTMPAnimator((AC.Options.GetLanguage() != (int)LanguageSet.AR ? bodyText : bodyText_AR));
+            DOTweenTMPAnimator animator = new DOTweenTMPAnimator((AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR));
             Vector3 shakeScale = new Vector3(.3f, .3f, 0f);
             float duration = 1.0f;
     
@@ -134,7 +134,7 @@ public class SNSReplyView : MonoBehaviour
     {
 
         Debug.Log("GlassSubmit");
-        DOTweenTMPAnimator animator = new DOTweenTMPAnimator((AC.Options.GetLanguage() != (int)LanguageSet.AR ? bodyText : bodyText_AR));
+        DOTweenTMPAnimator animator = new DOTweenTMPAnimator((AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR));
 
         // 색상 설정
         Color targetColor;
@@ -163,7 +163,7 @@ public class SNSReplyView : MonoBehaviour
             }
             sequence.OnComplete(() =>
             {
-                InsertColorTags((AC.Options.GetLanguage() != (int)LanguageSet.AR ? bodyText : bodyText_AR), start, end, targetColor);
+                InsertColorTags((AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR), start, end, targetColor);
             });
         }
     }    
@@ -251,7 +251,7 @@ public class SNSReplyView : MonoBehaviour
             string nameFormatStr =
                 KickStarter.runtimeLanguages.GetTranslation(this.rtNameFormatSpeechId);
             
-            if (AC.Options.GetLanguage() == (int)LanguageSet.AR)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 rtName.gameObject.SetActive(false);
                 rtNameAR.gameObject.SetActive(true);
@@ -277,7 +277,7 @@ public class SNSReplyView : MonoBehaviour
         
         bodyText.GetComponent<LocalizeFontChanger>().StartProc();
         
-        if(AC.Options.GetLanguage() != (int)LanguageSet.AR)
+        if(AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
             (bodyText as RubyTextMeshProUGUI).UnditedText = bodyTextStr;
         else
             this.bodyText_AR.text = bodyTextStr;
@@ -306,18 +306,18 @@ public class SNSReplyView : MonoBehaviour
     {
         float currentHeight = 0;
 
-        if (AC.Options.GetLanguage() != (int)LanguageSet.AR)
+        if (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
             currentHeight += paddingTop;
         else
             currentHeight += paddingTop_AR;
 
         if (textExist)
         {
-            textRectTr = (AC.Options.GetLanguage() != (int)LanguageSet.AR ? bodyText : bodyText_AR).GetComponent<RectTransform>();
+            textRectTr = (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR).GetComponent<RectTransform>();
             
             textRectTr.anchoredPosition = new Vector2(textRectTr.anchoredPosition.x, -currentHeight);
             
-            var preferedHeight = (AC.Options.GetLanguage() != (int)LanguageSet.AR ? bodyText : bodyText_AR).GetPreferredValues().y;
+            var preferedHeight = (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR).GetPreferredValues().y;
             if (preferedHeight < minHeight_bodyText)
                 preferedHeight = minHeight_bodyText;                        
             

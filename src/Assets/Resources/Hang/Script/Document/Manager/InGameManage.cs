@@ -24,7 +24,6 @@ using SVGImporter;
 using MoreMountains.Feedbacks;
 using Rewired;
 using Rewired.Integration.UnityUI;
-using ScrollPrologue;
 #endif
 
 public class InGameManage : MonoBehaviour
@@ -238,7 +237,7 @@ public class InGameManage : MonoBehaviour
 
                 var inputType = InputSourceSeeker.instance.CurrentInputSource;
                 Debug.Log("inputType = " + inputType);
-                if (inputType != InputSourceType.KeyboardMouse) {
+                if (inputType != InputSourceType.MouseOrTap) {
                     todoControlArrow.SetActive(true);
                     
                     await UniTask.DelayFrame(1);

@@ -1,0 +1,160 @@
+// The Unity player's part: what Unity does when the game starts. Runs the [RuntimeInitializeOnLoadMethod] methods,
+// makes the scene from component names (serialized fields filled as a scene would fill them) and finds objects by path.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
+
+public static class HostScene
+{
+    const int MaxDepth = 3;
+    static readonly BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>The game's types: the Game assembly and InGameLayout.</summary>
+    public static IEnumerable<Type> GameTypes => new[] { typeof(MonoBehaviour).Assembly, Assembly.Load("InGameLayout") }
+        .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } });
+
+    public static Type FindType(string name) =>
+        GameTypes.FirstOrDefault(t => t.FullName == name) ?? GameTypes.FirstOrDefault(t => t.Name == name);
+
+    /// <summary>Runs every [RuntimeInitializeOnLoadMethod] of the game, before-scene ones first.</summary>
+    public static void RunInitializeMethods()
+    {
+        var methods = GameTypes.Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()))
+            .Where(x => x.a != null)
+            .OrderBy(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad ? 1 : 0)
+            .ToList();
+        foreach (var (m, _) in methods)
+        {
+            try { m.Invoke(null, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+    }
+
+    /// <summary>Makes the scene: an EventSystem, then each component on its own GameObject with its fields filled.</summary>
+    public static List<Component> Build(IEnumerable<string> componentNames)
+    {
+        var roots = new List<GameObject>();
+        var made = new List<Component>();
+        var es = new GameObject("EventSystem");
+        es.SetActive(false);
+        es.AddComponent<EventSystem>();
+        roots.Add(es);
+        foreach (var name in componentNames)
+        {
+            var type = FindType(name);
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) { Console.WriteLine($"host: no component {name}"); continue; }
+            var go = new GameObject(type.Name);
+            go.SetActive(false);
+            made.Add(go.AddComponent(type));
+            roots.Add(go);
+        }
+        foreach (var c in made) Fill(c, made, 0);
+        foreach (var go in roots) go.SetActive(true);
+        return made;
+    }
+
+    /// <summary>Fills the serialized fields of a component or [Serializable] object as a scene would.</summary>
+    public static void Fill(object target, List<Component> scene, int depth)
+    {
+        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+        {
+            if (t.Assembly == typeof(MonoBehaviour).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) break;
+            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (!IsSerialized(f) || f.GetValue(target) is Object o && o != null) continue;
+                var value = Make(f.FieldType, f.Name, target as Component, scene, depth);
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+    }
+
+    static bool IsSerialized(FieldInfo f) =>
+        !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
+        && !f.Name.Contains('<');
+
+    static object Make(Type type, string name, Component owner, List<Component> scene, int depth)
+    {
+        if (type == typeof(string)) return "";
+        if (type.IsArray)
+        {
+            var el = type.GetElementType();
+            var n = IsSceneObject(el) ? (depth < MaxDepth ? 3 : 0) : 0;
+            var arr = Array.CreateInstance(el, n);
+            for (int i = 0; i < n; i++) arr.SetValue(Make(el, $"{name}{i}", owner, scene, depth), i);
+            return arr;
+        }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            var el = type.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(type);
+            if (IsSceneObject(el) && depth < MaxDepth)
+                for (int i = 0; i < 3; i++) list.Add(Make(el, $"{name}{i}", owner, scene, depth));
+            return list;
+        }
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+        {
+            if (depth >= MaxDepth || owner == null) return null;
+            if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && type != typeof(RectTransform))
+            {
+                var existing = scene.FirstOrDefault(c => type.IsInstanceOfType(c));
+                if (existing == null && type == typeof(EventSystem)) existing = EventSystem.current;
+                if (existing != null) return existing;
+            }
+            var concrete = Concrete(type);
+            if (concrete == null) return null;
+            var child = new GameObject(name);
+            child.transform.SetParent(owner.transform, false);
+            if (concrete == typeof(GameObject)) return child;
+            if (concrete == typeof(Transform)) return child.transform;
+            var comp = child.AddComponent(concrete);
+            Fill(comp, scene, depth + 1);
+            return comp;
+        }
+        if (typeof(Object).IsAssignableFrom(type))
+        {
+            // assets: a blank placeholder where the type can be made
+            if (type.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            var asset = (Object)Activator.CreateInstance(type);
+            asset.name = name;
+            return asset;
+        }
+        if (type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+        {
+            if (depth >= MaxDepth) return null;
+            var obj = Activator.CreateInstance(type);
+            Fill(obj, scene, depth + 1);
+            return obj;
+        }
+        return null;
+    }
+
+    static bool IsSceneObject(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+
+    static Type Concrete(Type type)
+    {
+        if (type == typeof(GameObject) || !type.IsAbstract) return type;
+        return GameTypes.Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null)
+            .OrderBy(t => Depth(t)).FirstOrDefault();
+    }
+
+    static int Depth(Type t) { int d = 0; for (; t != null; t = t.BaseType) d++; return d; }
+
+    /// <summary>Every live GameObject at the root of the hierarchy, in creation order.</summary>
+    public static IEnumerable<GameObject> Roots() =>
+        Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).Select(t => t.gameObject).Distinct();
+
+    /// <summary>The object at a hierarchy path ("a/b/c") or with that name, active or not.</summary>
+    public static GameObject Find(string path)
+    {
+        var all = Object.FindObjectsOfType<Transform>(true);
+        return (all.FirstOrDefault(t => t.GetFullPath() == path) ?? all.FirstOrDefault(t => t.name == path)
+            ?? all.FirstOrDefault(t => t.GetFullPath().EndsWith("/" + path)))?.gameObject;
+    }
+}

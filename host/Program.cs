@@ -1,0 +1,189 @@
+// The Unity player's part: `dotnet run --project host -- [--data DIR] [COMPONENT ...]` starts the game as Unity would
+// (see README), then runs the loop and reads one command a line from standard input between frames.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        var components = new List<string>();
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--data" && i + 1 < args.Length) Resources.Folders.Add(Path.GetFullPath(args[++i]));
+            else components.Add(args[i]);
+        }
+        if (components.Count == 0) components.Add("LogoInitialize");
+
+        Start(components);
+        string line;
+        while (!Application.HasQuit && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim() == "quit") break;
+            Command(line);
+        }
+        return 0;
+    }
+
+    /// <summary>What Unity does at start: the initialize methods, the first scene, its first frame.</summary>
+    public static List<Component> Start(IEnumerable<string> components)
+    {
+        HostScene.RunInitializeMethods();
+        var made = HostScene.Build(components);
+        EngineLoop.Frame();
+        return made;
+    }
+
+    /// <summary>Runs one command (see README), then one frame.</summary>
+    public static void Command(string line)
+    {
+        var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0 || parts[0].StartsWith("#")) return;
+        string Rest(int from) => string.Join(" ", parts.Skip(from));
+        try
+        {
+            switch (parts[0])
+            {
+                case "press": Rewired.ReInput.Press(parts[1]); break;
+                case "hold": Rewired.ReInput.Simulate(parts[1], true); break;
+                case "release": Rewired.ReInput.Simulate(parts[1], false); break;
+                case "key": Input.SimulateKey(Enum.Parse<KeyCode>(parts[1], true)); break;
+                case "mouse": Input.SimulateMouse(new Vector3(Float(parts[1]), Float(parts[2]), 0f)); break;
+                case "click": EventSystem.SimulateClick(Get(Rest(1))); break;
+                case "select": EventSystem.current.SetSelectedGameObject(Get(Rest(1))); break;
+                case "call": Call(parts); break;
+                case "set": Set(parts); break;
+                case "menu":
+                    var menu = AC.PlayerMenus.GetMenuWithName(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)));
+                    if (parts[^1] == "on") menu.TurnOn(); else menu.TurnOff();
+                    break;
+                case "action": RunAction(parts[1], parts.Skip(2)); break;
+                case "wait": EngineLoop.Run(Float(parts[1])); return;
+                case "show": Console.Write(Show(parts.Length > 1 ? Get(Rest(1)) : null)); break;
+                default: Console.WriteLine($"host: unknown command {parts[0]}"); break;
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine($"host: {line}: {(e is TargetInvocationException t ? t.InnerException : e).GetType().Name}: {(e is TargetInvocationException t2 ? t2.InnerException : e).Message}");
+        }
+        EngineLoop.Frame();
+    }
+
+    static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static GameObject Get(string path) => HostScene.Find(path) ?? throw new ArgumentException($"no object {path}");
+
+    static Component GetComponent(GameObject go, string typeName) =>
+        go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+        ?? throw new ArgumentException($"no {typeName} on {go.name}");
+
+    // call PATH COMPONENT.METHOD [ARGS]
+    static void Call(string[] parts)
+    {
+        var (path, comp, member, args) = Target(parts);
+        var c = GetComponent(Get(path), comp);
+        var method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length)
+            ?? throw new ArgumentException($"no {comp}.{member} taking {args.Length} arguments");
+        var ps = method.GetParameters();
+        method.Invoke(c, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+    }
+
+    // set PATH COMPONENT.FIELD VALUE
+    static void Set(string[] parts)
+    {
+        var (path, comp, member, args) = Target(parts);
+        var c = GetComponent(Get(path), comp);
+        var value = string.Join(" ", args);
+        for (var t = c.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(c, Convert(value, f.FieldType)); return; }
+            var p = t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (p != null && p.CanWrite) { p.SetValue(c, Convert(value, p.PropertyType)); return; }
+        }
+        throw new ArgumentException($"no {comp}.{member}");
+    }
+
+    // PATH is everything before the word that holds "Component.Member"
+    static (string path, string comp, string member, string[] args) Target(string[] parts)
+    {
+        int i = Array.FindIndex(parts, 2, p => p.Contains('.') && char.IsLetter(p[0]) && HostScene.FindType(p.Split('.')[0]) != null);
+        if (i < 0) throw new ArgumentException("expected COMPONENT.MEMBER");
+        var dot = parts[i].LastIndexOf('.');
+        return (string.Join(" ", parts.Skip(1).Take(i - 1)), parts[i][..dot], parts[i][(dot + 1)..], parts.Skip(i + 1).ToArray());
+    }
+
+    /// <summary>A command-line value as the given type: numbers, bools, enums, strings, and objects by path.</summary>
+    public static object Convert(string s, Type type)
+    {
+        if (type == typeof(string)) return s;
+        if (type.IsEnum) return Enum.Parse(type, s, true);
+        if (type == typeof(bool)) return bool.Parse(s);
+        if (type == typeof(Vector2)) { var v = s.Split(','); return new Vector2(Float(v[0]), Float(v[1])); }
+        if (type == typeof(Vector3)) { var v = s.Split(','); return new Vector3(Float(v[0]), Float(v[1]), v.Length > 2 ? Float(v[2]) : 0f); }
+        if (type == typeof(GameObject)) return Get(s);
+        if (typeof(Component).IsAssignableFrom(type)) return Get(s).GetComponent(type);
+        return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>What an ActionList in a scene would do: runs one Action of that class with those field values.</summary>
+    public static AC.ActionList RunAction(string className, IEnumerable<string> assignments)
+    {
+        var type = HostScene.GameTypes.FirstOrDefault(t => t.Name == className && typeof(AC.Action).IsAssignableFrom(t))
+            ?? throw new ArgumentException($"no Action {className}");
+        var action = (AC.Action)Activator.CreateInstance(type);
+        foreach (var a in assignments)
+        {
+            var eq = a.IndexOf('=');
+            var f = type.GetField(a[..eq], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                ?? throw new ArgumentException($"no field {a[..eq]} in {className}");
+            f.SetValue(action, Convert(a[(eq + 1)..], f.FieldType));
+        }
+        var go = new GameObject("ActionList: " + className);
+        var list = go.AddComponent<AC.Cutscene>();
+        list.actions.Add(action);
+        list.Interact();
+        return list;
+    }
+
+    /// <summary>The active objects under the path (or the whole scene) with their texts, values and alpha.</summary>
+    public static string Show(GameObject root)
+    {
+        var sb = new StringBuilder();
+        void Walk(GameObject go, int depth)
+        {
+            if (!go.activeInHierarchy) return;
+            sb.Append(' ', depth * 2).Append(go.name);
+            var parts = new List<string>();
+            foreach (var c in go.GetComponents<Component>())
+            {
+                switch (c)
+                {
+                    case Transform: break;
+                    case TMPro.TMP_Text t: parts.Add($"{c.GetType().Name} \"{t.text}\""); break;
+                    case UnityEngine.UI.Slider s: parts.Add($"Slider {s.value.ToString(CultureInfo.InvariantCulture)}"); break;
+                    case UnityEngine.UI.Toggle t: parts.Add($"Toggle {(t.isOn ? "on" : "off")}"); break;
+                    case CanvasGroup g: parts.Add($"CanvasGroup alpha={g.alpha.ToString("0.##", CultureInfo.InvariantCulture)}"); break;
+                    case UnityEngine.UI.Image i: parts.Add($"Image{(i.sprite != null ? " " + i.sprite.name : "")} alpha={i.color.a.ToString("0.##", CultureInfo.InvariantCulture)}"); break;
+                    case Behaviour b: parts.Add(b.enabled ? c.GetType().Name : c.GetType().Name + " (disabled)"); break;
+                    default: parts.Add(c.GetType().Name); break;
+                }
+            }
+            if (parts.Count > 0) sb.Append(" [").Append(string.Join(", ", parts)).Append(']');
+            sb.Append('\n');
+            foreach (Transform child in go.transform) Walk(child.gameObject, depth + 1);
+        }
+        foreach (var go in root != null ? new[] { root } : HostScene.Roots()) Walk(go, 0);
+        return sb.ToString();
+    }
+}
