@@ -235,7 +235,12 @@ namespace Rewired
     }
 
     // The Rewired Input Manager component (the RewiredInputManager prefab holds it); configuration is not modelled.
-    public class InputManager : MonoBehaviour { }
+    // The Rewired Input Manager component: keeps its object (and the input components on it) across scene loads.
+    public class InputManager : MonoBehaviour
+    {
+        public bool dontDestroyOnLoad = true;
+        void Awake() { if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject); }
+    }
 }
 
 namespace Rewired.Integration.UnityUI
