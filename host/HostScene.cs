@@ -42,33 +42,41 @@ public static class HostScene
     {
         var roots = new List<GameObject>();
         var made = new List<Component>();
+        var placed = new List<Component>();
         var es = new GameObject("EventSystem");
         es.SetActive(false);
         es.AddComponent<EventSystem>();
         roots.Add(es);
-        foreach (var name in componentNames)
+        foreach (var names in componentNames)
         {
-            var type = FindType(name);
-            if (type == null || !typeof(Component).IsAssignableFrom(type)) { Console.WriteLine($"host: no component {name}"); continue; }
-            var go = new GameObject(type.Name);
-            go.SetActive(false);
-            made.Add(go.AddComponent(type));
-            roots.Add(go);
+            GameObject go = null;
+            foreach (var name in names.Split('+')) // "A+B": components on one GameObject, as a scene holds them
+            {
+                var type = FindType(name);
+                var prefab = type == null ? Resources.Load<GameObject>(name) : null; // a prefab (Resources or --data) placed in the scene
+                if (prefab != null) { prefab.SetActive(false); var p = Object.Instantiate(prefab); p.name = prefab.name; roots.Add(p); placed.AddRange(p.GetComponentsInChildren<Component>(true)); continue; }
+                var inPrefab = type == null ? null : placed.FirstOrDefault(c => c.GetType() == type); // a component the placed prefab holds
+                if (inPrefab != null) { made.Add(inPrefab); continue; }
+                if (type == null || !typeof(Component).IsAssignableFrom(type)) { Console.WriteLine($"host: no component {name}"); continue; }
+                if (go == null) { go = new GameObject(type.Name); go.SetActive(false); roots.Add(go); }
+                made.Add(go.AddComponent(type));
+            }
         }
-        foreach (var c in made) Fill(c, made, 0);
+        foreach (var c in made) Fill(c, made, 0, placed.Contains(c));
+        foreach (var c in placed.Except(made)) Fill(c, made, 0, true); // a prefab's fields it leaves unset, filled as above
         foreach (var go in roots) go.SetActive(true);
         return made;
     }
 
     /// <summary>Fills the serialized fields of a component or [Serializable] object as a scene would.</summary>
-    public static void Fill(object target, List<Component> scene, int depth)
+    public static void Fill(object target, List<Component> scene, int depth, bool keep = false)
     {
         for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
         {
             if (t.Assembly == typeof(MonoBehaviour).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) break;
             foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
             {
-                if (!IsSerialized(f) || f.GetValue(target) is Object o && o != null) continue;
+                if (!IsSerialized(f) || f.GetValue(target) is Object o && o != null || keep && f.GetValue(target) is not (null or Object) || f.GetValue(target) is string) continue; // plain values keep their initializers
                 var value = Make(f.FieldType, f.Name, target as Component, scene, depth);
                 if (value != null) f.SetValue(target, value);
             }
@@ -101,7 +109,9 @@ public static class HostScene
         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
         {
             if (depth >= MaxDepth || owner == null) return null;
-            if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && type != typeof(RectTransform))
+            if (type == typeof(GameObject) && Resources.Load<GameObject>(name) is GameObject prefab) return prefab; // a prefab asset: the Resources/--data prefab named as the field
+            // engine parts (CanvasGroup, Image, Button...) are the owner's own; game components are shared
+            if (typeof(Component).IsAssignableFrom(type) && (!(type.Namespace ?? "").StartsWith("UnityEngine") || type == typeof(EventSystem)))
             {
                 var existing = scene.FirstOrDefault(c => type.IsInstanceOfType(c));
                 if (existing == null && type == typeof(EventSystem)) existing = EventSystem.current;
@@ -154,6 +164,9 @@ public static class HostScene
     public static GameObject Find(string path)
     {
         var all = Object.FindObjectsOfType<Transform>(true);
+        int hash = path.LastIndexOf('#'); // "PATH#N": the Nth (from 0) of the objects at that path, as clones share a name
+        if (hash > 0 && int.TryParse(path[(hash + 1)..], out int n))
+            return all.Where(t => t.GetFullPath() == path[..hash] || t.name == path[..hash] || t.GetFullPath().EndsWith("/" + path[..hash])).Skip(n).FirstOrDefault()?.gameObject;
         return (all.FirstOrDefault(t => t.GetFullPath() == path) ?? all.FirstOrDefault(t => t.name == path)
             ?? all.FirstOrDefault(t => t.GetFullPath().EndsWith("/" + path)))?.gameObject;
     }

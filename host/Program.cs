@@ -61,6 +61,8 @@ public static class Program
                 case "select": EventSystem.current.SetSelectedGameObject(Get(Rest(1))); break;
                 case "call": Call(parts); break;
                 case "set": Set(parts); break;
+                case "get": Console.WriteLine($"{Rest(1)} = {Read(parts)}"); break;
+                case "add": Add(string.Join(" ", parts.Skip(1).SkipLast(1)), parts[^1]); break;
                 case "menu":
                     var menu = AC.PlayerMenus.GetMenuWithName(string.Join(" ", parts.Skip(1).Take(parts.Length - 2)));
                     if (parts[^1] == "on") menu.TurnOn(); else menu.TurnOff();
@@ -90,19 +92,22 @@ public static class Program
     static void Call(string[] parts)
     {
         var (path, comp, member, args) = Target(parts);
-        var c = GetComponent(Get(path), comp);
+        var c = Instance(path, comp);
         var method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length)
             ?? throw new ArgumentException($"no {comp}.{member} taking {args.Length} arguments");
         var ps = method.GetParameters();
-        method.Invoke(c, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+        var r = method.Invoke(c, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+        if (r is string || r != null && (r.GetType().IsPrimitive || r.GetType().IsEnum)) Console.WriteLine($"{comp}.{member} -> {r}");
     }
 
     // set PATH COMPONENT.FIELD VALUE
     static void Set(string[] parts)
     {
         var (path, comp, member, args) = Target(parts);
-        var c = GetComponent(Get(path), comp);
+        var c = Instance(path, comp);
+        foreach (var m in member.Split('.')[..^1]) c = Value(c, m); // a field of a serialized class: "getIconFade.Duration"
+        member = member.Split('.')[^1];
         var value = string.Join(" ", args);
         for (var t = c.GetType(); t != null; t = t.BaseType)
         {
@@ -114,12 +119,55 @@ public static class Program
         throw new ArgumentException($"no {comp}.{member}");
     }
 
+    // get PATH COMPONENT.MEMBER: the value a field or property holds (as the inspector shows it)
+    static string Read(string[] parts)
+    {
+        var (path, comp, member, _) = Target(parts);
+        var v = member.Split('.').Aggregate(Instance(path, comp), Value);
+        string Text(object x) => x is Object o ? (o ? o.name : "null") : string.Format(CultureInfo.InvariantCulture, "{0}", x ?? "null");
+        return v is System.Collections.IEnumerable e && v is not string ? string.Join(", ", e.Cast<object>().Select(Text)) : Text(v); // a list: its elements
+    }
+
+    static object Value(object c, string member)
+    {
+        for (var t = c.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            var p = f == null ? t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : null;
+            if (f != null || p != null) return f != null ? f.GetValue(c) : p.GetValue(c);
+        }
+        throw new ArgumentException($"no {c.GetType().Name}.{member}");
+    }
+
+    // the component at PATH; PATH "SRDebugger": the options container the SRDebugger panel shows (SROptions)
+    static object Instance(string path, string typeName) =>
+        path == "SRDebugger" && HostScene.Find(path) == null
+            ? SRF.Service.SRServiceManager.GetService<SRDebugger.Internal.InternalOptionsRegistry>().Containers.FirstOrDefault(o => o.GetType().Name == typeName)
+              ?? throw new ArgumentException($"no option container {typeName}")
+            : typeName == "GameObject" ? Get(path) : GetComponent(Get(path), typeName);
+
+    // add PATH COMPONENT: a component the scene holds on that object, its fields filled as the scene's are
+    static void Add(string path, string typeName)
+    {
+        var type = HostScene.FindType(typeName) ?? throw new ArgumentException($"no component {typeName}");
+        var go = HostScene.Find(path);
+        if (go == null) // a scene object not made yet: made along the path
+            foreach (var name in path.Split('/'))
+            {
+                var next = go == null ? HostScene.Roots().FirstOrDefault(g => g.name == name) : go.transform.Find(name)?.gameObject;
+                if (next == null) { next = new GameObject(name); if (go != null) next.transform.SetParent(go.transform, false); }
+                go = next;
+            }
+        var c = go.AddComponent(type);
+        HostScene.Fill(c, HostScene.Roots().SelectMany(g => g.GetComponents<Component>()).ToList(), 0);
+    }
+
     // PATH is everything before the word that holds "Component.Member"
     static (string path, string comp, string member, string[] args) Target(string[] parts)
     {
-        int i = Array.FindIndex(parts, 2, p => p.Contains('.') && char.IsLetter(p[0]) && HostScene.FindType(p.Split('.')[0]) != null);
+        int i = Array.FindIndex(parts, 2, p => p.Contains('.') && (char.IsLetter(p[0]) || p[0] == '_') && HostScene.FindType(p.Split('.')[0]) != null);
         if (i < 0) throw new ArgumentException("expected COMPONENT.MEMBER");
-        var dot = parts[i].LastIndexOf('.');
+        var dot = parts[i].IndexOf('.');
         return (string.Join(" ", parts.Skip(1).Take(i - 1)), parts[i][..dot], parts[i][(dot + 1)..], parts.Skip(i + 1).ToArray());
     }
 
@@ -131,9 +179,33 @@ public static class Program
         if (type == typeof(bool)) return bool.Parse(s);
         if (type == typeof(Vector2)) { var v = s.Split(','); return new Vector2(Float(v[0]), Float(v[1])); }
         if (type == typeof(Vector3)) { var v = s.Split(','); return new Vector3(Float(v[0]), Float(v[1]), v.Length > 2 ? Float(v[2]) : 0f); }
-        if (type == typeof(GameObject)) return Get(s);
+        if (type == typeof(Color)) { var v = s.Split(','); return new Color(Float(v[0]), Float(v[1]), Float(v[2]), v.Length > 3 ? Float(v[3]) : 1f); }
+        if ((s.StartsWith("[") || s.StartsWith("{")) && !Serial(type)) return Json(System.Text.Json.JsonDocument.Parse(s).RootElement, type);
+        if (type == typeof(GameObject)) return HostScene.Find(s) ?? Resources.Load<GameObject>(s) ?? Get(s); // a scene object, or a prefab
         if (typeof(Component).IsAssignableFrom(type)) return Get(s).GetComponent(type);
+        if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(s, type); // an asset (sprite, clip...) by name
         return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+    }
+
+    static bool Serial(Type t) => t.IsPrimitive || t == typeof(string) || t.IsEnum || t == typeof(Vector2) || t == typeof(Vector3);
+
+    // a JSON value (lists, [Serializable] classes) as the inspector holds it; object references by scene path
+    static object Json(System.Text.Json.JsonElement e, Type type)
+    {
+        var el = type.IsArray ? type.GetElementType() : type.IsGenericType && typeof(System.Collections.IList).IsAssignableFrom(type) ? type.GetGenericArguments()[0] : null;
+        if (el != null)
+        {
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(el));
+            foreach (var x in e.EnumerateArray()) list.Add(Json(x, el));
+            if (!type.IsArray) return list;
+            var arr = Array.CreateInstance(el, list.Count); list.CopyTo(arr, 0); return arr;
+        }
+        if (e.ValueKind != System.Text.Json.JsonValueKind.Object) return Convert(e.ValueKind == System.Text.Json.JsonValueKind.String ? e.GetString() : e.GetRawText(), type);
+        if (!type.IsValueType && type.GetConstructor(Type.EmptyTypes) == null) return JsonUtility.FromJson(e.GetRawText(), type);
+        var o = Activator.CreateInstance(type);
+        foreach (var p in e.EnumerateObject())
+            type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.SetValue(o, Json(p.Value, type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FieldType));
+        return o;
     }
 
     /// <summary>What an ActionList in a scene would do: runs one Action of that class with those field values.</summary>

@@ -33,7 +33,7 @@ public class SceneTitleManager : MonoBehaviour
             foreach(var val in AC.LocalVariables.GetAllVars()){
                 if(val.label.CompareTo("SceneTitle") == 0){
                     Debug.Log(val.TextValue);
-                    rtextGroup.text = val.TextValue;
+                    SetCanvas(val.TextValue);
                     return;
                 }
             }

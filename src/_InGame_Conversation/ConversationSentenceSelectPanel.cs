@@ -99,7 +99,7 @@ public class ConversationSentenceSelectPanel : MonoBehaviour
 
 			if (isNg && _hintOn)
 			{
-				if (!list.Contains(str))
+				if (!list.Contains(button._text))
 				{
 					button.DisableButton();
 				}

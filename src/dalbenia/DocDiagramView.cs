@@ -75,7 +75,7 @@ public class DocDiagramView : MonoBehaviour
                         Debug.Log("DocDragramView OnClickAsObservable");
                         // サウンド再生
                         Singleton<ACSoundSupporter>.s_Instance.InteractActionList("DocTabOpen");
-                        DocDiagramDetail.ShowDetail(p.model.name, p.model.job, p.model.age, p.model.memo,
+                        DocDiagram.ShowDetail(p.model.name, p.model.job, p.model.age, p.model.memo,
                             p.model.picture);
                         var instance = KickStarter.runtimeInventory.GetInstance(p.model.invId);
                         if (instance != null)

@@ -70,7 +70,7 @@ namespace AC
 		protected Player AssignPlayer(int playerID, List<ActionParameter> parameters, int playerParameterID) => KickStarter.player;
 	}
 
-	/** A list of Actions run in order: AssignParentList, AssignValues, then Run until it returns 0, waiting the seconds it returns (a negative value waits one frame). */
+	/** A list of Actions run in order: AssignParentList, AssignValues, Run; if that returns a time, Run again after it while isRunning, waiting the seconds it returns (a negative value waits one frame). */
 	public class ActionList : MonoBehaviour
 	{
 		/** The list types as members of ActionList (ActionList.ActionListType.PauseGameplay). */
@@ -99,7 +99,8 @@ namespace AC
 			if (source == ActionListSource.AssetFile && assetFile != null) { assetFile.Interact(); return; }
 			if (!gameObject.activeInHierarchy) { ACDebug.LogWarning("Cannot run ActionList '" + name + "': its GameObject is disabled"); return; }
 			if (running != null) { StopCoroutine(running); running = null; }
-			running = StartCoroutine(RunList(index));
+			Coroutine c = StartCoroutine(RunList(index));
+			if (c != null && !c.m_Done) running = c; // a list whose Actions all ended at once is not running (as AC)
 		}
 
 		public bool IsRunning() => running != null;
@@ -116,7 +117,7 @@ namespace AC
 				Action a = actions[current];
 				if (a == null || !a.isEnabled) continue;
 				float t = Step(a, true);
-				while (t != 0f && !failed)
+				if (t != 0f) while (a.isRunning && !failed) // as AC: a returned time is waited only while the Action says it is running
 				{
 					if (t < 0f) yield return null;
 					else yield return new WaitForSeconds(t);

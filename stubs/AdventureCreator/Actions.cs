@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace AC
 {
-	public class ActionMenuState : Action
+	[System.Serializable] public class ActionMenuState : Action
 	{
 		public enum MenuChangeType { TurnOnMenu, TurnOffMenu, LockMenu, UnlockMenu }
 		public MenuChangeType changeType = MenuChangeType.TurnOnMenu;
@@ -45,7 +45,7 @@ namespace AC
 		}
 	}
 
-	public class ActionPause : Action
+	[System.Serializable] public class ActionPause : Action
 	{
 		public float timeToPause;
 		public override ActionCategory Category => ActionCategory.Engine;
@@ -63,7 +63,7 @@ namespace AC
 		public static ActionPause CreateNew(float waitTime) { ActionPause a = CreateNew<ActionPause>(); a.timeToPause = waitTime; return a; }
 	}
 
-	public class ActionDialogOption : Action
+	[System.Serializable] public class ActionDialogOption : Action
 	{
 		public enum SwitchType { On, Off }
 		public SwitchType switchType = SwitchType.On;
@@ -81,7 +81,7 @@ namespace AC
 	}
 
 	/** A character (or the narrator) says a line; waits until it ends unless it plays in the background. */
-	public class ActionSpeech : Action
+	[System.Serializable] public class ActionSpeech : Action
 	{
 		public bool isPlayer, isBackground;
 		public Char speaker;
@@ -108,7 +108,7 @@ namespace AC
 		public override void Skip() { if (speech != null) speech.EndMessage(); isRunning = false; }
 	}
 
-	public class ActionConversation : Action
+	[System.Serializable] public class ActionConversation : Action
 	{
 		public Conversation conversation;
 		public override ActionCategory Category => ActionCategory.Dialogue;
@@ -116,7 +116,7 @@ namespace AC
 		public override float Run() { if (conversation != null) conversation.Interact(); return 0f; }
 	}
 
-	public class ActionVarSet : Action
+	[System.Serializable] public class ActionVarSet : Action
 	{
 		public VariableLocation location = VariableLocation.Global;
 		public int variableID;
@@ -142,7 +142,7 @@ namespace AC
 		}
 	}
 
-	public class ActionInventorySet : Action
+	[System.Serializable] public class ActionInventorySet : Action
 	{
 		public enum InvAction { Add, Remove }
 		public InvAction invAction = InvAction.Add;
@@ -158,7 +158,7 @@ namespace AC
 		}
 	}
 
-	public class ActionSceneSwitch : Action
+	[System.Serializable] public class ActionSceneSwitch : Action
 	{
 		public string sceneName = "";
 		public override ActionCategory Category => ActionCategory.Scene;
@@ -167,7 +167,7 @@ namespace AC
 	}
 
 	/** Saves into or loads a slot; slotVarID >= 0 takes the slot from that integer global variable. */
-	public class ActionSaveHandle : Action
+	[System.Serializable] public class ActionSaveHandle : Action
 	{
 		public enum SaveHandling { LoadGame, SaveGame, ContinueFromLastSave }
 		public SaveHandling saveHandling = SaveHandling.SaveGame;

@@ -56,6 +56,7 @@ namespace AC
 		public InvItem(int id) { this.id = id; }
 
 		public int count => KickStarter.runtimeInventory.GetCount(id);
+		public override string ToString() => id + ":" + label; // as the host prints it
 		public string GetLabel(int languageNumber) => KickStarter.runtimeLanguages.GetTranslation(string.IsNullOrEmpty(altLabel) ? label : altLabel, lineID, languageNumber);
 
 		/** Each defined property, with this item's value where it gives one. */

@@ -138,7 +138,7 @@ namespace AC
 			switch (d.type)
 			{
 				case "Button": e = new MenuButton(); break;
-				case "Label": e = new MenuLabel(); break;
+				case "Label": e = d as MenuLabel ?? new MenuLabel(); break;
 				case "Cycle": e = new MenuCycle(); break;
 				case "Slider": e = new MenuSlider(); break;
 				case "Toggle": e = new MenuToggle(); break;
@@ -157,6 +157,7 @@ namespace AC
 			if (string.IsNullOrEmpty(ui)) return;
 			Transform t = Find(root, ui);
 			UnityEngine.UI.Button b = t != null ? t.GetComponent<UnityEngine.UI.Button>() : null;
+			if (t != null && this is MenuLabel l) l.LinkText(t.GetComponent<TMPro.TMP_Text>());
 			if (b != null) b.onClick.AddListener(() => ProcessClick(menu, 0, 0));
 		}
 
@@ -180,7 +181,24 @@ namespace AC
 	}
 
 	[Serializable] public class MenuButton : MenuElement { }
-	[Serializable] public class MenuLabel : MenuElement { }
+	/** A label; labelType "DialogueLine" / "DialogueSpeaker" ("$type": "AC.MenuLabel" in JSON) shows the line / speaker of each speech that starts in its ui text (through its typewriter, if it has one). */
+	[Serializable]
+	public class MenuLabel : MenuElement
+	{
+		public string labelType = "Normal";
+
+		internal void LinkText(TMPro.TMP_Text text)
+		{
+			if (text == null || labelType == "Normal") return;
+			EventManager.OnStartSpeech_Alt += s =>
+			{
+				if (text == null) return;
+				string v = labelType == "DialogueSpeaker" ? (s.speaker != null ? s.speaker.GetName(Options.GetLanguage()) : "") : s.FullText;
+				Febucci.UI.TextAnimatorPlayer p = text.GetComponent<Febucci.UI.TextAnimatorPlayer>();
+				if (p != null && labelType == "DialogueLine") p.ShowText(v); else text.text = v;
+			};
+		}
+	}
 
 	[Serializable]
 	public class MenuCycle : MenuElement
@@ -268,7 +286,7 @@ namespace AC
 				switch (m.AppearType)
 				{
 					case AppearType.DuringGameplay: on = s == GameState.Normal; break;
-					case AppearType.DuringConversation: on = conv; break;
+					case AppearType.DuringConversation: on = conv && s == GameState.DialogOptions; break;
 					case AppearType.DuringGameplayAndConversations: on = s == GameState.Normal || conv; break;
 					case AppearType.WhenSpeechPlays: on = speech; break;
 					case AppearType.DuringCutscene: on = s == GameState.Cutscene; break;

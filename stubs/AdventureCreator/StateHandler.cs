@@ -32,7 +32,8 @@ namespace AC
 		public void SetInteractionSystem(bool state) => interactionOn = state;
 		public void SetMovementSystem(bool state) => movementOn = state;
 		public void SetMenuSystem(bool state) => menuSystem = state;
-		public bool GetInputSystem() => inputOn;
+		/** This game's copy of AC: true while the input system is turned off (the callers act only while it is false, i.e. in normal play). */
+		public bool GetInputSystem() => !inputOn;
 		public bool GetInteractionSystem() => interactionOn;
 		public bool GetMovementSystem() => movementOn;
 		internal void ResetSystems() { inputOn = interactionOn = movementOn = menuSystem = true; }

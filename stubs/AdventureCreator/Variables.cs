@@ -26,6 +26,7 @@ namespace AC
 		public string TextValue { get => textVal; set => Set(val, floatVal, value ?? ""); }
 		public void SetStringValue(string newValue, int newLineID = -1) { if (newLineID >= 0) textValLineID = newLineID; TextValue = newValue; }
 
+		public override string ToString() => id + ":" + label + "=" + GetValue(); // as the host prints it
 		public string GetValue()
 		{
 			switch (type)

@@ -137,7 +137,7 @@ namespace UnityEngine
                 }
                 return d;
             }
-            var obj = current ?? New(t);
+            var obj = current ?? New(e.ValueKind == JsonValueKind.Object && e.TryGetProperty("$type", out var dt) && Engine.ResolveType(dt.GetString()) is Type rt && t.IsAssignableFrom(rt) ? rt : t);
             if (e.ValueKind == JsonValueKind.Object) Populate(obj, e, refs);
             else if (e.ValueKind == JsonValueKind.Array)
             {
@@ -415,7 +415,7 @@ namespace UnityEngine
                             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
                             {
                                 var tr = s == "" || s == "." ? r.m_Transform : r.m_Transform.Find(s);
-                                if (tr == null) return null;
+                                if (tr == null) return t == typeof(GameObject) ? Resources.Load<GameObject>(s) : null; // another prefab
                                 return t == typeof(GameObject) ? tr.m_GameObject : tr.m_GameObject.GetComponent(t);
                             }
                             return Resources.Load(s, t);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,8 @@ namespace Game.Tests
     {
         protected readonly StringWriter Output = new StringWriter();
         readonly TextWriter stdout = Console.Out;
+        readonly List<string> folders = new List<string>(Resources.Folders);
+        readonly string dataPath = Application.dataPath;
 
         protected GameTest()
         {
@@ -33,9 +36,15 @@ namespace Game.Tests
 
         protected string Show(string path = null) => Program.Show(path == null ? null : HostScene.Find(path));
 
+        /// <summary>A test's own Resources folder (tests/Game.Tests/Data/NAME), searched first, as the host's --data.</summary>
+        protected static string Data(string name, [CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Data", name);
+
         public void Dispose()
         {
             EngineLoop.Reset();
+            Resources.Folders.Clear();
+            Resources.Folders.AddRange(folders);
+            Application.dataPath = dataPath;
             Console.SetOut(stdout);
         }
     }

@@ -60,6 +60,7 @@ public class TitleManager : MonoBehaviour
     bool isTitleDebugView = false;
 
     GameObject debugFirstButton; // 最初に生成されたボタンを保持
+    List<List<TMP_Dropdown.OptionData>> listRevised; // 話ごとの小節リスト
     public ScrollRect debugScrollRect; // Inspectorで割り当て
 
 
@@ -236,7 +237,7 @@ public class TitleManager : MonoBehaviour
         {
             if (i < dropdownWa.value)
             {
-                for (int j = 0; j < dropdownSyo.options.Count; j++)
+                for (int j = 0; j < listRevised[i].Count; j++)
                 {
                     string methodName = "func_" + i + "_" + j;
                     var mi = this.GetType().GetMethod(methodName);
@@ -531,6 +532,7 @@ public class TitleManager : MonoBehaviour
         listRevised5.Add(new TMP_Dropdown.OptionData("ED"));
         listRevised5.Add(new TMP_Dropdown.OptionData("スタッフクレジット"));
         listRevised5.Add(new TMP_Dropdown.OptionData("ポストクレジット"));
+        listRevised = new List<List<TMP_Dropdown.OptionData>> { listRevised0, listRevised1, listRevised2, listRevised3, listRevised4, listRevised5 };
 
 
 
@@ -708,7 +710,7 @@ public class TitleManager : MonoBehaviour
                             {
                                 if (i < set_wa - 1)
                                 {
-                                    for (int j = 0; j < list_count; j++)
+                                    for (int j = 0; j < listRevised[i].Count; j++)
                                     {
                                         string methodName = "func_" + i + "_" + j;
                                         var mi = this.GetType().GetMethod(methodName);

@@ -903,7 +903,7 @@ public class SubtitlesBG : MonoBehaviour
             SetNameBg(_r_char, name_bg_right, name_ar_bg_right);
         }
         r_pos_x = sp_char_right.rectTransform.anchoredPosition.x;
-        sp_char_right.rectTransform.anchoredPosition = new Vector2(sp_char_right.rectTransform.anchoredPosition.x + 800f, sp_char_left.rectTransform.anchoredPosition.y);
+        sp_char_right.rectTransform.anchoredPosition = new Vector2(sp_char_right.rectTransform.anchoredPosition.x + 800f, sp_char_right.rectTransform.anchoredPosition.y);
         sp_char_right.enabled = _r_visible;
     }
 

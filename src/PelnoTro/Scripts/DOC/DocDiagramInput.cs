@@ -153,7 +153,7 @@ public class DocDiagramInput : MonoBehaviour,IDocInput
     {
         if (_menu.title=="SubtitlesBG" && InputSourceSeeker.instance.CurrentInputSource!=InputSourceType.MouseOrTap)
         {
-            Selectable currentButton = GetVisibleButton(_firstSelectables[_episode]);
+            currentButton = GetVisibleButton(_firstSelectables[_episode]);
             if (currentButton == null)
             {
                 return;

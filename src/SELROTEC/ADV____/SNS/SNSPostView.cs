@@ -348,7 +348,7 @@ public class SNSPostView : MonoBehaviour
                 if (endIndex != -1)
                 {
                     // Store tag positions, accounting for removed end tags
-                    wordPositions.Add((tagIndex, endIndex - startTag.Length - 1));
+                    wordPositions.Add((tagIndex - wordPositions.Count * (startTag.Length + endTag.Length), endIndex - startTag.Length - 1 - wordPositions.Count * (startTag.Length + endTag.Length)));
                     tagIndex = endIndex + endTag.Length;
                 }
                 else

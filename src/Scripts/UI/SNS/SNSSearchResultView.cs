@@ -97,7 +97,7 @@ public class SNSSearchResultView : MonoBehaviour
             this.resultFixTextAR.gameObject.SetActive(false);
             resultFix = resultFixText.GetComponent<RectTransform>();
         }
-        resultFix.sizeDelta = new Vector2(resultFixText.preferredWidth, resultFix.sizeDelta.y);
+        resultFix.sizeDelta = new Vector2(resultFix.GetComponent<TMP_Text>().preferredWidth, resultFix.sizeDelta.y);
         currentHeight += resultFix.sizeDelta.x;
         currentHeight += spacing;
 

@@ -40,7 +40,7 @@ public class ConversationSentenceSubmit : MonoBehaviour
     {
         _cursor.HideCursor();
         StopRunningTween();
-        _rectTransform.localScale.Set(0.9f, 0.9f, 1f);
+        _rectTransform.localScale = new Vector3(0.9f, 0.9f, 1f);
         sequence = DOTween.Sequence().Append(_rectTransform.DOScale(new Vector3(1.1f, 1.1f, 1f), 0.15f)
                 .SetEase(Ease.OutBack).SetUpdate(true)).SetUpdate(true)
             .OnComplete(() =>
@@ -52,7 +52,7 @@ public class ConversationSentenceSubmit : MonoBehaviour
     void DeSelect()
     {
         StopRunningTween();
-        _rectTransform.localScale.Set(1.2f, 1.2f, 1f);
+        _rectTransform.localScale = new Vector3(1.2f, 1.2f, 1f);
         sequence = DOTween.Sequence().Append(_rectTransform.DOScale(new Vector3(1f, 1f, 1f), 0.15f)
                 .SetEase(Ease.OutBack).SetUpdate(true))
             .SetUpdate(true);

@@ -4,7 +4,7 @@
 public enum SelrotecDocClassEnum
 {
     DocType = 3,
-    Label = 5,
-    MissionCompleteEvent = 6,
+    Label = 36,
+    MissionCompleteEvent = 37,
     Index = 13,
 }

@@ -76,6 +76,16 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         Debug.Log("DocResearchScroller Start");
         enhancedScroller.Delegate = this;
     }
+
+    private void OnEnable()
+    {
+        EventManager.OnInventoryAdd += OnInventoryAdd;
+    }
+
+    private void OnDisable()
+    {
+        EventManager.OnInventoryAdd -= OnInventoryAdd;
+    }
     
     async void OnInventoryAdd(InvItem invItem, int amount)
     {
@@ -315,7 +325,7 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         view.SetView(model, calcurateCellSize);
         view.SetNewIconVisible(!model.alreadyRead);
 
-        if (model.tag == "img")
+        if (model.tag == "img" || model.tag == "mg")
         {
             _docResearchViewLagerPicture.Init(cellview.GetComponent<DocResearchCellViewImg>()._Info);
         }

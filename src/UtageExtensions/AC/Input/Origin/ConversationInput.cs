@@ -285,7 +285,7 @@ public class ConversationInput : MenuInput
                 {
                     if (i == 0)
                     {
-                        if (EventSystem.current.currentSelectedGameObject == ques[i])
+                        if (EventSystem.current.currentSelectedGameObject == ques[i].gameObject)
                         {
                             ques[i].OnSelect();
                         }

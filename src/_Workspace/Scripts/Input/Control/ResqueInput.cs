@@ -15,6 +15,7 @@ public class ResqueInput : MonoBehaviour
 
 	//Axis stuff
 	protected Vector2 axisInput;
+	private readonly System.Collections.Generic.HashSet<Selectable> subscribed = new System.Collections.Generic.HashSet<Selectable>(); // 購読はボタンごとに一度だけ
 
 	private void OnEnable()
 	{
@@ -71,7 +72,7 @@ public class ResqueInput : MonoBehaviour
 
 
 					int saveIDCpy = saveID;
-					btn
+					if (subscribed.Add(btn)) btn
 						.OnClickAsObservable()
 						.ThrottleFirst(TimeSpan.FromMilliseconds(1000)) // 最初の操作だけ反映させ、連打による連続入力を防ぐ
 						.Where(_ => btn.gameObject.activeSelf)
@@ -127,7 +128,7 @@ public class ResqueInput : MonoBehaviour
 			}
 
 			// Closeボタンが押されたらOptionsのメインメニューに戻る
-			closeButton.OnClickAsObservable()
+			if (subscribed.Add(closeButton)) closeButton.OnClickAsObservable()
 				.ThrottleFirst(TimeSpan.FromMilliseconds(500))
 				.Subscribe(_ => OnCloseButtonClick())
 				.AddTo(closeButton);

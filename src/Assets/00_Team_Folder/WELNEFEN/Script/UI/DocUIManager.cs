@@ -150,7 +150,7 @@ public class DocUIManager : MonoBehaviour
     }
     public void pageLineAdd(InvItem item)
     {
-        int memo_idx = item.id % prefab_memos.Capacity;
+        int memo_idx = item.id % prefab_memos.Count;
         GameObject memo_line = Instantiate(prefab_memos[memo_idx], doc_pages[doc_page_idx].transform);
         memo_line.GetComponentInChildren<TextMeshProUGUI>().text = item.label;
         memo_line.GetComponentInChildren<Button>().OnClickAsObservable().ThrottleFirst(TimeSpan.FromMilliseconds(1000), Scheduler.MainThreadIgnoreTimeScale).Select(x => item).Subscribe(idx =>

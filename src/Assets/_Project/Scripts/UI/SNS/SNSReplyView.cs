@@ -365,7 +365,7 @@ public class SNSReplyView : MonoBehaviour
                 if (endTagStart == -1)
                     break;
             
-                wordPositions.Add((offset, endTagStart-startTag.Length-1));
+                wordPositions.Add((offset - wordPositions.Count * (startTag.Length + endTag.Length), endTagStart-startTag.Length-1 - wordPositions.Count * (startTag.Length + endTag.Length)));
 
                 offset = endTagStart + endTag.Length;
             }

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using AC;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The document notebook and its tabs (issue 12). Data/Doc: the notebook as a scene prefab (DocScene) and
+    /// AC documents (property 3 doc type: 1006 research with 5 episode and 8 photo number, 998 people, 1004 urban legend,
+    /// 1007 database).</summary>
+    public class DocTests : GameTest, IDisposable
+    {
+        static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Doc");
+
+        public DocTests() => Resources.Folders.Add(Data());
+        void IDisposable.Dispose() { Resources.Folders.Remove(Data()); Dispose(); }
+
+        void Open(bool introduced = true)
+        {
+            Start("DocScene", "ACSoundSupporter", "AddressableImageManager");
+            Run("add _Cutscenes/20_DocOpen Cutscene");
+            GlobalVariables.GetVariable(21).BooleanValue = introduced;
+            Run("menu Doc on", "wait 1");
+        }
+
+        static T Get<T>(string path) where T : Component => HostScene.Find(path).GetComponent<T>();
+        static string Tab => Get<DocUIManager_Modify>("Doc").ShowingTab.ToString();
+
+        [Fact]
+        public void Notebook_OpensOnResearch_PadSwitchesTabs_CloseEndsToshikai()
+        {
+            Open();
+            Assert.Equal("Research", Tab);
+            Assert.Contains("DocInput OnMenuTurnOn OnShowTabAnime ChangeMap Doc", Output.ToString());
+            Run("press DocNext", "wait 1");
+            Assert.Equal("Diagram", Tab);
+            Run("press DocNext", "wait 1");
+            Assert.Equal("SELROTEC", Tab);
+            Assert.True(HostScene.Find("Doc/Toshikai/Box").activeSelf);
+            Run("press DocPrev", "wait 1", "press DocNext", "wait 1", "menu Doc off", "wait 2");
+            Assert.False(HostScene.Find("Doc/Toshikai/Box").activeSelf);
+        }
+
+        [Fact]
+        public void Notebook_FirstOpening_PlaysIntroOnDiagramBehindNoInputPanel()
+        {
+            Open(introduced: false);
+            Assert.Equal("Diagram", Tab);
+            Assert.True(HostScene.Find("Doc/NoInput").activeSelf);
+            Assert.Equal(8, Get<Canvas>("Doc").sortingOrder);
+            Run("menu Doc off");
+            Assert.False(HostScene.Find("Doc/NoInput").activeSelf);
+        }
+
+        [Fact]
+        public void Research_PhotoOpensMemoRows_PictureEnlarges_NewIconsClearedOnceRead()
+        {
+            Open();
+            Run("click Doc/Research/Normal/Photos/P1/Btn", "wait 1");
+            var rows = Program.Show(HostScene.Find("Doc/Research/Scroller/enhancedScroller"));
+            Assert.Contains("\"Scene survey\"", rows);
+            Assert.Contains("\"The door was <color=#ff8080>locked</color>\"", rows);
+            Assert.Contains("\"Special clue\"", rows);
+            Assert.Contains("Image photo_window", rows);
+            Assert.Equal(1f, Get<CanvasGroup>("Doc/Research/Detail").alpha);
+            Assert.True(KickStarter.runtimeInventory.GetInstance(102).AlreadyRead);
+            // the "mg" row enlarges its picture as the "img" row does
+            Run("click Doc/Research/Scroller/enhancedScroller/Container/Img/Info/Btn#1", "wait 1");
+            Assert.Equal("photo_window", Get<UnityEngine.UI.Image>("Doc/Research/Large/pictureImage").sprite.name);
+            // a memo of the page written again while open: the list jumps to it and the pen writes
+            Run("wait 2");
+            KickStarter.runtimeInventory.Add(102);
+            Run("wait 2");
+            Assert.Contains("ActionList not found: DocResearchWrite", Output.ToString());
+        }
+
+        [Fact]
+        public void Diagram_PersonClicked_ShowsDetail()
+        {
+            Open();
+            Run("click Doc/Tabs/Diagram/bodyButton", "wait 1");
+            Assert.Equal(0f, Get<CanvasGroup>("Doc/Diagram/Photos/Mika").alpha);
+            Run("click Doc/Diagram/Photos/Jun/Btn", "wait 1");
+            Assert.Equal(1f, Get<CanvasGroup>("Doc/Diagram/Detail").alpha);
+            Assert.Contains("jobText [RubyTextMeshProUGUI \"Guard\"]", Show("Doc/Diagram/Detail"));
+            Assert.True(KickStarter.runtimeInventory.GetInstance(202).AlreadyRead);
+        }
+
+        [Fact]
+        public void Selrotec_IndexCellShowsLegendWithPicture()
+        {
+            Open();
+            Run("click Doc/Tabs/Selrotec/bodyButton", "wait 1");
+            Assert.Contains("\"Red Room\"", Show("Doc/Selrotec/Detail"));
+            Run("click Doc/Selrotec/Index/enhancedScroller/Container/cellPrefab/cellButton#1", "wait 1");
+            var detail = Show("Doc/Selrotec/Detail");
+            Assert.Contains("\"Slit Mouth\"", detail);
+            Assert.Contains("Image pict1", detail);
+        }
+
+        [Fact]
+        public void DataBase_ArabicShowsRtlText_CellClickShowsEntry()
+        {
+            Open();
+            Options.SetLanguage(5);
+            Run("click Doc/Tabs/DataBase/bodyButton", "wait 1");
+            Assert.Equal("latipsoH" /* RTL text held shaped */, Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/titleTextAR").text);
+            Run("click Doc/DataBase/Index/enhancedScroller/Container/cellPrefab/cellButton#1", "wait 1");
+            Assert.Equal("1920 ni tliuB", Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/bodyTextAR").text);
+            Assert.True(KickStarter.runtimeInventory.GetInstance(402).AlreadyRead);
+        }
+    }
+}

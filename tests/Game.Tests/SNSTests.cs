@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using AC;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The in-game SNS. Data/SNS: the scene (SNS.json: UI, manager, tab scroller, input, search window, pop-up, timeline
+    /// and post templates), timelines 1 and 2 at start (posts "今日 赤い傘 の女を 駅 で見た" talkable + a reply; one post),
+    /// timeline 3 found by the words 赤い傘+駅; talking to post_a adds evidence 10 of quest 5.
+    /// </summary>
+    public class SNSTests : GameTest, System.IDisposable
+    {
+        static readonly string Data = Path.Combine(Path.GetDirectoryName(Here()), "Data", "SNS");
+        static string Here([CallerFilePath] string p = "") => p;
+
+        public SNSTests() => Resources.Folders.Add(Data);
+        void System.IDisposable.Dispose() { Resources.Folders.Remove(Data); Dispose(); }
+
+        void StartSNS()
+        {
+            Start("SNS", "_SetGeometry", "ACSoundSupporter", "SNSUIController", "SNSSceneManager", "SNSTabScroller", "SNSTabInput");
+            Run("wait 2");
+        }
+
+        static string Timelines => Program.Show(HostScene.Find("SNS/Tab/Scroller/Container"));
+        static int SelectedTimeline => (int)typeof(SNSTabScroller).GetField("currentSelectedTimelineIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(Object.FindObjectOfType<SNSTabScroller>());
+
+        [Fact]
+        public void TimelineTalkGlassesAndTabs()
+        {
+            StartSNS();
+            Assert.Contains("今日 赤い傘 の女を 駅 で見た", Timelines);
+            Assert.Contains("第二タイムラインの投稿", Timelines);
+            Assert.Contains("赤い傘の女を探せ", Show("Info"));
+
+            Run("press TimelineSubmit", "wait 4"); // the first post is selected: talk to it
+            Assert.Contains("<size=140%>1</size>/1", Show("UI/evidenceNumText"));
+            Assert.DoesNotContain("赤い傘の女を探せ", Show("Info"));
+            Assert.Contains("pickIconOff", Timelines);
+
+            Run("press SNSGlasses", "wait 4"); // the second keyword is coloured where it stands
+            Assert.Contains("今日 赤い傘 の女を <color=#FFC926>駅</color> で見た", Timelines);
+
+            Run("press -TimelineVertical", "wait 1.5");
+            Assert.Contains("ApplyShakeffect", Output.ToString()); // the reply selected shakes
+            Run("press TimelineHorizontal", "wait 1.5");
+            Assert.Equal(1, SelectedTimeline);
+        }
+
+        [Fact]
+        public void KeywordSearchAddsTheFoundTimeline()
+        {
+            StartSNS();
+            Run("press OnKeyword", "wait 0.5", "press SearchSubmit", "wait 0.3", "press -SearchVertical", "wait 0.3",
+                "press SearchSubmit", "wait 0.3", "press -SearchVertical", "wait 0.3", "press -SearchVertical", "wait 0.3",
+                "press SearchSubmit", "wait 2");
+            Assert.Contains("bodyLabel_Success", Show("SNS/PopUp"));
+            Run("press PopupSubmit", "wait 3");
+            Assert.Equal(1, SelectedTimeline);
+            Assert.Contains("駅の赤い傘、また出たらしい", Program.Show(HostScene.Find("SNS/Tab/Scroller/Container").transform.GetChild(1).gameObject));
+        }
+
+        [Fact]
+        public void SearchResultsByWords()
+        {
+            StartSNS();
+            var manager = Object.FindObjectOfType<SNSSceneManager>();
+            List<InvItem> Words(params int[] ids) => ids.Select(KickStarter.inventoryManager.GetItem).ToList();
+            Assert.Equal(SNSSearchResult.FailedNoResult, manager.SearchProcess(Words()));
+            Assert.Equal(SNSSearchResult.FailedResultOver, manager.SearchProcess(Words(20)));
+            Assert.Equal(SNSSearchResult.FailedNoResult, manager.SearchProcess(Words(20, 22)));
+            Assert.Equal(SNSSearchResult.Duplicated, manager.SearchProcess(Words(22)));
+            Assert.Equal(SNSSearchResult.Success, manager.SearchProcess(Words(21, 20)));
+        }
+
+        [Fact]
+        public void IdentifyFinaleScattersTheNameAndRaisesThePillar()
+        {
+            Start("SpecificManager", "TextBarabara+TextMeshProUGUI+CanvasGroup", "TokuteiKaitaiTextView+CanvasGroup", "DisassemblyManager");
+            GlobalVariables.SetStringValue(8, "赤い傘の女");
+            var pillar = HostScene.Find("SpecificManager/pillar_left").GetComponent<RectTransform>();
+            pillar.anchoredPosition = new Vector2(0, -300);
+            Run("call SpecificManager SpecificManager.Restart", "wait 0.5", "call SpecificManager SpecificManager.TokuteiEffect 1", "wait 5");
+            Assert.Contains("TextBarabara [TextBarabara, TextMeshProUGUI \"赤い傘の女\", CanvasGroup alpha=1]", Show("TextBarabara"));
+            Assert.Equal(0f, pillar.anchoredPosition.y); // risen from -300
+            Assert.Contains("alpha=1", Show("TokuteiKaitaiTextView")); // English: the dismantling text shown
+        }
+
+        [Fact]
+        public void OldBoardListsTimelinePostsAndOpensOne() // SNSBoard.json: SNSManager's scene, timeline 1, quest 5
+        {
+            Start("SNSBoard", "SNSManager");
+            Run("wait 2");
+            var posts = Show("SNSBoard/Threads/T0/Scroller/Container");
+            Assert.Contains("[Tweet] post_a", posts);
+            Assert.Contains("[ReplyRight] post_b", posts);
+            Assert.DoesNotContain("post_c", posts); // timeline 2
+            Assert.Contains("\"0/1\"", Show("SNSBoard/questSin"));
+            Run("click [Tweet] post_a", "wait 1"); // selected at start: a click opens it, its Interaction adds evidence 10
+            Assert.Contains("\"1/1\"", Show("SNSBoard/questSin"));
+        }
+    }
+}
