@@ -46,6 +46,7 @@ public static class HostScene
         var es = new GameObject("EventSystem");
         es.SetActive(false);
         es.AddComponent<EventSystem>();
+        es.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>(); // the scenes' EventSystem takes UI input from Rewired
         roots.Add(es);
         foreach (var names in componentNames)
         {

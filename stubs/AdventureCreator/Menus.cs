@@ -75,6 +75,7 @@ namespace AC
 			if (!Fades(doFade)) transitionProgress = 1f;
 			RuntimeCanvas.gameObject.SetActive(true);
 			Show();
+			foreach (MenuSlider s in elements.OfType<MenuSlider>()) s.ShowVolume(this);
 			EventManager.Raise_MenuTurnOn(this, !doFade);
 			return true;
 		}
@@ -140,7 +141,7 @@ namespace AC
 				case "Button": e = new MenuButton(); break;
 				case "Label": e = d as MenuLabel ?? new MenuLabel(); break;
 				case "Cycle": e = new MenuCycle(); break;
-				case "Slider": e = new MenuSlider(); break;
+				case "Slider": e = d as MenuSlider ?? new MenuSlider(); break;
 				case "Toggle": e = new MenuToggle(); break;
 				case "InventoryBox": e = new MenuInventoryBox(); break;
 				case "DialogList": e = new MenuDialogList(); break;
@@ -161,7 +162,7 @@ namespace AC
 			if (b != null) b.onClick.AddListener(() => ProcessClick(menu, 0, 0));
 		}
 
-		static Transform Find(Transform t, string name)
+		protected static Transform Find(Transform t, string name)
 		{
 			if (t.name == name) return t;
 			foreach (Transform c in t) { Transform f = Find(c, name); if (f != null) return f; }
@@ -211,7 +212,35 @@ namespace AC
 		protected override void OnClick(Menu menu, int slot) { if (optionsArray.Count > 0) selected = (selected + 1) % optionsArray.Count; }
 	}
 
-	[Serializable] public class MenuSlider : MenuElement { public float amount = 1f; }
+	/** A slider ("$type": "AC.MenuSlider" in JSON); sliderType "Speech", "Music", "SFX": its uGUI Slider (ui: a child of the canvas, or a scene path when the menu's UI is in the scene) sets that volume of the Options, and shows it when the menu turns on. */
+	[Serializable]
+	public class MenuSlider : MenuElement
+	{
+		public float amount = 1f;
+		public AC_SliderType sliderType = AC_SliderType.CustomScript;
+		[NonSerialized] UnityEngine.UI.Slider uiSlider;
+
+		internal void ShowVolume(Menu menu)
+		{
+			if (sliderType > AC_SliderType.SFX || string.IsNullOrEmpty(ui)) return;
+			if (uiSlider == null)
+			{
+				Transform t = Find(menu.RuntimeCanvas.transform, ui) ?? GameObject.Find(ui)?.transform;
+				uiSlider = t != null ? t.GetComponent<UnityEngine.UI.Slider>() : null;
+				if (uiSlider == null) return;
+				uiSlider.onValueChanged.AddListener(v =>
+				{
+					amount = v;
+					if (sliderType == AC_SliderType.Speech) Options.SetSpeechVolume(v);
+					else if (sliderType == AC_SliderType.Music) Options.SetMusicVolume(v);
+					else Options.SetSFXVolume(v);
+				});
+			}
+			OptionsData o = Options.optionsData;
+			amount = sliderType == AC_SliderType.Speech ? o.speechVolume : sliderType == AC_SliderType.Music ? o.musicVolume : o.sfxVolume;
+			uiSlider.SetValueWithoutNotify(amount);
+		}
+	}
 	[Serializable] public class MenuToggle : MenuElement { public bool isOn; protected override void OnClick(Menu menu, int slot) => isOn = !isOn; }
 	[Serializable] public class MenuInventoryBox : MenuElement { }
 

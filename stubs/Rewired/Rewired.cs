@@ -234,7 +234,6 @@ namespace Rewired
         }
     }
 
-    // The Rewired Input Manager component (the RewiredInputManager prefab holds it); configuration is not modelled.
     // The Rewired Input Manager component: keeps its object (and the input components on it) across scene loads.
     public class InputManager : MonoBehaviour
     {
@@ -245,11 +244,24 @@ namespace Rewired
 
 namespace Rewired.Integration.UnityUI
 {
-    // Drives EventSystem navigation from Rewired actions in the real library; here the host clicks and selects directly.
+    using UnityEngine.EventSystems;
+
+    // The EventSystem's input module: Rewired's UI actions move, submit and cancel on the selected UI object.
     public class RewiredStandaloneInputModule : UnityEngine.MonoBehaviour
     {
         public int rewiredPlayerId;
         public string horizontalAxis = "UIHorizontal", verticalAxis = "UIVertical", submitButton = "UISubmit", cancelButton = "UICancel";
+
+        void Update()
+        {
+            var p = ReInput.players.GetPlayer(rewiredPlayerId);
+            if (p.GetButtonDown(verticalAxis)) EventSystem.SimulateMove(MoveDirection.Up);
+            else if (p.GetNegativeButtonDown(verticalAxis)) EventSystem.SimulateMove(MoveDirection.Down);
+            else if (p.GetButtonDown(horizontalAxis)) EventSystem.SimulateMove(MoveDirection.Right);
+            else if (p.GetNegativeButtonDown(horizontalAxis)) EventSystem.SimulateMove(MoveDirection.Left);
+            if (p.GetButtonDown(submitButton)) EventSystem.SimulateSubmit();
+            if (p.GetButtonDown(cancelButton)) EventSystem.SimulateCancel();
+        }
     }
 }
 

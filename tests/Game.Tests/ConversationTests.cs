@@ -45,13 +45,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AQuestionIsChosenByClick()
+        public void AQuestionIsSelectedAndChosenByPad()
         {
             Begin("action ActionVarSet variableID=24 boolValue=True", "action ActionVarSet variableID=23 stringValue=何を聞く？",
-                "action ActionConversation conversation=Ask", "wait 0.5", "select Conversation/Question/Q1", "wait 0.3");
+                "action ActionConversation conversation=Ask", "wait 0.5", "press -UIVertical", "wait 0.3");
             Assert.Equal("何を聞く？", Text("Question/Text"));
             Assert.Equal("q_on", Get<UnityEngine.UI.Image>("Question/Q1").sprite.name);
-            Run("click Conversation/Question/Q0", "wait 0.8");
+            Run("press UIVertical", "press UISubmit", "wait 0.8");
             Assert.Equal("まだ分からない", Line);
             Run("wait 2");
             Assert.Null(KickStarter.playerInput.activeConversation);

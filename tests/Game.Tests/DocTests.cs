@@ -15,7 +15,11 @@ namespace Game.Tests
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Doc");
 
         public DocTests() => Resources.Folders.Add(Data());
-        void IDisposable.Dispose() { Resources.Folders.Remove(Data()); Dispose(); }
+        void IDisposable.Dispose() { Resources.Folders.Remove(Data()); Resources.Folders.Remove(Views); Dispose(); }
+
+        /// <summary>Data/Doc/Views: the People tab and the older notebook as scene prefabs, with people, diary, ToDo,
+        /// picture and memo documents.</summary>
+        static string Views => Path.Combine(Data(), "Views");
 
         void Open(bool introduced = true)
         {
@@ -110,6 +114,38 @@ namespace Game.Tests
             Run("click Doc/DataBase/Index/enhancedScroller/Container/cellPrefab/cellButton#1", "wait 1");
             Assert.Equal("1920 ni tliuB", Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/bodyTextAR").text);
             Assert.True(KickStarter.runtimeInventory.GetInstance(402).AlreadyRead);
+        }
+
+        [Fact]
+        public void Views_PeopleDiaryTodoPicture_ListTheirDocuments()
+        {
+            Resources.Folders.Add(Views);
+            Start("DocPeopleTab", "DocDiary", "DocTodo", "DocPicture", "ACSoundSupporter", "AddressableImageManager");
+            Run("call DocPeople DocPeople.Init", "call DocPeople DocPeople.ShowTab", "call DocDiary DocDiary.Init", "call DocDiary DocDiary.ShowTab",
+                "call DocTodo DocTodo.Init", "call DocTodo DocTodo.ShowTab False", "call DocPicture DocPicture.Init", "call DocPicture DocPicture.ShowTab", "wait 1");
+            Assert.Contains("nameText [RubyTextMeshProUGUI \"Saki\"]", Show("DocPeople/detail"));
+            Run("click DocPeople/indexScroller/enhancedScroller/Container/cellPrefab/cellButton#1", "wait 1");
+            Assert.Contains("jobText [RubyTextMeshProUGUI \"Guard\"]", Show("DocPeople/detail"));
+            Assert.Equal(0f, Get<UnityEngine.UI.Image>("Container/cellPrefab/selectedCursor/cursorImage#0").color.a);
+            Assert.Matches("Day 2(.|\n)*Day 1", Show("DocDiary/scroller/enhancedScroller"));
+            var todo = Get<TMPro.TMP_Text>("DocTodo/scroller/enhancedScroller/Container/cellPrefab/labelText#1");
+            Assert.Equal(("Ask Jun", TMPro.FontStyles.Strikethrough), (todo.text, todo.fontStyle));
+            Assert.Matches("photo_window(.|\n)*The window(.|\n)*photo_door", Show("DocPicture/scroller/enhancedScroller"));
+        }
+
+        [Fact]
+        public void OlderNotebook_MemoPagesDetail_PeopleLines_CloseHidesPanels()
+        {
+            Resources.Folders.Add(Views);
+            Start("DocNotebookOld");
+            Run("menu Doc on", "wait 1", "click DocUIManager/Doc/Page0/DocMemoLine(Clone)#1", "wait 1");
+            Assert.Contains("Title [RubyTextMeshProUGUI \"Window memo\"]", Show("DocUIManager/Doc/Detail"));
+            Run("click DocUIManager/Tabs/People", "wait 1", "click DocUIManager/People/List/DocPhotoBase(Clone)#1", "wait 1");
+            Assert.Equal("button_on", Get<UnityEngine.UI.Image>("DocUIManager/Tabs/People").sprite.name);
+            Assert.Equal("Saki", Get<TMPro.RubyTextMeshProUGUI>("DocUIManager/people_name").UnditedText);
+            Assert.Equal("Saki saw the window open", Get<TMPro.RubyTextMeshProUGUI>("DocUIManager/People/Memo1").UnditedText);
+            Run("menu Doc off");
+            Assert.Equal(0f, Get<CanvasGroup>("DocUIManager/People").alpha);
         }
     }
 }

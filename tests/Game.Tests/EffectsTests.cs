@@ -16,7 +16,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Effects, localisation helpers, input base classes and debug tools (issue 14).</summary>
-    public class EffectsTests : GameTest
+    public class EffectsTests : GameTest, System.IDisposable // re-implemented: xunit then calls the Dispose below
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Effects");
         static T C<T>(string path) => HostScene.Find(path).GetComponent<T>();
@@ -161,7 +161,6 @@ namespace Game.Tests
         {
             {
                 Start("DocUIDebug", "MonoBehaviouDebug", "DiscordBugReporter");
-                Assert.True(KickStarter.runtimeInventory.localItems.Count == 2, "DBG " + Output + string.Join("|", Resources.Folders) + KickStarter.inventoryManager.items.Count);
                 Assert.Equal(new[] { 1, 2 }, KickStarter.runtimeInventory.localItems.Select(i => i.id));
                 Assert.Contains("MonoBehaviouDebugがアクティブになりました。", Output.ToString());
 

@@ -76,9 +76,9 @@ namespace Game.Tests
         {
             Start("PointClickHorizontal2D");
             Run("set _SceneManager SceneSettings.attributes [{\"id\":0,\"type\":\"Integer\",\"val\":10},{\"id\":1,\"type\":\"Integer\",\"val\":4},{\"id\":2,\"type\":\"Integer\",\"val\":6}]",
-                "add Player PlayerMoveRestriction", "call Player Player.MoveToPoint 50,0,0 False False", "wait 3");
+                "add Player PlayerMoveRestriction", "mouse 1900 500", "key Mouse0", "wait 3");
             Assert.Equal(6f, KickStarter.player.transform.position.x);
-            Run("call Player Player.MoveToPoint -50,0,0 False False", "wait 5");
+            Run("mouse 0 500", "key Mouse0", "wait 5");
             Assert.Equal(-4f, KickStarter.player.transform.position.x);
         }
     }

@@ -60,7 +60,8 @@ namespace Game.Tests
         public void OptionsMenuChangesVolumeScreenResolutionLanguageAndVibration()
         {
             OptionsScene("_UI");
-            Run("set OptionsManager/mainPanelGroup CanvasGroup.alpha 1", "wait 0.1");
+            Run("menu Options_Title on", "set OptionsManager/mainPanelGroup CanvasGroup.alpha 1", "wait 0.1");
+            Assert.Equal(0.9f, Row("sfx").slider.value); // AC's stored SFX volume
             Assert.Equal("OptionsManager/speech/elementHeaderButton", Selected);
             var cursor = Find("OptionsManager/cursor/cursor").GetComponent<CanvasGroup>();
             Assert.True(cursor.gameObject.activeInHierarchy && cursor.enabled);
@@ -69,6 +70,9 @@ namespace Game.Tests
             Assert.Contains("Slider value changed: 0.5", Output.ToString());
             Assert.Equal("speechClip", Find("OptionsManager").GetComponents<AudioSource>()[0].clip.name);
             Assert.True(Find("OptionsManager").GetComponents<AudioSource>()[0].isPlaying);
+            Run("set OptionsManager/music/slider Slider.value 0.2");
+            Assert.Equal((0.5f, 0.2f), (Options.optionsData.speechVolume, Options.optionsData.musicVolume));
+            Assert.Contains("\"musicVolume\":0.2", PlayerPrefs.GetString("Options_0"));
 
             Run("select OptionsManager/screenOption/toggles1");
             Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
