@@ -9,12 +9,11 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The game's custom AC Actions, each run by an ActionList through the host's `action` command.</summary>
-    public class ActionTests : GameTest, IDisposable
+    public class ActionTests : GameTest
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Actions");
 
         public ActionTests() => Resources.Folders.Add(Data());
-        public new void Dispose() { Resources.Folders.Remove(Data()); base.Dispose(); }
 
         static GameState State => KickStarter.stateHandler.gameState;
         static T Get<T>(string path) where T : Component => HostScene.Find(path).GetComponent<T>();

@@ -11,13 +11,11 @@ namespace Game.Tests
 {
     /// <summary>Boot, Steam check, title screen, debug chapter jump, demo timer and reset (issue 7). Data: Data/BootTitle
     /// (every item the debug jump grants, one "questN" item per quest id, the _UI title buttons and debug button prefabs).</summary>
-    public class BootTitleTests : GameTest, IDisposable
+    public class BootTitleTests : GameTest
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "BootTitle");
-        readonly string dataPath = Application.dataPath;
 
         public BootTitleTests() => Resources.Folders.Add(Data());   // searched first
-        void IDisposable.Dispose() { Resources.Folders.Remove(Data()); Application.dataPath = dataPath; Dispose(); }
 
         static GameObject Obj(string path) => HostScene.Find(path);
         static float Alpha(string path) => Obj(path).GetComponent<CanvasGroup>().alpha;

@@ -11,13 +11,12 @@ namespace Game.Tests
 {
     /// <summary>Conversation panels, system window, sentence puzzle, number lock, speech display and backlog.
     /// Data/Conversation: the Conversation, SubtitlesBG and SpeechLog menu canvases, and a "Scene" canvas holding the characters and AC Conversations.</summary>
-    public class ConversationTests : GameTest, IDisposable
+    public class ConversationTests : GameTest
     {
         static string Dir([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Conversation");
         readonly string data = Dir();
 
         public ConversationTests() => Resources.Folders.Add(data);
-        void IDisposable.Dispose() { Resources.Folders.Remove(data); Dispose(); }
 
         void Begin(params string[] commands) { Start("InputSourceSeeker", "ACSoundSupporter"); Run("menu Scene on"); Run(commands); }
         static T Get<T>(string path) where T : Component => HostScene.Find(path).GetComponent<T>();

@@ -10,12 +10,11 @@ namespace Game.Tests
     /// <summary>The document notebook and its tabs (issue 12). Data/Doc: the notebook as a scene prefab (DocScene) and
     /// AC documents (property 3 doc type: 1006 research with 5 episode and 8 photo number, 998 people, 1004 urban legend,
     /// 1007 database).</summary>
-    public class DocTests : GameTest, IDisposable
+    public class DocTests : GameTest
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Doc");
 
         public DocTests() => Resources.Folders.Add(Data());
-        void IDisposable.Dispose() { Resources.Folders.Remove(Data()); Resources.Folders.Remove(Views); Dispose(); }
 
         /// <summary>Data/Doc/Views: the People tab and the older notebook as scene prefabs, with people, diary, ToDo,
         /// picture and memo documents.</summary>

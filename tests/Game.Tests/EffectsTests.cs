@@ -16,12 +16,11 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Effects, localisation helpers, input base classes and debug tools (issue 14).</summary>
-    public class EffectsTests : GameTest, System.IDisposable // re-implemented: xunit then calls the Dispose below
+    public class EffectsTests : GameTest
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Effects");
         static T C<T>(string path) => HostScene.Find(path).GetComponent<T>();
         public EffectsTests() => Resources.Folders.Insert(0, Data()); // AC inventory, a font
-        public new void Dispose() { Resources.Folders.Remove(Data()); base.Dispose(); }
 
         [Fact]
         public void ScreenAndUiEffectsTweenAndSwapTheirTargets()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -35,9 +34,6 @@ namespace Game.Tests
         }
 
         protected string Show(string path = null) => Program.Show(path == null ? null : HostScene.Find(path));
-
-        /// <summary>A test's own Resources folder (tests/Game.Tests/Data/NAME), searched first, as the host's --data.</summary>
-        protected static string Data(string name, [CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Data", name);
 
         public void Dispose()
         {

@@ -13,13 +13,12 @@ namespace Game.Tests
     /// and post templates), timelines 1 and 2 at start (posts "今日 赤い傘 の女を 駅 で見た" talkable + a reply; one post),
     /// timeline 3 found by the words 赤い傘+駅; talking to post_a adds evidence 10 of quest 5.
     /// </summary>
-    public class SNSTests : GameTest, System.IDisposable
+    public class SNSTests : GameTest
     {
         static readonly string Data = Path.Combine(Path.GetDirectoryName(Here()), "Data", "SNS");
         static string Here([CallerFilePath] string p = "") => p;
 
         public SNSTests() => Resources.Folders.Add(Data);
-        void System.IDisposable.Dispose() { Resources.Folders.Remove(Data); Dispose(); }
 
         void StartSNS()
         {
