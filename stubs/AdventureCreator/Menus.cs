@@ -187,9 +187,14 @@ namespace AC
 	public class MenuLabel : MenuElement
 	{
 		public string labelType = "Normal";
+		[NonSerialized] TMPro.TMP_Text linked;
+
+		/** A Normal label shows its text, tokens such as [var:34] replaced, while its menu is on. */
+		internal void Refresh() { if (linked != null && label != "") linked.text = AdvGame.ConvertTokens(KickStarter.runtimeLanguages.GetTranslation(label, -1, Options.GetLanguage())); }
 
 		internal void LinkText(TMPro.TMP_Text text)
 		{
+			if (labelType == "Normal") linked = text;
 			if (text == null || labelType == "Normal") return;
 			EventManager.OnStartSpeech_Alt += s =>
 			{
@@ -329,7 +334,11 @@ namespace AC
 		void Update()
 		{
 			if (menus == null) return;
-			foreach (Menu m in menus) m.UpdateTransition(Time.unscaledDeltaTime);
+			foreach (Menu m in menus)
+			{
+				m.UpdateTransition(Time.unscaledDeltaTime);
+				if (m.IsOn()) foreach (MenuElement e in m.elements) (e as MenuLabel)?.Refresh();
+			}
 		}
 	}
 }
