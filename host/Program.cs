@@ -57,6 +57,7 @@ public static class Program
                 case "release": Rewired.ReInput.Simulate(parts[1], false); break;
                 case "key": Input.SimulateKey(Enum.Parse<KeyCode>(parts[1], true)); break;
                 case "mouse": Input.SimulateMouse(new Vector3(Float(parts[1]), Float(parts[2]), 0f)); break;
+                case "controller": Rewired.ReInput.ConnectJoystick(parts[1], Guid.Parse(parts[2])); break;
                 case "click": EventSystem.SimulateClick(Get(Rest(1))); break;
                 case "select": EventSystem.current.SetSelectedGameObject(Get(Rest(1))); break;
                 case "call": Call(parts); break;

@@ -138,7 +138,7 @@ namespace AC
 			MenuElement e;
 			switch (d.type)
 			{
-				case "Button": e = new MenuButton(); break;
+				case "Button": e = d as MenuButton ?? new MenuButton(); break;
 				case "Label": e = d as MenuLabel ?? new MenuLabel(); break;
 				case "Cycle": e = new MenuCycle(); break;
 				case "Slider": e = d as MenuSlider ?? new MenuSlider(); break;
@@ -181,7 +181,13 @@ namespace AC
 		protected virtual void OnClick(Menu menu, int slot) { }
 	}
 
-	[Serializable] public class MenuButton : MenuElement { }
+	/** A button; buttonClickType "TurnOffMenu" ("$type": "AC.MenuButton" in JSON) turns its menu off when clicked. */
+	[Serializable]
+	public class MenuButton : MenuElement
+	{
+		public AC_ButtonClickType buttonClickType = AC_ButtonClickType.RunActionList;
+		protected override void OnClick(Menu menu, int slot) { if (buttonClickType == AC_ButtonClickType.TurnOffMenu) menu.TurnOff(); }
+	}
 	/** A label; labelType "DialogueLine" / "DialogueSpeaker" ("$type": "AC.MenuLabel" in JSON) shows the line / speaker of each speech that starts in its ui text (through its typewriter, if it has one). */
 	[Serializable]
 	public class MenuLabel : MenuElement

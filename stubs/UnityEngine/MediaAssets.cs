@@ -150,8 +150,12 @@ namespace UnityEngine
     {
         public AnimationClip[] clips = new AnimationClip[0];
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        /// <summary>The state graph's transitions: from "" = any state, trigger "" = when from's clip ends, to "" = exit.</summary>
+        public List<AnimatorTransition> transitions = new List<AnimatorTransition>();
         public virtual AnimationClip[] animationClips => clips;
     }
+
+    [Serializable] public class AnimatorTransition { public string from = "", to = "", trigger = ""; }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
     {

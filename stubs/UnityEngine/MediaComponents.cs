@@ -68,8 +68,8 @@ namespace UnityEngine
         public void SetFloat(int id, float v) => Set(id, v);
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public float GetFloat(int id) => Get<float>(id);
-        public void SetTrigger(string name) => Set(StringToHash(name), true);
-        public void SetTrigger(int id) => Set(id, true);
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(int id) { Set(id, true); Transit(); }
         public void ResetTrigger(string name) => Set(StringToHash(name), false);
         public void ResetTrigger(int id) => Set(id, false);
 
@@ -114,6 +114,20 @@ namespace UnityEngine
             MediaLoop.Add(this);
             nt += deltaTime * speed / Len();
             if (state != 0) ForBehaviours(b => b.OnStateUpdate(this, Info(), 0));
+            Transit();
+        }
+        void Transit()
+        {
+            if (!ctrl) return;
+            foreach (var t in ctrl.transitions)
+            {
+                bool from = t.from == "" || StringToHash(t.from) == state;
+                if (t.trigger != "" ? !from || !Get<bool>(StringToHash(t.trigger)) : t.from == "" || !from || nt < 1f) continue;
+                if (t.trigger != "") p[StringToHash(t.trigger)] = false;
+                if (t.to != "") Play(t.to);
+                else { ForBehaviours(b => b.OnStateExit(this, Info(), 0)); state = 0; nt = 0; }
+                return;
+            }
         }
         public void Rebind() { p.Clear(); if (state != 0) ForBehaviours(b => b.OnStateExit(this, Info(), 0)); state = 0; nt = 0; }
         public void WriteDefaultValues() { }

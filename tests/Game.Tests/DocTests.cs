@@ -70,7 +70,7 @@ namespace Game.Tests
             Assert.Equal(1f, Get<CanvasGroup>("Doc/Research/Detail").alpha);
             Assert.True(KickStarter.runtimeInventory.GetInstance(102).AlreadyRead);
             // the "mg" row enlarges its picture as the "img" row does
-            Run("click Doc/Research/Scroller/enhancedScroller/Container/Img/Info/Btn#1", "wait 1");
+            Run("click Doc/Research/Scroller/enhancedScroller/Container/Img#1", "wait 1");
             Assert.Equal("photo_window", Get<UnityEngine.UI.Image>("Doc/Research/Large/pictureImage").sprite.name);
             // a memo of the page written again while open: the list jumps to it and the pen writes
             Run("wait 2");

@@ -49,15 +49,44 @@ namespace Game.Tests
             Assert.False(Obj("InGameManage/infoGuide").activeSelf);
         }
         [Fact]
-        public void InputSourceSwitchesTheGuideBetweenMouseAndKeyboard()
+        public void HudCountsQuestEvidenceShowsTheMapNameAndBrainMode()
         {
-            Start("InGameInfoGuide");
+            Start("InGameCountUpManager", "MapNameUIAnimator+SceneTitleManager", "BrainUIManager+Canvas", "ACSoundSupporter");
+            Run("action ActionVarSet variableID=6 intValue=1", "action ActionInventorySet invID=201", "action ActionInventorySet invID=101",
+                "call InGameCountUpManager GameObject.SetActive False", "call InGameCountUpManager GameObject.SetActive True", "add _SceneManager LocalVariables",
+                "set _SceneManager LocalVariables.localVars [{\"id\":0,\"label\":\"SceneTitle\",\"type\":\"String\",\"textVal\":\"Abandoned School\"}]",
+                "set MapNameUIAnimator SceneTitleManager.rtext MapNameUIAnimator/mapNameText",
+                "set MapNameUIAnimator MapNameUIAnimator.mapNameBandMove {\"BeginPosition\":\"-800,0\",\"Duration\":0.5}",
+                "menu SceneTitle on", "menu Brain on", "wait 0.25");
+            Assert.Equal("1 /2", Obj("InGameCountUpManager/currentCountText").GetComponent<TMPro.TMP_Text>().text + " " + Obj("InGameCountUpManager/totalCountText").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("Abandoned School", Obj("MapNameUIAnimator/mapNameText").GetComponent<TMPro.TMP_Text>().text);
+            Assert.InRange(Obj("MapNameUIAnimator/mapNameBand").GetComponent<RectTransform>().anchoredPosition.x, -799f, -1f);
+            Run("wait 1");
+            Assert.True(Obj("BrainUIManager").GetComponent<BrainUIManager>().IsVisible);
+            Run("action ActionSceneSwitch sceneName=Next", "wait 0.1");
+            Assert.True(PlayerMenus.GetMenuWithName("Brain").IsOff());
+        }
+
+        [Fact]
+        public void InputSourceSwitchesTheGuidesGlyphsAndCursors()
+        {
+            Start("InGameInfoGuide", "Footer");
             Run("mouse 300 200", "wait 0.1");
             Assert.Equal(InputSourceType.MouseOrTap, InputSourceSeeker.instance.CurrentInputSource);
             Assert.False(Obj("InGameInfoGuide/_inGamePanel").activeSelf || Obj("InGameInfoGuide/_TODOPanel").activeSelf);
+            Assert.EndsWith("]\n  close [CanvasGroup alpha=1]\n  cursor [CanvasGroup alpha=0]\n", Show("Footer"));   // footer and glyphs hidden, no cursor
+            Assert.Equal(CursorDisplay.Always, KickStarter.cursorManager.cursorDisplay);
             Run("press InteractionA", "wait 0.1");
             Assert.Equal(InputSourceType.Keybord, InputSourceSeeker.instance.CurrentInputSource);
             Assert.True(Obj("InGameInfoGuide/_inGamePanel").activeSelf);
+            Assert.Contains("band\n    submit [Image key_Enter alpha=1]\n    cancel [Image key_Esc alpha=1]\n  guide [Image key_Tab alpha=1]\n  close [CanvasGroup alpha=0]\n  cursor [CanvasGroup alpha=1]", Show("Footer"));
+            Rewired.ReInput.ConnectJoystick("DualSense", new Guid("5286706d-19b4-4a45-b635-207ce78d8394"));
+            Run("press InteractionA", "wait 0.1", "menu ItemGet on");
+            Assert.Equal(InputSourceType.SonyPS5Controller, InputSourceSeeker.instance.CurrentInputSource);
+            Assert.Contains("guide [Image ps_Triangle alpha=1]", Show("Footer"));
+            Assert.False(Obj("Footer/band").activeSelf);   // FooterControl: hidden while ItemGet is on
+            Run("menu ItemGet off");
+            Assert.Equal("ps_Circle", Obj("Footer/band/submit").GetComponent<UnityEngine.UI.Image>().sprite.name);
         }
 
         [Fact]
@@ -69,6 +98,40 @@ namespace Game.Tests
             Assert.Contains("easy [CanvasGroup alpha=1]\n    text [RubyTextMeshProUGUI \"You got the rusty key.\"]", Show("ItemGet"));
             Run("press ItemGetSubmit", "wait 0.5");
             Assert.True(PlayerMenus.GetMenuWithName("ItemGet").IsOff());
+        }
+
+        [Fact]
+        public void CheckAddShowsEvidenceAndDocPopUpsCutInsAndInputClosesThem()
+        {
+            Start("SNSSceneManager", "ACSoundSupporter", "Cutin");
+            Run("set SNSSceneManager SNSSceneManager.QuestID 1", "add SNSCounter SNSCountUpManager", "action ActionInventoryCheckAdd invID=201", "wait 1.5");
+            Assert.Contains("text [RubyTextMeshProUGUI \"The receipt from the cafe\"]", Show("ItemGet/info"));
+            Assert.Equal(Vector2.zero, Obj("ItemGet/info/icon").GetComponent<RectTransform>().anchoredPosition);   // EvidenceGetUIManager: slid in
+            Assert.Null(Obj("Cutin"));   // the cut-in left once its "cutin" state ended
+            Run("press ItemGetSubmit", "wait 0.5");
+            Assert.True(PlayerMenus.GetMenuWithName("ItemGet").IsOff());
+            Assert.Equal("1", Obj("SNSCounter/currentCountText").GetComponent<TMPro.TMP_Text>().text);
+
+            Run("action ActionInventoryCheckAdd invID=202", "wait 1");
+            Assert.Equal(-14f, Obj("DocGet/panel").GetComponent<RectTransform>().anchoredPosition.y);
+            Run("wait 3");
+            Assert.True(PlayerMenus.GetMenuWithName("DocGet").IsOff());
+
+            Run("menu Inventory on", "wait 0.1", "press UICancel", "wait 0.1");
+            Assert.True(PlayerMenus.GetMenuWithName("Inventory").IsOff());
+        }
+
+        [Fact]
+        public void KeysHighlightTheNearestHotspotAndLightsFollowTheirFlags()
+        {
+            Start("ACSoundSupporter");
+            Run("add _VirtualGeometry/door/hs/icon SpriteRenderer", "add _VirtualGeometry/door/hs Hotspot", "call _VirtualGeometry/door/hs/icon GameObject.SetActive False",
+                "set _VirtualGeometry/door Transform.position 3,0,0", "add Player PlayerLight", "action ActionVarSet variableID=17 boolValue=True",
+                "press InteractionA", "set Player Transform.position 2,0,0", "wait 0.2");
+            Assert.True(Obj("_VirtualGeometry/door/hs/icon").activeSelf);
+            Run("set Player Transform.position -5,0,0", "wait 0.2");
+            Assert.False(Obj("_VirtualGeometry/door/hs/icon").activeSelf);
+            Assert.True(Obj("Player/light_hand").activeSelf && !Obj("Player/light_head").activeSelf);
         }
 
         [Fact]

@@ -53,6 +53,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClickToTalkThenTheTimelineEndCloses()
+        {
+            StartSNS();
+            const string posts = "SNS/Tab/Scroller/Container/Timeline/TL/Scroller/ES/Container/Post/";
+            Run($"click {posts}Reply#1", "wait 0.5", $"click {posts}Post#0", "wait 0.5"); // the first click selects
+            Assert.Contains("<size=140%>0</size>/1", Show("UI/evidenceNumText"));
+            Run($"click {posts}Post#0", "wait 0.5"); // the second talks
+            Assert.Contains("<size=140%>1</size>/1", Show("UI/evidenceNumText"));
+
+            Run("call _Cutscenes QuestCutScene.CloseInteract True", "wait 6"); // as the quest's ActionList: when the lines end, the end is added
+            Assert.Equal(2, SelectedTimeline);
+            Assert.True(HostScene.Find("SNS/Tab/Scroller/Container/Timeline#2").transform.Find("closePanel").gameObject.activeSelf);
+            Run("click SNS/Tab/Scroller/Container/Timeline/closePanelButton#2", "wait 0.5");
+            Assert.True(PlayerMenus.GetMenuWithName("SubtitlesBG").IsOn()); // the close cutscene speaks
+            Run("wait 6");
+            Assert.Equal(3, Show("SNS/Tab/Indicator").Split("Dot(Clone)").Length - 1); // and no second end follows
+        }
+
+        [Fact]
         public void KeywordSearchAddsTheFoundTimeline()
         {
             StartSNS();

@@ -20,6 +20,7 @@ public class QuestCutScene : MonoBehaviour
         if (isSNS)
         {
             onSNSClose.OnNext(Unit.Default);
+            onSNSClose.OnCompleted(); // SNSは一度だけ閉じる: 終了パネルからの呼び出しで終了タイムラインを足し直さない
         }
     }
 }
