@@ -158,9 +158,9 @@ namespace AC
 			speech.log = new SpeechLog { fullText = Regex.Replace(text, "<[^>]*>", ""), textWithRichTextTags = text, speakerName = speaker != null ? speaker.GetName(0) : "", lineID = lineID };
 			speeches.Add(speech);
 			KickStarter.runtimeVariables.AddSpeechLog(speech.log);
+			KickStarter.playerMenus.UpdateAppear(); // speech menus are on when the line starts, so their scripts hear it
 			EventManager.Raise_Speech(speech, true);
 			EventManager.Raise_ActionSpeech(true);
-			KickStarter.playerMenus.UpdateAppear();
 			return speech;
 		}
 

@@ -80,6 +80,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Research_PadOpensPageMovesAndEnlarges_JumpButtonScrollsToTaggedRow()
+        {
+            Open();
+            Run("press DocSubmit", "wait 1", "press DocVertical", "wait 1", "press DocSubmit", "wait 1"); // page opened on its last row, up to the picture
+            Assert.Equal("photo_window", Get<UnityEngine.UI.Image>("Doc/Research/Large/pictureImage").sprite.name);
+            Assert.True(HostScene.Find("Doc/Research/Large/Bg").activeSelf);
+            Run("press DocSubmit", "wait 1");
+            Assert.False(HostScene.Find("Doc/Research/Large/Bg").activeSelf);
+            // a heading memo "ti:Clue" got: its button jumps to the row tagged "|ti:Clue"
+            Run("action ActionInventorySet invID=107", "wait 1", "press DocVertical", "wait 0.5", "press DocVertical", "wait 1");
+            var scroller = Get<EnhancedUI.EnhancedScroller.EnhancedScroller>("Doc/Research/Scroller/enhancedScroller");
+            var before = scroller.ScrollPosition;
+            Assert.Equal("Clue", Get<TMPro.TMP_Text>("Doc/Research/Jump/J0/Label").text);
+            Run("click Doc/Research/Jump/J0", "wait 1");
+            Assert.True(scroller.ScrollPosition > before);
+        }
+
+        [Fact]
         public void Diagram_PersonClicked_ShowsDetail()
         {
             Open();
@@ -92,25 +110,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Selrotec_IndexCellShowsLegendWithPicture()
+        public void Selrotec_PadMovesToLegendWithPicture_SubmitEnlarges()
         {
             Open();
-            Run("click Doc/Tabs/Selrotec/bodyButton", "wait 1");
+            Run("press DocNext", "wait 1", "press DocNext", "wait 1");
             Assert.Contains("\"Red Room\"", Show("Doc/Selrotec/Detail"));
-            Run("click Doc/Selrotec/Index/enhancedScroller/Container/cellPrefab/cellButton#1", "wait 1");
+            Run("press -DocVertical", "wait 1"); // the pad moves down and presses the next cell's button
             var detail = Show("Doc/Selrotec/Detail");
             Assert.Contains("\"Slit Mouth\"", detail);
             Assert.Contains("Image pict1", detail);
+            Run("press DocSubmit", "wait 1");
+            Assert.Equal("pict1", Get<UnityEngine.UI.Image>("Doc/Selrotec/Large/Bg/Img").sprite.name);
         }
 
         [Fact]
-        public void DataBase_ArabicShowsRtlText_CellClickShowsEntry()
+        public void DataBase_ArabicShowsRtlText_PadMovesToNextEntry()
         {
             Open();
             Options.SetLanguage(5);
-            Run("click Doc/Tabs/DataBase/bodyButton", "wait 1");
+            Run("press DocNext", "wait 1", "press DocNext", "wait 1", "press DocNext", "wait 1");
             Assert.Equal("latipsoH" /* RTL text held shaped */, Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/titleTextAR").text);
-            Run("click Doc/DataBase/Index/enhancedScroller/Container/cellPrefab/cellButton#1", "wait 1");
+            Run("press -DocVertical", "wait 1");
             Assert.Equal("1920 ni tliuB", Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/bodyTextAR").text);
             Assert.True(KickStarter.runtimeInventory.GetInstance(402).AlreadyRead);
         }
