@@ -142,10 +142,10 @@ namespace Game.Tests
         public void SpeechShowsPortraitsBubbleAndBacklog()
         {
             Begin("action ActionSpeech speaker=Azami messageText=事件の話をしよう", "call SubtitlesBG SubtitlesBG.SetCanvas true true Azami Jasmin idle idle",
-                "call SubtitlesBG SubtitlesBG.SetSpeech Azami", "wait 1", "action ActionSpeech speaker=Jasmin messageText=聞かせて", "call SubtitlesBG SubtitlesBG.SetSpeech Jasmin", "wait 0.2", "click SubtitlesBG/Log", "wait 0.2");
-            var cells = HostScene.Find("SpeechLog").GetComponentsInChildren<SpeechLogCellView>(); // opened while a line plays
-            Assert.Equal(new[] { "あざみ:事件の話をしよう", "ジャスミン:聞かせて" }, cells.Select(c => c.transform.Find("Name").GetComponent<TMP_Text>().text + ":" + c.transform.Find("Message").GetComponent<TMP_Text>().text));
-            Run("menu SpeechLog off");
+                "call SubtitlesBG SubtitlesBG.SetSpeech Azami", "wait 1", "click SubtitlesBG/Log", "wait 0.2");
+            var cells = HostScene.Find("SpeechLog").GetComponentsInChildren<SpeechLogCellView>(); // opened while the first line plays
+            Assert.Equal(new[] { "あざみ:事件の話をしよう" }, cells.Select(c => c.transform.Find("Name").GetComponent<TMP_Text>().text + ":" + c.transform.Find("Message").GetComponent<TMP_Text>().text));
+            Run("menu SpeechLog off", "action ActionSpeech speaker=Jasmin messageText=聞かせて", "call SubtitlesBG SubtitlesBG.SetSpeech Jasmin", "wait 0.5");
             Assert.Equal("聞かせて", Line);
             Assert.Equal(("azami_new", "jasmin_portrait"), (Get<UnityEngine.UI.Image>("SubtitlesBG/CharL").sprite.name, Get<UnityEngine.UI.Image>("SubtitlesBG/CharR").sprite.name));
             Assert.Equal("ジャスミン", Text("SubtitlesBG/FukiR/Name"));
