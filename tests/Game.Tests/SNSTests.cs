@@ -81,20 +81,26 @@ namespace Game.Tests
             Assert.Contains("bodyLabel_Success", Show("SNS/PopUp"));
             Run("press PopupSubmit", "wait 3");
             Assert.Equal(1, SelectedTimeline);
-            Assert.Contains("駅の赤い傘、また出たらしい", Program.Show(HostScene.Find("SNS/Tab/Scroller/Container").transform.GetChild(1).gameObject));
+            var found = Program.Show(HostScene.Find("SNS/Tab/Scroller/Container").transform.GetChild(1).gameObject);
+            Assert.Contains("駅の赤い傘、また出たらしい", found);
+            Assert.Contains("W1 [TextMeshProUGUI \"赤い傘\"]", found); // its SNSSearchResultView shows the words
+            Assert.Contains("W2 [TextMeshProUGUI \"駅\"]", found);
         }
 
         [Fact]
-        public void SearchResultsByWords()
+        public void FailedAndDuplicatedSearchesShowInTheWindow() // 3 is found by 赤い傘+駅, 1 (shown at start) by 女
         {
             StartSNS();
-            var manager = Object.FindObjectOfType<SNSSceneManager>();
-            List<InvItem> Words(params int[] ids) => ids.Select(KickStarter.inventoryManager.GetItem).ToList();
-            Assert.Equal(SNSSearchResult.FailedNoResult, manager.SearchProcess(Words()));
-            Assert.Equal(SNSSearchResult.FailedResultOver, manager.SearchProcess(Words(20)));
-            Assert.Equal(SNSSearchResult.FailedNoResult, manager.SearchProcess(Words(20, 22)));
-            Assert.Equal(SNSSearchResult.Duplicated, manager.SearchProcess(Words(22)));
-            Assert.Equal(SNSSearchResult.Success, manager.SearchProcess(Words(21, 20)));
+            string Search(int word) { Run($"click SearchWindow/bodyRectTr/Word(Clone)/Toggle#{word}", "wait 0.3", "click SearchWindow/Search", "wait 2"); return Show("SNS/PopUp"); }
+            Run("press TimelineHorizontal", "wait 1.5", "click SNS/Tab/Scroller/Container/Timeline/searchBoxButton#1", "wait 0.5");
+            Assert.False(HostScene.Find("SearchWindow/Search").GetComponent<UnityEngine.UI.Button>().enabled); // no word: no search (NoSelect)
+            Assert.Contains("bodyLabel_FailedResultOver [", Search(0)); // 赤い傘: part of a search
+            Run("click SNS/PopUp/Close", "wait 1");
+            Assert.Contains("bodyLabel_No [", Search(2)); // 赤い傘+女: 女 is not part of it
+            Run("click SNS/PopUp/Close", "wait 1");
+            Assert.Equal("", Search(0)); // 女: timeline 1 is there: no pop-up, the window closes and the tabs jump to it
+            Assert.False(HostScene.Find("SearchWindow").activeSelf);
+            Assert.Equal(0, SelectedTimeline);
         }
 
         [Fact]
