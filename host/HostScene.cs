@@ -15,8 +15,8 @@ public static class HostScene
     static readonly BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     /// <summary>The game's types: the Game assembly and InGameLayout.</summary>
-    public static IEnumerable<Type> GameTypes => new[] { typeof(MonoBehaviour).Assembly, Assembly.Load("InGameLayout") }
-        .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } });
+    public static readonly Type[] GameTypes = new[] { typeof(MonoBehaviour).Assembly, Assembly.Load("InGameLayout") }
+        .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } }).ToArray();
 
     public static Type FindType(string name) =>
         GameTypes.FirstOrDefault(t => t.FullName == name) ?? GameTypes.FirstOrDefault(t => t.Name == name);
@@ -77,7 +77,9 @@ public static class HostScene
             if (t.Assembly == typeof(MonoBehaviour).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) break;
             foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
             {
-                if (!IsSerialized(f) || f.GetValue(target) is Object o && o != null || keep && f.GetValue(target) is not (null or Object) || f.GetValue(target) is string) continue; // plain values keep their initializers
+                if (!IsSerialized(f)) continue;
+                var current = f.GetValue(target);
+                if (current is Object o && o != null || keep && current is not (null or Object) || current is string) continue; // plain values keep their initializers
                 var value = Make(f.FieldType, f.Name, target as Component, scene, depth);
                 if (value != null) f.SetValue(target, value);
             }

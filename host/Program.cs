@@ -76,7 +76,8 @@ public static class Program
         }
         catch (Exception e)
         {
-            Console.WriteLine($"host: {line}: {(e is TargetInvocationException t ? t.InnerException : e).GetType().Name}: {(e is TargetInvocationException t2 ? t2.InnerException : e).Message}");
+            var error = e is TargetInvocationException t ? t.InnerException : e;
+            Console.WriteLine($"host: {line}: {error.GetType().Name}: {error.Message}");
         }
         EngineLoop.Frame();
     }
@@ -110,14 +111,12 @@ public static class Program
         foreach (var m in member.Split('.')[..^1]) c = Value(c, m); // a field of a serialized class: "getIconFade.Duration"
         member = member.Split('.')[^1];
         var value = string.Join(" ", args);
-        for (var t = c.GetType(); t != null; t = t.BaseType)
+        switch (Member(c, member))
         {
-            var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(c, Convert(value, f.FieldType)); return; }
-            var p = t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (p != null && p.CanWrite) { p.SetValue(c, Convert(value, p.PropertyType)); return; }
+            case FieldInfo f: f.SetValue(c, Convert(value, f.FieldType)); break;
+            case PropertyInfo p when p.CanWrite: p.SetValue(c, Convert(value, p.PropertyType)); break;
+            default: throw new ArgumentException($"no {comp}.{member}");
         }
-        throw new ArgumentException($"no {comp}.{member}");
     }
 
     // get PATH COMPONENT.MEMBER: the value a field or property holds (as the inspector shows it)
@@ -129,15 +128,20 @@ public static class Program
         return v is System.Collections.IEnumerable e && v is not string ? string.Join(", ", e.Cast<object>().Select(Text)) : Text(v); // a list: its elements
     }
 
-    static object Value(object c, string member)
+    static object Value(object c, string member) => Member(c, member) switch
     {
+        FieldInfo f => f.GetValue(c),
+        PropertyInfo p => p.GetValue(c),
+        _ => throw new ArgumentException($"no {c.GetType().Name}.{member}"),
+    };
+
+    // the field (or else property) of that name, declared by the object's type or a base type
+    static MemberInfo Member(object c, string member)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         for (var t = c.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            var p = f == null ? t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : null;
-            if (f != null || p != null) return f != null ? f.GetValue(c) : p.GetValue(c);
-        }
-        throw new ArgumentException($"no {c.GetType().Name}.{member}");
+            if (((MemberInfo)t.GetField(member, flags) ?? t.GetProperty(member, flags)) is MemberInfo m) return m;
+        return null;
     }
 
     // the component at PATH; PATH "SRDebugger": the options container the SRDebugger panel shows (SROptions)
@@ -205,7 +209,7 @@ public static class Program
         if (!type.IsValueType && type.GetConstructor(Type.EmptyTypes) == null) return JsonUtility.FromJson(e.GetRawText(), type);
         var o = Activator.CreateInstance(type);
         foreach (var p in e.EnumerateObject())
-            type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.SetValue(o, Json(p.Value, type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FieldType));
+            if (type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f) f.SetValue(o, Json(p.Value, f.FieldType));
         return o;
     }
 

@@ -27,34 +27,10 @@ namespace UniRx
         internal static float Delta(IScheduler s) => s == MainThreadIgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
     }
 
-    // Work run once a frame after the engine's Update (or LateUpdate); an entry stays while it returns true.
+    // Work run once a frame after the engine's Update; an entry stays while it returns true (UniTask's runner).
     internal static class FrameLoop
     {
-        static readonly List<Func<bool>> update = new List<Func<bool>>();
-        static bool hooked;
-        internal static void Add(Func<bool> f)
-        {
-            if (!hooked)
-            {
-                hooked = true;
-                EngineLoop.OnUpdate += Run;
-                EngineLoop.OnReset += update.Clear;
-            }
-            update.Add(f);
-        }
-        static void Run()
-        {
-            var l = update;
-            for (int i = 0, n = l.Count; i < n && i < l.Count; i++)
-            {
-                var f = l[i];
-                bool keep;
-                try { keep = f != null && f(); }
-                catch (Exception e) { keep = false; Debug.LogException(e); }
-                if (!keep && i < l.Count && l[i] == f) l[i] = null;
-            }
-            l.RemoveAll(f => f == null);
-        }
+        internal static void Add(Func<bool> f) => Cysharp.Threading.Tasks.PlayerLoopRunner.Add(Cysharp.Threading.Tasks.PlayerLoopTiming.Update, f);
     }
 
     internal sealed class ActionDisposable : IDisposable

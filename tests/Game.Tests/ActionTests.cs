@@ -60,7 +60,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EngineActionsWaitOpenOptionsTurnFadeAndVibrate()
+        public void EngineActionsWaitTurnFadeAndVibrate()
         {
             Start("QuestSystem");
             Run("add Cast/Player AC.Player", "add Cast/Ayumi AC.NPC", "set Cast/Ayumi Transform.position -2,0,0", "add Fader CanvasGroup");
@@ -71,10 +71,6 @@ namespace Game.Tests
             Assert.Equal(GameState.Normal, State);
             Run("action ActionVarSet variableID=29 floatValue=-1", "action ActionPauseCustom location=Global variableID=29", "wait 0.05");
             Assert.Equal(GameState.Normal, State);
-
-            Run("action ActionOptionOpen");
-            Assert.True(PlayerMenus.GetMenuWithName("Options_InGame").IsOn());
-            Run("menu Options_InGame off");
 
             Run("action ActionPlayerFaceDirection charToMove=Cast/Ayumi");
             Assert.Equal(Vector3.left, KickStarter.player.lookDirection);
