@@ -44,6 +44,9 @@ namespace Game.Tests
             Assert.True(HostScene.Find("Doc/Toshikai/Box").activeSelf);
             Run("press DocPrev", "wait 1", "press DocNext", "wait 1", "menu Doc off", "wait 2");
             Assert.False(HostScene.Find("Doc/Toshikai/Box").activeSelf);
+            Run("menu Doc on", "wait 1"); // reopened on the tab it closed on, the hidden Research photos reloaded
+            Assert.Equal("SELROTEC", Tab);
+            Assert.DoesNotContain("NullReferenceException", Output.ToString());
         }
 
         [Fact]

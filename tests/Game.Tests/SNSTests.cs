@@ -48,6 +48,9 @@ namespace Game.Tests
 
             Run("press -TimelineVertical", "wait 1.5");
             Assert.Contains("ApplyShakeffect", Output.ToString()); // the reply selected shakes
+            var talks = Output.ToString().Split("SNSPostInteraction").Length;
+            Run("press TimelineSubmit", "wait 2"); // and, not talkable, is not submitted, as a click does not
+            Assert.Equal(talks, Output.ToString().Split("SNSPostInteraction").Length);
             Run("press TimelineHorizontal", "wait 1.5");
             Assert.Equal(1, SelectedTimeline);
         }

@@ -47,7 +47,8 @@ public class SNSTimelineInputAdapter : MonoBehaviour
 
     public void PostSubmit()
     {
-        if (!GetCanJumpToSelectingData())
+        //台詞でない投稿はクリックと同じく何もしない
+        if (!GetCanJumpToSelectingData() || !timelineView.snsTimelineModel.postModels[SelectNum].isTalk)
         {
             return;
         }

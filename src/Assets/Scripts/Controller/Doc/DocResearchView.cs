@@ -250,7 +250,7 @@ public class DocResearchView : MonoBehaviour
                     {
                         var address = val[1];
 
-                        var img = photo.GetComponentInChildren<LoadImageDelay>();
+                        var img = photo.GetComponentInChildren<LoadImageDelay>(true);
                         LoadPicture(img.getImage(), address, this.GetCancellationTokenOnDestroy()).Forget();
                        
                         var gr = new CanvasGroup();
@@ -263,7 +263,7 @@ public class DocResearchView : MonoBehaviour
                     else {
                         if (item == invItems[invItems.Count - 1])
                         {
-                            photo.GetComponentInChildren<LoadImageDelay>().GetComponent<Image>().sprite = _DefaultImage;
+                            photo.GetComponentInChildren<LoadImageDelay>(true).GetComponent<Image>().sprite = _DefaultImage;
                             var gr = new CanvasGroup();
                             if (photo.TryGetComponent<CanvasGroup>(out gr))
                             {
