@@ -132,6 +132,7 @@ public static class Program
     {
         FieldInfo f => f.GetValue(c),
         PropertyInfo p => p.GetValue(c),
+        _ when c is System.Collections.IList l && int.TryParse(member, out int i) => l[i], // a list's element: "tracks.0"
         _ => throw new ArgumentException($"no {c.GetType().Name}.{member}"),
     };
 
@@ -163,8 +164,11 @@ public static class Program
                 if (next == null) { next = new GameObject(name); if (go != null) next.transform.SetParent(go.transform, false); }
                 go = next;
             }
+        bool active = go.activeSelf;
+        go.SetActive(false); // its fields filled before Awake and OnEnable, as a scene's are
         var c = go.AddComponent(type);
         HostScene.Fill(c, HostScene.Roots().SelectMany(g => g.GetComponents<Component>()).ToList(), 0);
+        go.SetActive(active);
     }
 
     // PATH is everything before the word that holds "Component.Member"

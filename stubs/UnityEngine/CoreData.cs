@@ -369,6 +369,14 @@ namespace UnityEngine
         internal static Object ResolveRef(JsonElement e, Type t, Object current)
         {
             if (e.ValueKind == JsonValueKind.String) return Load(e.GetString(), t);
+            if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty("$type", out var tp) && Engine.ResolveType(tp.GetString()) is Type st
+                && typeof(ScriptableObject).IsAssignableFrom(st) && t.IsAssignableFrom(st)) // a sub-asset held in the file (a Timeline's tracks and clips)
+            {
+                var so = Engine.NewAsset(st);
+                Serial.Populate(so, e, ResolveRef);
+                Engine.AwakeAsset(so);
+                return so;
+            }
             return current;
         }
         public static AsyncOperation UnloadUnusedAssets() { var r = new AsyncOperation(); r.Finish(); return r; }

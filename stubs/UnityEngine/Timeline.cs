@@ -241,7 +241,7 @@ namespace UnityEngine.Playables
 
         object Bound(TrackAsset track)
         {
-            var o = GetGenericBinding(track);
+            var o = GetGenericBinding(track) ?? GameObject.Find(track.binding);
             var bt = track.GetType().GetCustomAttributes(typeof(TrackBindingTypeAttribute), true).FirstOrDefault() as TrackBindingTypeAttribute;
             if (o is GameObject go && bt != null && typeof(Component).IsAssignableFrom(bt.type)) return go.GetComponent(bt.type);
             return o ? o : null;
@@ -305,6 +305,7 @@ namespace UnityEngine.Timeline
     public abstract class TrackAsset : PlayableAsset
     {
         readonly List<TimelineClip> clips = new List<TimelineClip>();
+        internal string binding; // a track loaded from JSON: the path of the object its director binds it to, as a scene's director holds it
         public bool muted { get; set; }
         public PlayableAsset parent { get; internal set; }
         public IEnumerable<TimelineClip> GetClips() => clips;

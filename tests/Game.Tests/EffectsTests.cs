@@ -66,41 +66,30 @@ namespace Game.Tests
         [Fact]
         public void TimelineFadeSetsCanvasGroupAlphaFromTheClipWeights()
         {
-            var go = new GameObject("Fade");
-            var group = go.AddComponent<CanvasGroup>();
-            var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-            var track = timeline.CreateTrack<CanvasGroupAlphaTrack>("Alpha");
-            var a = track.CreateClip<CanvasGroupAlphaClip>();
-            a.duration = 1;
-            var b = track.CreateClip<CanvasGroupAlphaClip>();
-            b.start = 0.5; b.duration = 1.5;
-            ((CanvasGroupAlphaClip)b.asset).alpha = 0.2f;
-            var director = go.AddComponent<PlayableDirector>();
-            director.playableAsset = timeline;
-            director.SetGenericBinding(track, group);
-            director.Play();
-            Run("wait 0.25");
+            Start();
+            Run("add Fade CanvasGroup", "add Fade PlayableDirector", "set Fade PlayableDirector.playableAsset Timelines/Fade",
+                "call Fade PlayableDirector.Play", "wait 0.25");
+            var group = C<CanvasGroup>("Fade");
             Assert.Equal(1f, group.alpha);
-            Run("wait 0.5"); // 0.75 s: the two clips blend half and half
-            Assert.InRange(group.alpha, 0.55f, 0.65f);
-            Run("wait 2");
+            Run("wait 0.5"); // 0.77 s: the first two clips blend
+            Assert.InRange(group.alpha, 0.55f, 0.6f);
+            Run("wait 1");
             Assert.Equal(0.2f, group.alpha, 3);
+            Run("wait 1");
+            Assert.Equal(0.6f, group.alpha, 3);
         }
 
         [Fact]
         public void LocalisationHelpersFollowTheLanguageToArabicAndBack()
         {
             Start("TranslationTextSpacing+TextMeshProUGUI", "LocalizeFontChanger+TextMeshProUGUI", "LocalizeFontSizeChanger+TextMeshProUGUI",
-                "LocalizeRectTrChanger", "LocalizeTimelineChanger", "LoadImageDelay+Image", "AddressableImageManager");
+                "LocalizeRectTrChanger", "Logo", "LoadImageDelay+Image", "AddressableImageManager");
             Run("set TranslationTextSpacing TranslationTextSpacing.spacingDatas [{\"langID\":5,\"spacingData\":{\"line\":-20}}]",
                 "set LocalizeFontSizeChanger LocalizeFontSizeChanger.fontSizeDatas [{\"langID\":5,\"fontSize\":28}]",
                 "set LocalizeRectTrChanger LocalizeRectTrChanger.rectDatas [{\"langID\":5,\"rectData\":{\"anchoredPosition\":{\"x\":-120,\"y\":40}}}]");
             Run("set LocalizeFontChanger LocalizeFontChanger.fontDatas [{\"langID\":5,\"font\":\"Fonts/ArabicFont\"}]");
-            var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-            var clip = (AnimationPlayableAsset)timeline.CreateTrack<AnimationTrack>("Logo").CreateClip<AnimationPlayableAsset>().asset;
-            Run("set LocalizeTimelineChanger LocalizeTimelineChanger.targetTrackName Logo",
-                "set LocalizeTimelineChanger LocalizeTimelineChanger.localizedClips [{\"language\":\"Arabic\",\"clip\":\"Anim/logo_ar\"},{\"language\":\"English\",\"clip\":\"Anim/logo_en\"}]");
-            C<PlayableDirector>("LocalizeTimelineChanger/director").playableAsset = timeline;
+            var clip = (AnimationPlayableAsset)((TimelineAsset)C<PlayableDirector>("Logo").playableAsset).GetOutputTracks().Single().GetClips().Single().asset;
+            Assert.Equal("logo_en", clip.clip.name);
             void Apply() => Run("call LocalizeFontChanger LocalizeFontChanger.StartProc", "call LocalizeFontSizeChanger LocalizeFontSizeChanger.StartProc",
                 $"call LocalizeRectTrChanger LocalizeRectTrChanger.ChangeRectTr {Options.GetLanguage()}");
             var text = C<TextMeshProUGUI>("LocalizeFontSizeChanger");
