@@ -164,11 +164,7 @@ public static class Program
                 if (next == null) { next = new GameObject(name); if (go != null) next.transform.SetParent(go.transform, false); }
                 go = next;
             }
-        bool active = go.activeSelf;
-        go.SetActive(false); // its fields filled before Awake and OnEnable, as a scene's are
-        var c = go.AddComponent(type);
-        HostScene.Fill(c, HostScene.Roots().SelectMany(g => g.GetComponents<Component>()).ToList(), 0);
-        go.SetActive(active);
+        EngineLoop.AddComponent(go, type, c => HostScene.Fill(c, HostScene.Roots().SelectMany(g => g.GetComponents<Component>()).ToList(), 0));
     }
 
     // PATH is everything before the word that holds "Component.Member"

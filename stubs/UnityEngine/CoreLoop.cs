@@ -16,6 +16,8 @@ namespace UnityEngine
         public static event Action OnLateUpdate;
         public static event Action OnReset;
         public static int FrameCount => Time.frameCount;
+        /// <summary>A scene's component: its serialized fields filled before its Awake and OnEnable, as a scene load gives them.</summary>
+        public static Component AddComponent(GameObject go, Type type, Action<Component> fill) => go.AddComponent(type, fill);
 
         static bool s_InFrame;
         public static void Frame()

@@ -100,7 +100,8 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) => AddComponent(type, null);
+        internal Component AddComponent(Type type, Action<Component> fill)
         {
             if (type == typeof(Transform)) return m_Transform;
             if (type == typeof(RectTransform)) return m_Transform as RectTransform ?? m_Transform.MakeRect();
@@ -110,6 +111,7 @@ namespace UnityEngine
             if (Engine.WantsRect(type) && !(m_Transform is RectTransform)) m_Transform.MakeRect();
             var c = (Component)Activator.CreateInstance(type, true);
             Engine.Attach(this, c);
+            fill?.Invoke(c);
             Engine.Sync(c);
             return c;
         }
