@@ -99,6 +99,8 @@ namespace AC
 
 		public bool IsOn() => isOn && gameObject.activeInHierarchy;
 		public string GetName(int languageNumber) => KickStarter.runtimeLanguages.GetTranslation(string.IsNullOrEmpty(hotspotName) ? name : hotspotName, lineID, languageNumber);
+		/** AC's PlayerInteraction, which takes mouse clicks on hotspots, runs in a scene with hotspots. */
+		void Awake() => _ = KickStarter.playerInteraction;
 
 		public void TurnOn() { isOn = true; EventManager.Raise_Hotspot(this, 0); }
 		public void TurnOff() { isOn = false; EventManager.Raise_Hotspot(this, 1); }

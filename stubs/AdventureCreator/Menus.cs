@@ -9,7 +9,7 @@ namespace AC
 {
 	public enum MenuTransition { Fade, Pan, FadeAndPan, Zoom, None }
 
-	/** JSON: menus [{title, transitionType ("None", "Fade", ...; fades last fadeSpeed seconds), appearType ("Manual", "DuringGameplay", "DuringConversation", "WhenSpeechPlays", "DuringCutscene", "ExceptWhenPaused", "DuringGameplayAndConversations"), pauseWhenEnabled, fadeSpeed, canvas (Resources prefab path), elements [{title, type ("Button", "Label", "Cycle", "Slider", "Toggle", "InventoryBox", "DialogList", "SavesList"), label, ui (name of the UI Button under the canvas)}]}] */
+	/** JSON: menus [{title, transitionType ("None", "Fade", ...; fades last fadeSpeed seconds), appearType ("Manual", "DuringGameplay", "DuringConversation", "WhenSpeechPlays", "DuringCutscene", "ExceptWhenPaused", "DuringGameplayAndConversations"), pauseWhenEnabled, fadeSpeed, canvas (Resources prefab path), elements [{title, type ("Button", "Label", "Cycle", "Slider", "Toggle", "InventoryBox", "DialogList", "SavesList"), label, ui (name of the UI Button under the canvas; a Cycle's: its text)}]}] */
 	public class MenuManager : ScriptableObject
 	{
 		public List<Menu> menus = new List<Menu>();
@@ -76,6 +76,7 @@ namespace AC
 			RuntimeCanvas.gameObject.SetActive(true);
 			Show();
 			foreach (MenuSlider s in elements.OfType<MenuSlider>()) s.ShowVolume(this);
+			foreach (MenuCycle c in elements.OfType<MenuCycle>()) c.UpdateLabel(Options.GetLanguage());
 			EventManager.Raise_MenuTurnOn(this, !doFade);
 			return true;
 		}
@@ -218,8 +219,16 @@ namespace AC
 		public int selected;
 		public List<string> optionsArray = new List<string>();
 		[NonSerialized] public string displayText = "";
+		[NonSerialized] TMPro.TMP_Text uiText;
 
-		public void UpdateLabel(int languageNumber) => displayText = KickStarter.runtimeLanguages.GetTranslation(label, -1, languageNumber);
+		/** The translated label, shown in the cycle's ui text (a child of the canvas, or a scene path) while its menu is on. */
+		public void UpdateLabel(int languageNumber)
+		{
+			displayText = KickStarter.runtimeLanguages.GetTranslation(label, -1, languageNumber);
+			if (parentMenu == null || !parentMenu.IsOn() || string.IsNullOrEmpty(ui)) return;
+			if (uiText == null) uiText = (Find(parentMenu.RuntimeCanvas.transform, ui) ?? GameObject.Find(ui)?.transform)?.GetComponent<TMPro.TMP_Text>();
+			if (uiText != null) uiText.text = displayText;
+		}
 		protected override void OnClick(Menu menu, int slot) { if (optionsArray.Count > 0) selected = (selected + 1) % optionsArray.Count; }
 	}
 

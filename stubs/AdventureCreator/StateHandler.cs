@@ -94,7 +94,24 @@ namespace AC
 	{
 		internal Hotspot movingTo;
 		public Hotspot GetHotspotMovingTo() => movingTo;
-		public bool IsMouseOverHotspot() => false;
+		public bool IsMouseOverHotspot() => GetHotspotUnderMouse() != null;
+
+		/** The switched-on hotspot whose 2D box collider holds the mouse's world point (through the main camera, at the hotspot's depth). */
+		Hotspot GetHotspotUnderMouse()
+		{
+			Camera cam = KickStarter.CameraMain;
+			Vector3 m = Input.mousePosition;
+			return FindObjectsOfType<Hotspot>().FirstOrDefault(h => h.IsOn() && h.GetComponent<BoxCollider2D>() is BoxCollider2D c &&
+				c.OverlapPoint(cam.ScreenToWorldPoint(new Vector3(m.x, m.y, h.transform.position.z - cam.transform.position.z))));
+		}
+
+		/** A mouse click on a hotspot in gameplay runs its use interaction. */
+		void Update()
+		{
+			if (!Input.GetMouseButtonDown(0) || !KickStarter.stateHandler.CanInteract()) return;
+			Hotspot h = GetHotspotUnderMouse();
+			if (h != null) h.RunUseInteraction();
+		}
 
 		public void StopMovingToHotspot()
 		{

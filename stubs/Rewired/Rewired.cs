@@ -5,7 +5,8 @@
 // Axes: an action named like an axis ("UIVertical", "UIHorizontal", "TimelineVertical", "Vertical") reads +1 while
 // held/pressed; "-UIVertical" is its negative side: GetAxis -1, GetNegativeButton/GetNegativeButtonDown.
 // Input comes from the keyboard, or from the joystick the host connects with ReInput.ConnectJoystick (which raises
-// ControllerConnectedEvent and becomes the source). Map categories exist once named; SetMapsEnabled/SetAllMapsEnabled
+// ControllerConnectedEvent and becomes the source; again for a pad already connected); a keyboard key (Input) makes the
+// keyboard the source again. Map categories exist once named; SetMapsEnabled/SetAllMapsEnabled
 // record their state (actions are not filtered by map). Vibration values are kept on the player and logged.
 using System;
 using System.Collections.Generic;
@@ -33,7 +34,7 @@ namespace Rewired
     {
         public int id; public string name, hardwareName; public ControllerType type; public Guid hardwareTypeGuid;
         public bool isConnected = true, enabled = true;
-        public bool GetAnyButtonDown() => ReInput.source == this && ReInput.AnyDown(null);
+        public bool GetAnyButtonDown() => (ReInput.AnyDown(null) || type == ControllerType.Keyboard && ReInput.keyDown) && ReInput.source == this;
         public bool GetAnyButton() => ReInput.source == this && ReInput.AnyHeld();
         // Element-level input is not driven (the host drives actions), so no element reads as pressed.
         public bool GetButton(int index) => false;
@@ -132,6 +133,8 @@ namespace Rewired
         static readonly Dictionary<int, Player> playerList = new();
         static int syncFrame = int.MinValue;
         internal static Controller source, lastActive;
+        internal static bool keyDown; // a keyboard key went down this frame
+        static readonly KeyCode[] keys = Array.FindAll(Enum.GetValues<KeyCode>(), k => k > KeyCode.None && k < KeyCode.Mouse0);
 
         public static readonly PlayerHelper players = new();
         public static readonly ControllerHelper controllers = new();
@@ -146,7 +149,9 @@ namespace Rewired
         public static void Simulate(string action, bool down) => pending.Add((action, down, false));
         public static Joystick ConnectJoystick(string name, Guid hardwareTypeGuid)
         {
-            var j = new Joystick { id = controllers.Joysticks.Count, name = name, hardwareName = name, type = ControllerType.Joystick, hardwareTypeGuid = hardwareTypeGuid };
+            var j = controllers.joysticks.Find(x => x.name == name && x.hardwareTypeGuid == hardwareTypeGuid);
+            if (j != null) { source = j; return j; } // a pad already connected gives input again
+            j = new Joystick { id = controllers.Joysticks.Count, name = name, hardwareName = name, type = ControllerType.Joystick, hardwareTypeGuid = hardwareTypeGuid };
             controllers.joysticks.Add(j); source = j;
             Debug.Log($"[Rewired] joystick connected: {name}");
             ControllerConnectedEvent?.Invoke(new ControllerStatusChangedEventArgs(name, j.id, ControllerType.Joystick));
@@ -176,6 +181,8 @@ namespace Rewired
             int f = EngineLoop.FrameCount;
             if (f == syncFrame) return;
             syncFrame = f;
+            keyDown = Array.Exists(keys, Input.GetKeyDown);
+            if (keyDown) source = lastActive = controllers.Keyboard; // the last controller that gave input is the active one
             foreach (var s in actions.Values) s.prev = s.cur;
             var changed = new HashSet<string>(releaseNext);
             foreach (var a in releaseNext) actions[a].cur = false;

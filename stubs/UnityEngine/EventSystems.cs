@@ -150,6 +150,7 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
         static GameObject s_Hovered;
+        static Vector3 s_HoveredAt; // the mouse position of the click: the pointer is over the clicked object until the mouse moves
         static EventSystem() { EngineLoop.OnReset += () => { s_Systems.Clear(); s_Hovered = null; }; }
         public static EventSystem current
         {
@@ -196,7 +197,7 @@ namespace UnityEngine.EventSystems
         }
 
         public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-        public bool IsPointerOverGameObject(int pointerId) => s_Hovered != null && s_Hovered.activeInHierarchy;
+        public bool IsPointerOverGameObject(int pointerId) => s_Hovered != null && s_Hovered.activeInHierarchy && Input.mousePosition == s_HoveredAt;
         public override string ToString() => "<b>Selected:</b>" + m_CurrentSelected;
 
         static bool Reachable(GameObject go, out string why)
@@ -244,6 +245,7 @@ namespace UnityEngine.EventSystems
             if (!Reachable(go, out var why)) { Debug.LogWarning("click: " + why); return false; }
             var data = NewPointer(go, button);
             Hover(go, data);
+            s_HoveredAt = Input.mousePosition;
             data.eligibleForClick = true; data.delta = Vector2.zero; data.dragging = false; data.useDragThreshold = true;
             data.pressPosition = data.position;
             var es = current;

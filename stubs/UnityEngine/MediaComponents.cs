@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animator, AudioSource, Camera, renderers and UnityEngine.Audio: state kept and advanced with game time, nothing drawn or heard.
+// Stand-in for UnityEngine's Animator, AudioSource, Camera, renderers, BoxCollider2D and UnityEngine.Audio: state kept and advanced with game time, nothing drawn or heard.
 using System;
 using System.Collections.Generic;
 
@@ -226,6 +226,18 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(ViewportToScreenPoint(v));
         public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
         public void Render() { }
+    }
+
+    /// A 2D box collider: size and offset in the object's space.
+    public class BoxCollider2D : Behaviour
+    {
+        public Vector2 size = Vector2.one;
+        public Vector2 offset;
+        public bool OverlapPoint(Vector2 point)
+        {
+            var p = transform.InverseTransformPoint(point);
+            return isActiveAndEnabled && Mathf.Abs(p.x - offset.x) <= size.x * 0.5f && Mathf.Abs(p.y - offset.y) <= size.y * 0.5f;
+        }
     }
 
     public struct SortingLayer

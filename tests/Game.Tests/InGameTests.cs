@@ -87,6 +87,9 @@ namespace Game.Tests
             Assert.False(Obj("Footer/band").activeSelf);   // FooterControl: hidden while ItemGet is on
             Run("menu ItemGet off");
             Assert.Equal("ps_Circle", Obj("Footer/band/submit").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Run("key Space", "wait 0.1", "press InteractionA", "wait 0.1");   // the keyboard again, and the actions after it
+            Assert.Equal(InputSourceType.Keybord, InputSourceSeeker.instance.CurrentInputSource);
+            Assert.Contains("guide [Image key_Tab alpha=1]", Show("Footer"));
         }
 
         [Fact]
@@ -135,14 +138,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PlayerStaysWithinTheSceneHorizontalBounds()
+        public void PlayerWalksWithinTheSceneBoundsAndUsesAClickedHotspot()
         {
-            Start("PointClickHorizontal2D");
+            Start("PointClickHorizontal2D", "ACSoundSupporter");
             Run("set _SceneManager SceneSettings.attributes [{\"id\":0,\"type\":\"Integer\",\"val\":10},{\"id\":1,\"type\":\"Integer\",\"val\":4},{\"id\":2,\"type\":\"Integer\",\"val\":6}]",
-                "add Player PlayerMoveRestriction", "mouse 1900 500", "key Mouse0", "wait 3");
+                "add Player PlayerMoveRestriction", "add _UI/btn Button", "mouse 1900 500", "key Mouse0", "wait 3");
             Assert.Equal(6f, KickStarter.player.transform.position.x);
-            Run("mouse 0 500", "key Mouse0", "wait 5");
+            Run("click _UI/btn", "mouse 0 500", "key Mouse0", "wait 5");   // the pointer has left the button
             Assert.Equal(-4f, KickStarter.player.transform.position.x);
+
+            Run("add _VirtualGeometry/door/hs/icon SpriteRenderer", "add _VirtualGeometry/door/hs Hotspot", "add _VirtualGeometry/door/hs BoxCollider2D",
+                "add _VirtualGeometry/door Interaction", "set _VirtualGeometry/door/hs Hotspot.useButton {\"interaction\":\"_VirtualGeometry/door\"}");
+            Obj("_VirtualGeometry/door").GetComponent<Interaction>().actions.Add(new ActionVarSet { variableID = 5 });
+            Run("mouse 960 540", "key Mouse0", "wait 1");   // on the door's box: its interaction, no walk
+            Assert.Equal(-4f, KickStarter.player.transform.position.x);
+            Assert.True(GlobalVariables.GetBooleanValue(5));
+            Assert.Contains("ActionList not found: SearchPointSelect", Output.ToString());
         }
     }
 }

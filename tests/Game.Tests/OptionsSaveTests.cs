@@ -62,6 +62,7 @@ namespace Game.Tests
             OptionsScene("_UI");
             Run("menu Options_Title on", "set OptionsManager/mainPanelGroup CanvasGroup.alpha 1", "wait 0.1");
             Assert.Equal(0.9f, Row("sfx").slider.value); // AC's stored SFX volume
+            Assert.Equal("1920x1080", Row("resolutionOption").bodyText.text); // AC's cycle shows its label
             Assert.Equal("OptionsManager/speech/elementHeaderButton", Selected);
             var cursor = Find("OptionsManager/cursor/cursor").GetComponent<CanvasGroup>();
             Assert.True(cursor.gameObject.activeInHierarchy && cursor.enabled);
@@ -84,6 +85,8 @@ namespace Game.Tests
             Assert.True(Row("language").grayOutCovers[0].gameObject.activeSelf);
             Run("press UISubmit");
             Assert.Equal("OptionsManager/resolutionOption/elementHeaderButton", Selected);
+            Run("select OptionsManager/screenOption/toggles0");
+            Assert.Equal("1920x1080", Row("resolutionOption").bodyText.text);
 
             // language: English back past 日本語 (the first in the game's order) to Arabic (the last)
             Run("select OptionsManager/language/elementHeaderButton", "press UISubmit");
