@@ -148,8 +148,8 @@ namespace Game.Tests
             Assert.Equal(-4f, KickStarter.player.transform.position.x);
 
             Run("add _VirtualGeometry/door/hs/icon SpriteRenderer", "add _VirtualGeometry/door/hs Hotspot", "add _VirtualGeometry/door/hs BoxCollider2D",
-                "add _VirtualGeometry/door Interaction", "set _VirtualGeometry/door/hs Hotspot.useButton {\"interaction\":\"_VirtualGeometry/door\"}");
-            Obj("_VirtualGeometry/door").GetComponent<Interaction>().actions.Add(new ActionVarSet { variableID = 5 });
+                "add _VirtualGeometry/door Interaction", "set _VirtualGeometry/door/hs Hotspot.useButton {\"interaction\":\"_VirtualGeometry/door\"}",
+                "set _VirtualGeometry/door Interaction.actions [{\"$type\":\"AC.ActionVarSet\",\"variableID\":5}]");
             Run("mouse 960 540", "key Mouse0", "wait 1");   // on the door's box: its interaction, no walk
             Assert.Equal(-4f, KickStarter.player.transform.position.x);
             Assert.True(GlobalVariables.GetBooleanValue(5));
