@@ -126,11 +126,7 @@ public static class HostScene
             child.transform.SetParent(owner.transform, false);
             if (concrete == typeof(GameObject)) return child;
             if (concrete == typeof(Transform)) return child.transform;
-            child.SetActive(false); // its fields filled before Awake and OnEnable, as a scene's are
-            var comp = child.AddComponent(concrete);
-            Fill(comp, scene, depth + 1);
-            child.SetActive(true);
-            return comp;
+            return EngineLoop.AddComponent(child, concrete, comp => Fill(comp, scene, depth + 1)); // its fields filled before Awake and OnEnable, as a scene's are
         }
         if (typeof(Object).IsAssignableFrom(type))
         {

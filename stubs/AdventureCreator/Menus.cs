@@ -163,6 +163,9 @@ namespace AC
 			if (b != null) b.onClick.AddListener(() => ProcessClick(menu, 0, 0));
 		}
 
+		/** The element's ui object: under the menu's canvas, or by scene path. */
+		protected T LinkedUI<T>(Menu menu) where T : Component => (Find(menu.RuntimeCanvas.transform, ui) ?? GameObject.Find(ui)?.transform)?.GetComponent<T>();
+
 		protected static Transform Find(Transform t, string name)
 		{
 			if (t.name == name) return t;
@@ -226,7 +229,7 @@ namespace AC
 		{
 			displayText = KickStarter.runtimeLanguages.GetTranslation(label, -1, languageNumber);
 			if (parentMenu == null || !parentMenu.IsOn() || string.IsNullOrEmpty(ui)) return;
-			if (uiText == null) uiText = (Find(parentMenu.RuntimeCanvas.transform, ui) ?? GameObject.Find(ui)?.transform)?.GetComponent<TMPro.TMP_Text>();
+			if (uiText == null) uiText = LinkedUI<TMPro.TMP_Text>(parentMenu);
 			if (uiText != null) uiText.text = displayText;
 		}
 		protected override void OnClick(Menu menu, int slot) { if (optionsArray.Count > 0) selected = (selected + 1) % optionsArray.Count; }
@@ -245,8 +248,7 @@ namespace AC
 			if (sliderType > AC_SliderType.SFX || string.IsNullOrEmpty(ui)) return;
 			if (uiSlider == null)
 			{
-				Transform t = Find(menu.RuntimeCanvas.transform, ui) ?? GameObject.Find(ui)?.transform;
-				uiSlider = t != null ? t.GetComponent<UnityEngine.UI.Slider>() : null;
+				uiSlider = LinkedUI<UnityEngine.UI.Slider>(menu);
 				if (uiSlider == null) return;
 				uiSlider.onValueChanged.AddListener(v =>
 				{

@@ -360,8 +360,12 @@ namespace UnityEngine
                 }
                 return null;
             }
+            return Asset(st, e, name);
+        }
+        static ScriptableObject Asset(Type st, JsonElement e, string name)
+        {
             var so = Engine.NewAsset(st);
-            so.name = name;
+            if (name != null) so.name = name;
             Serial.Populate(so, e, ResolveRef);
             Engine.AwakeAsset(so);
             return so;
@@ -371,12 +375,7 @@ namespace UnityEngine
             if (e.ValueKind == JsonValueKind.String) return Load(e.GetString(), t);
             if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty("$type", out var tp) && Engine.ResolveType(tp.GetString()) is Type st
                 && typeof(ScriptableObject).IsAssignableFrom(st) && t.IsAssignableFrom(st)) // a sub-asset held in the file (a Timeline's tracks and clips)
-            {
-                var so = Engine.NewAsset(st);
-                Serial.Populate(so, e, ResolveRef);
-                Engine.AwakeAsset(so);
-                return so;
-            }
+                return Asset(st, e, null);
             return current;
         }
         public static AsyncOperation UnloadUnusedAssets() { var r = new AsyncOperation(); r.Finish(); return r; }
