@@ -21,14 +21,13 @@ public static class HostScene
     public static Type FindType(string name) =>
         GameTypes.FirstOrDefault(t => t.FullName == name) ?? GameTypes.FirstOrDefault(t => t.Name == name);
 
-    /// <summary>Runs every [RuntimeInitializeOnLoadMethod] of the game, before-scene ones first.</summary>
-    public static void RunInitializeMethods()
+    /// <summary>Runs the game's [RuntimeInitializeOnLoadMethod] methods: the before-scene ones, or the after-scene ones (the default kind).</summary>
+    public static void RunInitializeMethods(bool afterScene)
     {
         var methods = GameTypes.Where(t => !t.IsGenericTypeDefinition)
             .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()))
-            .Where(x => x.a != null)
-            .OrderBy(x => x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad ? 1 : 0)
+            .Where(x => x.a != null && (x.a.loadType == RuntimeInitializeLoadType.AfterSceneLoad) == afterScene)
             .ToList();
         foreach (var (m, _) in methods)
         {
@@ -55,7 +54,7 @@ public static class HostScene
             {
                 var type = FindType(name);
                 var prefab = type == null ? Resources.Load<GameObject>(name) : null; // a prefab (Resources or --data) placed in the scene
-                if (prefab != null) { prefab.SetActive(false); var p = Object.Instantiate(prefab); p.name = prefab.name; roots.Add(p); placed.AddRange(p.GetComponentsInChildren<Component>(true)); continue; }
+                if (prefab != null) { bool active = prefab.activeSelf; prefab.SetActive(false); var p = Object.Instantiate(prefab); prefab.SetActive(active); p.name = prefab.name; roots.Add(p); placed.AddRange(p.GetComponentsInChildren<Component>(true)); continue; }
                 var inPrefab = type == null ? null : placed.FirstOrDefault(c => c.GetType() == type); // a component the placed prefab holds
                 if (inPrefab != null) { made.Add(inPrefab); continue; }
                 if (type == null || !typeof(Component).IsAssignableFrom(type)) { Console.WriteLine($"host: no component {name}"); continue; }
@@ -113,8 +112,8 @@ public static class HostScene
         {
             if (depth >= MaxDepth || owner == null) return null;
             if (type == typeof(GameObject) && Resources.Load<GameObject>(name) is GameObject prefab) return prefab; // a prefab asset: the Resources/--data prefab named as the field
-            // engine parts (CanvasGroup, Image, Button...) are the owner's own; game components are shared
-            if (typeof(Component).IsAssignableFrom(type) && (!(type.Namespace ?? "").StartsWith("UnityEngine") || type == typeof(EventSystem)))
+            // engine parts (CanvasGroup, Image, Button, texts...) are the owner's own; game components are shared
+            if (typeof(Component).IsAssignableFrom(type) && (!new[] { "UnityEngine", "TMPro", "RTLTMPro" }.Any((type.Namespace ?? "").StartsWith) || type == typeof(EventSystem)))
             {
                 var existing = scene.FirstOrDefault(c => type.IsInstanceOfType(c));
                 if (existing == null && type == typeof(EventSystem)) existing = EventSystem.current;

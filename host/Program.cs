@@ -33,11 +33,12 @@ public static class Program
         return 0;
     }
 
-    /// <summary>What Unity does at start: the initialize methods, the first scene, its first frame.</summary>
+    /// <summary>What Unity does at start: the before-scene initialize methods, the first scene (Awake, OnEnable), the after-scene ones, its first frame.</summary>
     public static List<Component> Start(IEnumerable<string> components)
     {
-        HostScene.RunInitializeMethods();
+        HostScene.RunInitializeMethods(false);
         var made = HostScene.Build(components);
+        HostScene.RunInitializeMethods(true);
         EngineLoop.Frame();
         return made;
     }
@@ -125,7 +126,7 @@ public static class Program
         var (path, comp, member, _) = Target(parts);
         var v = member.Split('.').Aggregate(Instance(path, comp), Value);
         string Text(object x) => x is Object o ? (o ? o.name : "null") : string.Format(CultureInfo.InvariantCulture, "{0}", x ?? "null");
-        return v is System.Collections.IEnumerable e && v is not string ? string.Join(", ", e.Cast<object>().Select(Text)) : Text(v); // a list: its elements
+        return v is System.Collections.IEnumerable e && v is not (string or Object) ? string.Join(", ", e.Cast<object>().Select(Text)) : Text(v); // a list: its elements
     }
 
     static object Value(object c, string member) => Member(c, member) switch
@@ -164,7 +165,7 @@ public static class Program
                 if (next == null) { next = new GameObject(name); if (go != null) next.transform.SetParent(go.transform, false); }
                 go = next;
             }
-        EngineLoop.AddComponent(go, type, c => HostScene.Fill(c, HostScene.Roots().SelectMany(g => g.GetComponents<Component>()).ToList(), 0));
+        EngineLoop.AddComponent(go, type, c => HostScene.Fill(c, HostScene.Roots().SelectMany(g => g.GetComponentsInChildren<Component>(true)).ToList(), 0));
     }
 
     // PATH is everything before the word that holds "Component.Member"

@@ -25,6 +25,8 @@ namespace Game.Tests
         {
             string dir = Application.persistentDataPath;
             Start("LogoInitialize");
+            var roots = new System.Collections.Generic.List<GameObject>(HostScene.Roots());
+            Assert.True(roots.IndexOf(Obj("LogoInitialize")) < roots.IndexOf(Obj("SettingManager")));   // the after-scene initialize methods run once the scene is made
             Run("wait 1");
             string first = Output.ToString();
             Assert.Contains("This is the first launch.", first);
@@ -68,6 +70,8 @@ namespace Game.Tests
             Run("click OptionsManager/continueButton#1");   // Options closed: TitleInput.EnableAllFocus
             Assert.Equal("Start", EventSystem.current.currentSelectedGameObject.name);
             Assert.Equal((1f, 0f), (Alpha("Canvas/Start/focus"), Alpha("Canvas/Load/focus")));
+            Run("add Timer TimerManager");   // a later component's field takes the scene's TitleInput on the prefab's child
+            Assert.Same(Obj("_UI/Canvas").GetComponent<TitleInput>(), Obj("Timer").GetComponent<TimerManager>().titleInput);
         }
 
         [Fact]
@@ -94,9 +98,11 @@ namespace Game.Tests
         [Fact]
         public void DebugViewJumpReplaysEveryChapterOfEarlierEpisodes()
         {
-            Start("TitleManager");
+            Start("TitleManager", "debugButtonPrefab");   // the prefab placed in the scene too: its later clones still start active
             // 1話: DebugRoom + 16 chapters, 2話: DebugRoom + 15 chapters, 3話: DebugRoom, "3話 OP" (#34)
-            Run("call TitleManager TitleManager.TitleDebugView", "click TitleManager/transformTitleDebug/debugButtonPrefab(Clone)#34", "wait 0.5");
+            Run("call TitleManager TitleManager.TitleDebugView");
+            Assert.True(Obj("TitleManager/transformTitleDebug/debugButtonPrefab(Clone)#34").activeInHierarchy);
+            Run("click TitleManager/transformTitleDebug/debugButtonPrefab(Clone)#34", "wait 0.5");
             Assert.Contains("func_2_0 true", Output.ToString());
             AssertJumpedToEpisode3("122_Scene");
         }

@@ -35,7 +35,8 @@ namespace Game.Tests
         /// <summary>The host's start, with the inspector values the scene holds set before the first frame.</summary>
         static void Scene(System.Action inspector, params string[] components)
         {
-            HostScene.RunInitializeMethods();
+            HostScene.RunInitializeMethods(false);
+            HostScene.RunInitializeMethods(true); // a later scene: the boot's objects are there
             HostScene.Build(components);
             inspector();
             foreach (var go in components.Select(c => Find(c.Split('+')[0]))) { go.SetActive(false); go.SetActive(true); } // enabled with those values, as in a scene
