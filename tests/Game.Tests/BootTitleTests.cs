@@ -94,9 +94,10 @@ namespace Game.Tests
         [Fact]
         public void DebugViewJumpReplaysEveryChapterOfEarlierEpisodes()
         {
-            Start("TitleManager");
-            // 1話: DebugRoom + 16 chapters, 2話: DebugRoom + 15 chapters, 3話: DebugRoom, "3話 OP" (#34)
-            Run("call TitleManager TitleManager.TitleDebugView", "click TitleManager/transformTitleDebug/debugButtonPrefab(Clone)#34", "wait 0.5");
+            var tm = (TitleManager)Start("TitleManager")[0];
+            Assert.Single(tm.transformTitleDebug.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "9_99_DebugRoom_2");
+            // DebugRoom, 1話: 16 chapters, 2話: 15 chapters, "3話 OP" (#32)
+            Run("call TitleManager TitleManager.TitleDebugView", "click TitleManager/transformTitleDebug/debugButtonPrefab(Clone)#32", "wait 0.5");
             Assert.Contains("func_2_0 true", Output.ToString());
             AssertJumpedToEpisode3("122_Scene");
         }
@@ -104,8 +105,10 @@ namespace Game.Tests
         [Fact]
         public void DebugDropdownJumpReplaysEveryChapterOfEarlierEpisodes()
         {
-            Start("TitleManager");
-            Run("click TitleManager/btnDebug", "set TitleManager/dropdownWa TMP_Dropdown.value 2", "click TitleManager/btnDebugOpen", "wait 0.5");
+            var tm = (TitleManager)Start("TitleManager")[0];
+            Run("click TitleManager/btnDebug", "call TitleManager TitleManager.SetWaSyo 225_6話_解体", "wait 0.1");
+            Assert.Equal((5, 11), (tm.dropdownWa.value, tm.dropdownSyo.value));   // 6話, the section whose func_5_11 jumps to scene 225
+            Run("set TitleManager/dropdownWa TMP_Dropdown.value 2", "click TitleManager/btnDebugOpen", "wait 0.5");
             AssertJumpedToEpisode3("122_Scene");
         }
 

@@ -85,6 +85,11 @@ namespace Game.Tests
             Assert.True(Row("language").grayOutCovers[0].gameObject.activeSelf);
             Run("press UISubmit");
             Assert.Equal("OptionsManager/resolutionOption/elementHeaderButton", Selected);
+            Run("press UISubmit");   // in again: a held right button leaves the cycle once, the options stay open
+            Input.SimulateMouseButton(1, true);
+            Run("wait 0.2");
+            Input.SimulateMouseButton(1, false);
+            Assert.Equal("OptionsManager/resolutionOption/elementHeaderButton", Selected);
             Run("select OptionsManager/screenOption/toggles0");
             Assert.Equal("1920x1080", Row("resolutionOption").bodyText.text);
 
@@ -143,6 +148,12 @@ namespace Game.Tests
             Run("click ResqueInput/closeButton", "wait 0.6");
             Assert.False(PlayerMenus.GetMenuWithName("Resque").IsOn());
             Assert.Equal("_UI/Canvas/Start", Selected);
+
+            Run("menu Resque on");   // a held right button closes once
+            Input.SimulateMouseButton(1, true);
+            Run("wait 1.2");
+            Input.SimulateMouseButton(1, false);
+            Assert.Single(Regex.Matches(Output.ToString(), "Close Button Clicked").Skip(1));
 
             Run("menu Resque on", "click ResqueInput/closeButton", "wait 0.6", "menu Resque on", "wait 1",
                 "click ResqueInput/resqueManager/episodeButtons2", "wait 0.1");

@@ -156,9 +156,9 @@ public class TitleManager : MonoBehaviour
         { 243, (5, 7) }, // 6話_3章SNS
         { 262, (5, 8) }, // 6話_3章探索
         { 221, (5, 9) }, // 6話_4章探索
-        { 225, (5, 10) },// 6話_解体
-        { 276, (5, 11) },// 6話_解体後
-        { 277, (5, 12) } // 6話_ED
+        { 225, (5, 11) },// 6話_解体
+        { 276, (5, 12) },// 6話_解体後
+        { 277, (5, 13) } // 6話_ED
     };
 
     // --- IDからドロップダウンのvalueを取得するヘルパー関数 ---
@@ -204,6 +204,7 @@ public class TitleManager : MonoBehaviour
         dropdownWa.value = dropdownValues.waValue;
         dropdownWa.RefreshShownValue();
 
+        dropdownSyo.options = listRevised[dropdownValues.waValue];
         dropdownSyo.value = dropdownValues.syoValue;
         dropdownSyo.RefreshShownValue();
 
@@ -545,6 +546,7 @@ public class TitleManager : MonoBehaviour
 
             dropdownWa.ObserveEveryValueChanged(a => a.value).Subscribe(index =>
             {
+                if (dropdownSyo.options == listRevised[index]) return; // SetWaSyoで小節リストと値を設定済み
                 switch (index)
                 {
                     case 0:
@@ -615,63 +617,66 @@ public class TitleManager : MonoBehaviour
                 }
 
 
-                GameObject obj = Instantiate(debugButtonPrefab, transformTitleDebug);
-                Button b = obj.GetComponent<Button>();
-                obj.GetComponentInChildren<TMP_Text>().text = "9_99_DebugRoom_2";
+                if (waIndex == 1) // デバッグルームへのジャンプボタンは一覧の先頭に一つだけ
+                {
+                    GameObject obj = Instantiate(debugButtonPrefab, transformTitleDebug);
+                    Button b = obj.GetComponent<Button>();
+                    obj.GetComponentInChildren<TMP_Text>().text = "9_99_DebugRoom_2";
 
 
-                // ★「一気にジャンプ」ボタン用のコールバックを追加
-                b.OnClickAsObservable()
-                    .ThrottleFirst(TimeSpan.FromMilliseconds(1000))
-                    .Subscribe(_ =>
-                    {
-
-
-                        int set_wa = 6;
-                        int set_syo = 0;
-                        var jumpList = listRevised0;
-
-                        Debug.Log("wa:" + set_wa + " syo:" + set_syo);
-
-
-                        KickStarter.stateHandler.SetMenuSystem(true);
-
-                        object[] falseParams = { false };
-
-
-                        for (int i = 0; i <= set_wa - 1; i++)
+                    // ★「一気にジャンプ」ボタン用のコールバックを追加
+                    b.OnClickAsObservable()
+                        .ThrottleFirst(TimeSpan.FromMilliseconds(1000))
+                        .Subscribe(_ =>
                         {
-                            if (i < set_wa - 1)
+
+
+                            int set_wa = 6;
+                            int set_syo = 0;
+                            var jumpList = listRevised0;
+
+                            Debug.Log("wa:" + set_wa + " syo:" + set_syo);
+
+
+                            KickStarter.stateHandler.SetMenuSystem(true);
+
+                            object[] falseParams = { false };
+
+
+                            for (int i = 0; i <= set_wa - 1; i++)
                             {
-                                for (int j = 0; j < jumpList.Count; j++)
+                                if (i < set_wa - 1)
                                 {
-                                    string methodName = "func_" + i + "_" + j;
-                                    var mi = this.GetType().GetMethod(methodName);
-                                    if (mi != null)
+                                    for (int j = 0; j < jumpList.Count; j++)
                                     {
-                                        Debug.Log(methodName + " falase");
-                                        mi.Invoke(this, falseParams);
+                                        string methodName = "func_" + i + "_" + j;
+                                        var mi = this.GetType().GetMethod(methodName);
+                                        if (mi != null)
+                                        {
+                                            Debug.Log(methodName + " falase");
+                                            mi.Invoke(this, falseParams);
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    for (int j = 0; j <= set_syo; j++)
+                                    {
+                                        string methodName = "func_" + i + "_" + j;
+                                        var mi = this.GetType().GetMethod(methodName);
+                                        if (mi != null)
+                                        {
+                                            mi.Invoke(this, falseParams);
+                                        }
                                     }
                                 }
                             }
-                            else
-                            {
-                                for (int j = 0; j <= set_syo; j++)
-                                {
-                                    string methodName = "func_" + i + "_" + j;
-                                    var mi = this.GetType().GetMethod(methodName);
-                                    if (mi != null)
-                                    {
-                                        mi.Invoke(this, falseParams);
-                                    }
-                                }
-                            }
-                        }
 
-                        GotoScene("9_99_DebugRoom_2");
+                            GotoScene("9_99_DebugRoom_2");
 
 
-                    });
+                        });
+                }
 
 
                 int syoIndex = 0;

@@ -182,7 +182,7 @@ public class ResqueInput : MonoBehaviour
 			closeButton.onClick.Invoke();
 		}
 
-		if (Input.GetMouseButton(1))
+		if (Input.GetMouseButtonDown(1))
 		{
 			closeButton.onClick.Invoke();
 		}

@@ -101,7 +101,7 @@ public class OptionsInput : BaseInput
             OnUICancel();
         }
 
-        if (Input.GetMouseButton(1))
+        if (Input.GetMouseButtonDown(1))
         {
             OnUICancel();
             return;
