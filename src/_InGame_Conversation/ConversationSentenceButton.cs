@@ -69,7 +69,7 @@ public class ConversationSentenceButton : MonoBehaviour
 			bodyImage.sprite = selectHintSprite;
 		else
 			bodyImage.sprite = selectedSprite;
-		rectTr.localScale.Set(0.9f, 0.9f, 1f);
+		rectTr.localScale = new Vector3(0.9f, 0.9f, 1f);
 		buttonAnimationSequence = DOTween.Sequence()
 			.Append(rectTr.DOScale(new Vector3(1.1f, 1.1f, 1f), 0.15f).SetEase(Ease.OutBack).SetUpdate(true))
 			.Join(textRectTr.DOScale(selectedTextScale, 0.15f).SetEase(Ease.OutExpo).SetUpdate(true)).SetUpdate(true);
@@ -82,7 +82,7 @@ public class ConversationSentenceButton : MonoBehaviour
 			bodyImage.sprite = hintSprite;
 		else
 			bodyImage.sprite = deselectedSprite;
-		rectTr.localScale.Set(1.2f, 1.2f, 1f);
+		rectTr.localScale = new Vector3(1.2f, 1.2f, 1f);
 		buttonAnimationSequence = DOTween.Sequence()
 			.Append(rectTr.DOScale(new Vector3(1f, 1f, 1f), 0.15f).SetEase(Ease.OutBack).SetUpdate(true))
 			.Join(textRectTr.DOScale(deselectedTextScale, 0.15f).SetEase(Ease.OutExpo).SetUpdate(true)).SetUpdate(true);

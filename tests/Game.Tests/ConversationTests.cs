@@ -50,10 +50,17 @@ namespace Game.Tests
                 "action ActionConversation conversation=Ask", "wait 0.5", "press -UIVertical", "wait 0.3");
             Assert.Equal("何を聞く？", Text("Question/Text"));
             Assert.Equal("q_on", Get<UnityEngine.UI.Image>("Question/Q1").sprite.name);
+            Run("click Conversation/Question/Text", "press OpenDoc", "wait 0.3"); // nothing selected
+            Assert.True(PlayerMenus.GetMenuWithName("Doc").IsOn());
+            Run("menu Doc off", "wait 0.3");
             Run("press UIVertical", "press UISubmit", "wait 0.8");
             Assert.Equal("まだ分からない", Line);
             Run("wait 2");
             Assert.Null(KickStarter.playerInput.activeConversation);
+            Time.timeScale = 0f; // paused, by mouse: each question shows as selected
+            Run("mouse 10 10", "action ActionVarSet variableID=24 boolValue=True", "action ActionConversation conversation=Ask", "wait 0.5");
+            Time.timeScale = 1f;
+            Assert.Equal(Color.white, Get<UnityEngine.UI.Image>("Question/Q1").color);
         }
 
         [Fact]
@@ -128,7 +135,9 @@ namespace Game.Tests
         {
             Begin("action ActionVarSet variableID=35 intValue=1", "action ActionConversation conversation=Lock", "wait 0.5", "press UIVertical", "wait 0.6");
             Assert.Contains("Answer: 1000 / 2000", Output.ToString());
-            Run("press UICancel", "wait 0.3");
+            Run("press OpenDoc", "wait 0.3"); // nothing selected in the lock
+            Assert.True(PlayerMenus.GetMenuWithName("Doc").IsOn());
+            Run("menu Doc off", "wait 0.3", "press UICancel", "wait 0.3");
             Assert.Equal("開かない", Line);
             Assert.Equal(0, Var(35).IntegerValue);
             Run("wait 2", "action ActionVarSet variableID=35 intValue=1", "action ActionConversation conversation=Lock", "wait 0.5",

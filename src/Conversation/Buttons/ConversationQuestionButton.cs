@@ -220,6 +220,7 @@ public class ConversationQuestionButton : MonoBehaviour
 
     public void SetButtonDisplayForMouseOrTap()
     {
+        StopRunningTween();
 
         cursor.HideCursor();
 
@@ -232,6 +233,7 @@ public class ConversationQuestionButton : MonoBehaviour
         buttonAnimationSequence.Append(bodyImage.DOColor(selectedColor, 0.15f));
         buttonAnimationSequence.Join(rectTr.DOSizeDelta(size, 0.15f));
         buttonAnimationSequence.Join(textRectTr.DOScale(selectedTextScale, 0.15f));
+        buttonAnimationSequence.SetUpdate(true);
     }
 
     private void StopRunningTween()
@@ -240,6 +242,14 @@ public class ConversationQuestionButton : MonoBehaviour
         {
             buttonAnimationSequence.Kill();
             buttonAnimationSequence = null;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (bodyImage != null)
+        {
+            Destroy(bodyImage.material);
         }
     }
 }

@@ -77,14 +77,14 @@ public class ConversationNumberInput : MonoBehaviour
     public void OpenDoc()
     {
         GameObject selectedObj = EventSystem.current.currentSelectedGameObject;
-        _cacheButton = selectedObj.GetComponent<Button>();
+        _cacheButton = selectedObj != null ? selectedObj.GetComponent<Button>() : null;
         _docButton.onClick.Invoke();
     }
 
     public void OpenLog()
     {
         GameObject selectedObj = EventSystem.current.currentSelectedGameObject;
-        _cacheButton = selectedObj.GetComponent<Button>();
+        _cacheButton = selectedObj != null ? selectedObj.GetComponent<Button>() : null;
         _logButton.onClick.Invoke();
     }
 

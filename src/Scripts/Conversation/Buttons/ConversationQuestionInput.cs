@@ -31,21 +31,21 @@ public class ConversationQuestionInput : MonoBehaviour
     public void OpenDoc()
     {
         GameObject selectedObj = EventSystem.current.currentSelectedGameObject;
-        _cacheButton = selectedObj.GetComponent<Button>();
+        _cacheButton = selectedObj != null ? selectedObj.GetComponent<Button>() : null;
         _docButton.onClick.Invoke();
     }
 
     public void OpenLog()
     {
         GameObject selectedObj = EventSystem.current.currentSelectedGameObject;
-        _cacheButton = selectedObj.GetComponent<Button>();
+        _cacheButton = selectedObj != null ? selectedObj.GetComponent<Button>() : null;
         _logButton.onClick.Invoke();
     }
 
     public void OpenOption()
     {
         GameObject selectedObj = EventSystem.current.currentSelectedGameObject;
-        _cacheButton = selectedObj.GetComponent<Button>();
+        _cacheButton = selectedObj != null ? selectedObj.GetComponent<Button>() : null;
         _optionButton.onClick.Invoke();
     }
 

@@ -25,6 +25,7 @@ public class ConversationArrows : MonoBehaviour
             .Append(rectTr.DOSizeDelta(endSize, 0.5f));
 
         loopSequence.SetUpdate(true);
+        loopSequence.SetLink(gameObject);
 
         initialized = true;
     }
@@ -38,7 +39,7 @@ public class ConversationArrows : MonoBehaviour
 
         showSequence.Append(rectTr.DOSizeDelta(endSize * 1.04f, 0.5f).SetEase(Ease.OutQuint))
             .Join(group.DOFade(1, 0.6f).SetEase(Ease.InQuint))
-            .Append(rectTr.DOSizeDelta(endSize, 0.1f)).SetEase(Ease.OutQuint)
+            .Append(rectTr.DOSizeDelta(endSize, 0.1f).SetEase(Ease.OutQuint))
             .AppendCallback(() =>
             {
                 loopSequence.Restart();

@@ -172,7 +172,7 @@ public class ConversationChoiceView : EnhancedScrollerCellView
             cursorSequence
                 .Append(selected_cursor_rect.DOSizeDelta(sizeData * 1.03f, 0.5f).SetEase(Ease.OutQuint))
                 .Join(selectedCursor.DOFade(1, 0.6f).SetEase(Ease.InQuint))
-                .Append(selected_cursor_rect.DOSizeDelta(sizeData, 0.1f)).SetEase(Ease.OutQuint);
+                .Append(selected_cursor_rect.DOSizeDelta(sizeData, 0.1f).SetEase(Ease.OutQuint));
 
             cursorSequence.SetUpdate(true);
         }
@@ -193,7 +193,7 @@ public class ConversationChoiceView : EnhancedScrollerCellView
             if (cursorSequence != null) { cursorSequence.Kill(false); }
             cursorSequence = DOTween.Sequence();
             cursorSequence
-                .Append(selected_cursor_rect.DOSizeDelta(sizeData, 0.2f)).SetEase(Ease.OutQuint)
+                .Append(selected_cursor_rect.DOSizeDelta(sizeData, 0.2f).SetEase(Ease.OutQuint))
                 .Join(selectedCursor.DOFade(0, 0.2f));
 
             cursorSequence.SetUpdate(true);

@@ -78,7 +78,7 @@ public class ConversationInput : MenuInput
            _systemWindowUI.InvokeLastButton();
         }
 
-        if (Input.GetMouseButton(1))
+        if (Input.GetMouseButtonDown(1))
         {
             _systemWindowUI.InvokeLastButton();
         }
@@ -108,7 +108,7 @@ public class ConversationInput : MenuInput
             Debug.Log("Submit");
             manager.SubmitChoice();
         }
-        if (Input.GetMouseButton(1))
+        if (Input.GetMouseButtonDown(1))
         {
             manager.btnClose.onClick.Invoke();
         }
@@ -204,7 +204,7 @@ public class ConversationInput : MenuInput
             numberInput.OpenLog();
         }
 
-        if (Input.GetMouseButton(1))
+        if (Input.GetMouseButtonDown(1))
         {
             numberInput.Close();
         }
@@ -221,7 +221,7 @@ public class ConversationInput : MenuInput
             }
             else
             {
-                for (int i=questionBtns.Count-1; i > 0; i--)
+                for (int i=questionBtns.Count-1; i >= 0; i--)
                 {
                     if (questionBtns[i].gameObject.activeInHierarchy)
                     {
