@@ -71,6 +71,11 @@ namespace Game.Tests
             Assert.Equal(GameState.Normal, State);
             Run("action ActionVarSet variableID=29 floatValue=-1", "action ActionPauseCustom location=Global variableID=29", "wait 0.05");
             Assert.Equal(GameState.Normal, State);
+            Run("add Timer AC.Variables", "set Timer Variables.vars [{\"id\":0,\"type\":\"Float\",\"floatVal\":1.5}]",
+                "action ActionPauseCustom location=Component variables=Timer variableID=0", "wait 1.3");   // the time from a component variable
+            Assert.Equal(GameState.Cutscene, State);
+            Run("wait 0.3");
+            Assert.Equal(GameState.Normal, State);
 
             Run("action ActionPlayerFaceDirection charToMove=Cast/Ayumi");
             Assert.Equal(Vector3.left, KickStarter.player.lookDirection);
@@ -79,6 +84,10 @@ namespace Game.Tests
             Assert.Equal(GameState.Cutscene, State);
             Run("wait 0.6");
             Assert.Equal((0f, GameState.Normal), (Get<CanvasGroup>("Fader").alpha, State));
+            Run("add Fader/portrait Animator", "action ActionVarSet variableID=29 floatValue=1.5", "add Cut Cutscene",
+                "set Cut Cutscene.actions [{\"$type\":\"AC.ActionPauseCustom\",\"variableID\":29},{\"$type\":\"AC.ActionCanvasGroupFade\",\"fadeType\":\"fadeIn\",\"fadeSpeed\":1,\"isAnimationChange\":true}]",
+                "set Cut Cutscene.actions.1.canvasGroupFader Fader", "call Cut Cutscene.Interact", "wait 0.2", "call Cut Cutscene.Skip");
+            Assert.Equal((1f, 1f), (Get<CanvasGroup>("Fader").alpha, Get<Animator>("Fader/portrait").speed));   // a skipped fade-in: shown, its animation going
 
             Run("action ActionVarSet variableID=29 floatValue=0.5", "action ActionControllerVibration motorLevel=0.8 duration=0.3");
             Assert.DoesNotContain("vibration motor", Output.ToString());

@@ -18,11 +18,17 @@ namespace Game.Tests
         void Scene(string file) => Run(File.ReadAllLines(Path.Combine(Data(), file)));
         static GameObject Obj(string path) => HostScene.Find(path);
 
-        [Fact]
-        public void HudUnlocksButtonsTogglesSenseAndStartsDeductionFromANote()
+        [Theory, InlineData(false), InlineData(true)]
+        public void HudUnlocksButtonsTogglesSenseAndStartsDeductionFromANote(bool hudOpenedBeforeTheNote)
         {
             Start("InGameManage+InGameInput", "ACSoundSupporter");
             Scene("hud-scene.txt");
+            if (hudOpenedBeforeTheNote)   // the note then comes on a search map: its cell still raises the guide
+            {
+                var map = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+                map.name = "School_Search";
+                Run("menu InGame on", "menu InGame off");
+            }
             Run("action ActionVarSet variableID=9 boolValue=True", "action ActionVarSet variableID=4 intValue=1",
                 "action ActionInventorySet invID=100", "action ActionInventorySet invID=101", "menu InGame on", "wait 1");
             Assert.Contains("text [RubyTextMeshProUGUI \"Who took the photo?\"]", Show("InGameManage/panel_info"));
@@ -47,6 +53,11 @@ namespace Game.Tests
             Assert.Contains("Brain Mode Start", Output.ToString());
             Assert.Contains("InGameInfoSuiri Start", Output.ToString());
             Assert.False(Obj("InGameManage/infoGuide").activeSelf);
+
+            KickStarter.stateHandler.SetInteractionSystem(true);   // as the deduction leaves it
+            Run("action ActionInventorySet invID=101 invAction=Remove", "wait 2", "click InfoCell(Clone)/button", "wait 0.5");
+            Assert.Contains("Not Get", Output.ToString());   // its clue gone: no deduction, and the player can interact again
+            Assert.True(KickStarter.stateHandler.GetInteractionSystem());
         }
         [Fact]
         public void HudCountsQuestEvidenceShowsTheMapNameAndBrainMode()
@@ -74,12 +85,17 @@ namespace Game.Tests
             Run("mouse 300 200", "wait 0.1");
             Assert.Equal(InputSourceType.MouseOrTap, InputSourceSeeker.instance.CurrentInputSource);
             Assert.False(Obj("InGameInfoGuide/_inGamePanel").activeSelf || Obj("InGameInfoGuide/_TODOPanel").activeSelf);
-            Assert.EndsWith("]\n  close [CanvasGroup alpha=1]\n  cursor [CanvasGroup alpha=0]\n", Show("Footer"));   // footer and glyphs hidden, no cursor
+            Assert.EndsWith("]\n  close [CanvasGroup alpha=1]\n", Show("Footer"));   // footer and glyphs hidden, no cursor
+            Assert.Equal(0f, Obj("Footer/cursor").GetComponent<CanvasGroup>().alpha);
             Assert.Equal(CursorDisplay.Always, KickStarter.cursorManager.cursorDisplay);
             Run("press InteractionA", "wait 0.1");
             Assert.Equal(InputSourceType.Keybord, InputSourceSeeker.instance.CurrentInputSource);
             Assert.True(Obj("InGameInfoGuide/_inGamePanel").activeSelf);
+            Assert.DoesNotContain("\n  cursor [", Show("Footer"));   // nothing selected: no cursor
+            Run("select Footer/band/submit", "wait 0.1");
             Assert.Contains("band\n    submit [Image key_Enter alpha=1]\n    cancel [Image key_Esc alpha=1]\n  guide [Image key_Tab alpha=1]\n  close [CanvasGroup alpha=0]\n  cursor [CanvasGroup alpha=1]", Show("Footer"));
+            Run("call Footer SelectCursor.HideCursor");
+            Assert.DoesNotContain("\n  cursor [", Show("Footer"));
             Rewired.ReInput.ConnectJoystick("DualSense", new Guid("5286706d-19b4-4a45-b635-207ce78d8394"));
             Run("press InteractionA", "wait 0.1", "menu ItemGet on");
             Assert.Equal(InputSourceType.SonyPS5Controller, InputSourceSeeker.instance.CurrentInputSource);
@@ -114,6 +130,9 @@ namespace Game.Tests
             Run("press ItemGetSubmit", "wait 0.5");
             Assert.True(PlayerMenus.GetMenuWithName("ItemGet").IsOff());
             Assert.Equal("1", Obj("SNSCounter/currentCountText").GetComponent<TMPro.TMP_Text>().text);
+            Run("menu ItemGet on", "call ItemGet/info EvidenceGetUIManager.Show Memo", "wait 1.2");   // the evidence's name in the pop-up's text
+            Assert.Contains("証拠</color>「Memo」<color=#", Obj("ItemGet/info/text").GetComponent<TMPro.TMP_Text>().text);
+            Run("menu ItemGet off");
 
             Run("action ActionInventoryCheckAdd invID=202", "wait 1");
             Assert.Equal(-14f, Obj("DocGet/panel").GetComponent<RectTransform>().anchoredPosition.y);

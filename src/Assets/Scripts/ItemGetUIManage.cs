@@ -84,7 +84,7 @@ public class ItemGetUIManage : MonoBehaviour
         txtSiryo.text = "";
         isShown = false;
 
-        button.OnClickAsObservable().TakeUntilDestroy(this).Subscribe(_=> {
+        button.OnClickAsObservable().TakeUntilDisable(this).Subscribe(_=> {
             OnCloseButtonClick();
         });
     }

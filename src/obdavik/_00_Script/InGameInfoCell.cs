@@ -370,6 +370,10 @@ public class InGameInfoCell : MonoBehaviour
         {
             Debug.Log("Not Get");
         }
+        if (!flag || !isCanClick)
+        {
+            AC.KickStarter.stateHandler.SetInteractionSystem(true);
+        }
         inGameManage.isFusenProc = false;
 
     }

@@ -66,7 +66,7 @@ public class SelectCursor : MonoBehaviour
 
 	public void HideCursor()
 	{
-		cursor.enabled = false;
+		cursor.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -96,15 +96,15 @@ public class SelectCursor : MonoBehaviour
 			return;
         }
 
-		bool enableCursorNow = !cursor.enabled;
+		bool enableCursorNow = !cursor.gameObject.activeSelf;
 
 		if (selectedObj == null)
 		{
-			cursor.enabled = false;
+			cursor.gameObject.SetActive(false);
 			return;
 		}
 
-		cursor.enabled = true;
+		cursor.gameObject.SetActive(true);
 
 		CursorInformation info = selectedObj.GetComponent<CursorInformation>();
 		

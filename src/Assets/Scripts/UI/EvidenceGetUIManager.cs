@@ -51,6 +51,14 @@ public class EvidenceGetUIManager : MonoBehaviour
         //info で色分けしているので、normalの黒色に戻すため
         string normalHexColor = ColorUtility.ToHtmlStringRGB(normalTextColor);
         string text = "<color=#" + normalHexColor + ">証拠</color>「" + evidenceText + "」<color=#" + normalHexColor + ">を入手！</color>";
+        if (Options.GetLanguage() == 5)
+        {
+            getTextAR.text = text;
+        }
+        else
+        {
+            getText.UnditedText = text;
+        }
 
         //アニメーションを起動
         Animate();

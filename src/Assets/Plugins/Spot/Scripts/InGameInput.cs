@@ -61,7 +61,7 @@ public class InGameInput : BaseInput
         }
         else if(input.GetButtonDown(TODOActionName) 
                 && KickStarter.player.toggleRun == false
-                && GlassesButton.interactable == true)
+                && (GlassesButton == null || GlassesButton.interactable == true))
         {
             infoInput.InfoSelect();
         }

@@ -50,7 +50,7 @@ namespace AC
                 Debug.Log(e.Message);
             }
 
-            if (cameraTarget != null)
+            if (cameraTarget != null && !isRunning)
             {
                 navcam.GetComponent<ProCamera2D>().AddCameraTarget(cameraTarget.transform, 1f, 1f, 0f, Vector2.zero);
             }

@@ -26,7 +26,7 @@ namespace AC
         override public float Run()
         {
             ShakePreset preset = navcam.GetComponent<ProCamera2DShake>().ShakePresets[0];
-            navcam.GetComponent<ProCamera2DShake>().Shake(preset);
+            if (!isRunning) navcam.GetComponent<ProCamera2DShake>().Shake(preset);
 
             if (!isRunning)
             {

@@ -38,9 +38,15 @@ namespace AC
 					runtimeVariable = LocalVariables.GetVariable (variableID, localVariables);
 				}
 				break;
+			case VariableLocation.Component:
+				runtimeVariable = AssignFile <Variables> (variablesConstantID, variables).GetVariable (variableID);
+				break;
 			}
 
-			timeToPause = runtimeVariable.FloatValue;
+			if (runtimeVariable != null)
+			{
+				timeToPause = runtimeVariable.FloatValue;
+			}
 		}
 
 

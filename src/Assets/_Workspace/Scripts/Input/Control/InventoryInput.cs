@@ -34,7 +34,7 @@ public class InventoryInput : MenuInput
 		if(ACInputRewired.instance.GetButtonDown("Prev")  && leftArrowButton.gameObject.activeInHierarchy)
 		{
 			leftArrowButton.onClick.Invoke();
-			var button = EventSystem.current.currentSelectedGameObject.GetComponent<Button>();
+			var button = EventSystem.current.currentSelectedGameObject != null ? EventSystem.current.currentSelectedGameObject.GetComponent<Button>() : null;
 			if(button != null)
 			{
 				button.onClick.Invoke();
@@ -43,7 +43,7 @@ public class InventoryInput : MenuInput
 		else if(ACInputRewired.instance.GetButtonDown("Next")  && rightArrowButton.gameObject.activeInHierarchy)
 		{
 			rightArrowButton.onClick.Invoke();
-			var button = EventSystem.current.currentSelectedGameObject.GetComponent<Button>();
+			var button = EventSystem.current.currentSelectedGameObject != null ? EventSystem.current.currentSelectedGameObject.GetComponent<Button>() : null;
 			if(button != null)
 			{
 				button.onClick.Invoke();

@@ -129,7 +129,11 @@ namespace AC
 		{
 			if (runtimeCanvasGroupFader != null)
 			{
-				runtimeCanvasGroupFader.alpha = 0;
+				runtimeCanvasGroupFader.alpha = fadeType == FadeType.fadeIn ? 1 : 0;
+			}
+			if (isAnimationChange && _animator != null)
+			{
+				_animator.speed = 1f;
 			}
 		}
 

@@ -46,6 +46,7 @@ public class CustomVerticalLayoutGroup : LayoutGroup
             }
         }
 
+        if (offsetY != padding.top) offsetY -= spacing; // 最後の子の後には間隔を入れない
         offsetY += padding.bottom; // 下部の余白を加算
 
         // 計算したレイアウトをセットする

@@ -212,10 +212,6 @@ public class InGameManage : MonoBehaviour
         int nowid = AC.GlobalVariables.GetIntegerValue((int)AC.GlobalVariables.General.Debate番号, true);
         List<AC.InvItem> badgeitems = AC.KickStarter.runtimeInventory.localItems.Where(x => x.GetProperty("ObjectiveID").IntegerValue == nowid && x.GetProperty("viewBadge").BooleanValue == true).ToList<AC.InvItem>();
 
-        if(badgeitems.Count <= 0)
-        {
-            return;
-        }
         List<InvItem> subItems = AC.KickStarter.runtimeInventory.localItems.Where(x => x.GetProperty("ObjectiveID").IntegerValue == nowid || x.GetProperty("ObjectiveID").IntegerValue == 998).ToList<AC.InvItem>();
         foreach(AC.InvItem item in badgeitems)
         {
