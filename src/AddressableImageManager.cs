@@ -13,6 +13,7 @@ public class AddressableImageManager : Singleton<AddressableImageManager>
         if (handle.Status != AsyncOperationStatus.Succeeded)
         {
             Debug.LogError("Failed to load sprite from Addressables: " + key);
+            Addressables.Release(handle);
             return null;
         }
         return handle.Result;

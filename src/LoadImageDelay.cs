@@ -3,13 +3,15 @@ using AC;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 public class LoadImageDelay : MonoBehaviour {
+    AsyncOperationHandle<Sprite> shownHandle; // 表示中のスプライトのハンドル
 
     public void LoadSpriteCompletion(string key) {
         AsyncOperationHandle<Sprite> handle =  Addressables.LoadAssetAsync<Sprite>( key );
         Sprite sprite = handle.WaitForCompletion();
         GetComponent<UnityEngine.UI.Image>().sprite = sprite;
-        // 解放処理をここで行う
-        Addressables.Release(handle);
+        // 前に表示していたスプライトの解放処理をここで行う
+        if (shownHandle.IsValid()) Addressables.Release(shownHandle);
+        shownHandle = handle;
     }
     public void LoadSprite(string key) {
         Addressables.LoadAssetAsync<Sprite>(key).Completed += OnSpriteLoaded;
@@ -17,10 +19,15 @@ public class LoadImageDelay : MonoBehaviour {
     private void OnSpriteLoaded(AsyncOperationHandle<Sprite> obj) {
         if (obj.Status == AsyncOperationStatus.Succeeded) {
             GetComponent<UnityEngine.UI.Image>().sprite = obj.Result;
-            Addressables.Release(obj);
+            if (shownHandle.IsValid()) Addressables.Release(shownHandle);
+            shownHandle = obj;
         } else {
             Debug.LogError("Failed to load sprite from Addressables");
+            Addressables.Release(obj);
         }
+    }
+    private void OnDestroy() {
+        if (shownHandle.IsValid()) Addressables.Release(shownHandle);
     }
     public UnityEngine.UI.Image getImage() {
         return GetComponent<UnityEngine.UI.Image>();

@@ -129,10 +129,12 @@ public class SettingManager : PersistentSingleton<SettingManager>
             !Application.isPlaying)
         {
             Debug.LogWarning("Cannot run Actions at this time", this);
-            return;
         }
-        actionList.actions = new List<Action>() { ActionMenuState.CreateNew_TurnOffMenu ("Saving", false, true, false)};
-        actionList.Interact();
+        else
+        {
+            actionList.actions = new List<Action>() { ActionMenuState.CreateNew_TurnOffMenu ("Saving", false, true, false)};
+            actionList.Interact();
+        }
         Scene scene = SceneManager.GetActiveScene();
         if(scene.name.EndsWith("_Specific") == true || scene.name.EndsWith("_Kaitai") == true || scene.name.EndsWith("_Kaitai_azami") == true){
             return;

@@ -52,7 +52,9 @@ public class TextMeshProSubtitles : MonoBehaviour
     async void OnTypeWriterStart()
     {
         // RTL対応版の背景生成ロジック
+        if (lastImage != null) Destroy(lastImage);
         GameObject bg = new GameObject("bg");
+        lastImage = bg;
         RectTransform rectTransform = bg.AddComponent<RectTransform>();
         rectTransform.SetParent(tmp.transform.parent, false);
         rectTransform.SetAsFirstSibling();
@@ -77,6 +79,7 @@ public class TextMeshProSubtitles : MonoBehaviour
                 minY = Mathf.Min(minY, charInfo.bottomLeft.y);
                 maxY = Mathf.Max(maxY, charInfo.topRight.y);
             }
+            if (minX > maxX) minX = maxX = minY = maxY = 0;
 
             rectTransform.sizeDelta = new Vector2(maxX - minX + padding * 4, maxY - minY + padding * 2);
             rectTransform.localPosition = new Vector3((minX + maxX) / 2, (minY + maxY) / 2, 0);
@@ -222,7 +225,7 @@ public class TextMeshProSubtitles : MonoBehaviour
 
     void OnCharacterVisible(char c)
     {
-        if (c.ToString().Trim().Length <= 0) return;
+        if (c.ToString().Trim().Length <= 0 || images.Count == 0) return;
 
         var localBottomLeft = ta.latestCharacterShown.bottomLeft;
         var localTopRight = ta.latestCharacterShown.topRight;

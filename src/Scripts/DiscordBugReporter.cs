@@ -42,6 +42,7 @@ public class DiscordBugReporter : MonoBehaviour
         {
             Debug.LogError("Error sending message to Discord: " + www.error);
         }
+        www.Dispose();
     }
 
     string EscapeJson(string value)

@@ -1,5 +1,6 @@
 // Stand-in for Addressables (UnityEngine.AddressableAssets, UnityEngine.ResourceManagement.AsyncOperations): loads by key through
 // Resources.Load, with a blank named placeholder for art and sound; an operation completes on the next frame.
+// A loaded asset is counted per handle; when its last handle is released it is unloaded (destroyed), as Addressables does.
 using System;
 using System.Collections;
 using System.Threading.Tasks;
@@ -23,6 +24,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             if (ex == null && result == null) ex = new Exception($"InvalidKeyException: No Location found for Key={name}");
             status = ex == null ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
             done = true;
+            if (ex == null && !released) UnityEngine.AddressableAssets.Addressables.Hold(result, 1);
             if (ex != null) Debug.LogError(ex.Message);
             tcs.TrySetResult(result);
             var c = completed; completed = null;
@@ -98,7 +100,23 @@ namespace UnityEngine.AddressableAssets
 
         public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key) { var k = key?.ToString(); return Start<TObject>(k, () => Load(typeof(TObject), k)); }
         public static void Release<TObject>(TObject obj) { }
-        public static void Release(AsyncOperationHandle handle) { if (handle.op != null) handle.op.released = true; }
-        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { if (handle.op != null) handle.op.released = true; }
+        public static void Release(AsyncOperationHandle handle) => Release(handle.op);
+        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) => Release(handle.op);
+        static void Release(AOp op)
+        {
+            if (op == null || op.released) return;
+            op.released = true;
+            if (op.done && op.status == AsyncOperationStatus.Succeeded) Hold(op.result, -1);
+        }
+        static readonly System.Collections.Generic.Dictionary<object, int> s_Held = new System.Collections.Generic.Dictionary<object, int>();
+        static Addressables() { EngineLoop.OnReset += () => s_Held.Clear(); }
+        internal static void Hold(object asset, int n)
+        {
+            if (asset == null) return;
+            s_Held[asset] = (s_Held.TryGetValue(asset, out var c) ? c : 0) + n;
+            if (s_Held[asset] > 0) return;
+            s_Held.Remove(asset);
+            if (asset is Object o) Object.DestroyImmediate(o);
+        }
     }
 }

@@ -153,6 +153,8 @@ namespace Game.Tests
             Run("action ActionSpeechSwap method=Swap chooseLeftRight=Right speaker=Meguriya", "wait 0.4");
             Assert.Equal("meguriya_portrait", Get<UnityEngine.UI.Image>("SubtitlesBG/CharRSwap").sprite.name);
             Assert.Equal("廻屋", Text("SubtitlesBG/FukiR/Name"));
+            Run("action ActionSpeechSwap method=Add chooseLeftRight=Left speaker=Azami", "wait 0.4");
+            Assert.Equal(1f, Get<CanvasGroup>("SubtitlesBG/Left0").alpha); // the added character shows
             Run("click SubtitlesBG/Skip", "wait 0.2");
             Assert.True(KickStarter.dialog.isSkip);
             Assert.Equal("skip_icon_on", Get<UnityEngine.UI.Image>("SubtitlesBG/Skip/Icon").sprite.name);

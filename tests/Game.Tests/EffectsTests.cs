@@ -61,6 +61,15 @@ namespace Game.Tests
             var drag = new PointerEventData(EventSystem.current) { pointerDrag = HostScene.Find("DisableDragHandler") };
             C<DisableDragHandler>("DisableDragHandler").OnBeginDrag(drag);
             Assert.Null(drag.pointerDrag);
+
+            // a subtitle line types to its end over one dark box; the scattered name restarts without errors
+            Run("add Sub/Line TextMeshProUGUI", "add Sub/Line TextAnimatorPlayer", "add Sub/Line TextMeshProSubtitles", "add Sub/Line/nextCursor CanvasGroup",
+                "call Sub/Line TextAnimatorPlayer.ShowText こんにちは", "wait 1", "call Sub/Line TextAnimatorPlayer.ShowText さようなら", "wait 1");
+            Assert.True(C<Febucci.UI.TextAnimator>("Sub/Line").allLettersShown);
+            Assert.Single(HostScene.Find("Sub").GetComponentsInChildren<Image>());
+            Run("add Barabara TextMeshProUGUI", "add Barabara TextBarabara", "action ActionVarSet variableID=8 stringValue=赤い傘の女",
+                "call Barabara TextBarabara.Restart", "wait 0.2");
+            Assert.DoesNotContain("TextBarabara.Update", Output.ToString());
         }
 
         [Fact]
@@ -104,6 +113,9 @@ namespace Game.Tests
             Assert.Equal(new Vector2(-120, 40), C<RectTransform>("LocalizeRectTrChanger").anchoredPosition);
             Assert.Equal("logo_ar", clip.clip.name);
             Assert.Equal("ep1_ar", C<Image>("LoadImageDelay").sprite.name);
+            Assert.True(C<Image>("LoadImageDelay").sprite != null); // still loaded while it is shown
+            Run("call LoadImageDelay LoadImageDelay.LoadSpriteCompletion Photo/ep1_en");
+            Assert.True(C<Image>("LoadImageDelay").sprite != null);
             Sprite loaded = null;
             async void Load() => loaded = await AddressableImageManager.s_Instance.LoadImage("Photo/ep1_en");
             Load();

@@ -537,7 +537,7 @@ public class SubtitlesBG : MonoBehaviour
 
             _l_char = runtimeSpeaker;
             seq = DOTween.Sequence();
-            seq.Join(speaker_left_object.GetComponent<CanvasGroup>().DOFade(0f, 0.3f).SetEase(Ease.OutSine));
+            seq.Join(speaker_left_object.GetComponent<CanvasGroup>().DOFade(1f, 0.3f).SetEase(Ease.OutSine));
             seq.Join(speaker_left_object.GetComponent<RectTransform>().DOAnchorPosX(tweenX, 0.3f).SetEase(Ease.OutSine));
 
 

@@ -156,7 +156,7 @@ public class SROptions : INotifyPropertyChanged
 		}
 		catch (Exception e)
 		{
-
+			Debug.LogException(e);
 		}
 	}
 
@@ -204,7 +204,7 @@ public class SROptions : INotifyPropertyChanged
 		}
 		catch (Exception e)
 		{
-
+			Debug.LogException(e);
 		}
 	}
 
@@ -213,6 +213,11 @@ public class SROptions : INotifyPropertyChanged
 	{
 		// 全Char取得
 		GameObject go0 = UtilGameObject.Find<GameObject>("_SetGeometry", false);
+		if (go0 == null)
+		{
+			Debug.Log("_SetGeometryがありません");
+			return;
+		}
 		GameObject goNew = null;
 		try
 		{

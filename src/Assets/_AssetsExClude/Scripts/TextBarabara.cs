@@ -36,6 +36,7 @@ public class TextBarabara : MonoBehaviour
 
     public async UniTask Restart()
     {
+        tmpro.DOKill();
         tmproAnimator.Reset();
         tmpro.text = AC.GlobalVariables.GetStringValue(8, true, 0);
         await UniTask.DelayFrame(1);
@@ -57,7 +58,7 @@ public class TextBarabara : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        for (int i = 0; i < tmproAnimator.textInfo.characterCount; ++i)
+        for (int i = 0; i < tmproAnimator.textInfo.characterCount && i < list.Count; ++i)
         {
             var val0 = list[i];
             var val1 = new Vector2(val0.x * interest, val0.y * interest);
