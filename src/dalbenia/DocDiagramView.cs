@@ -28,7 +28,9 @@ public class DocDiagramView : MonoBehaviour
         _disposable = _writingButton.OnClickAsObservable()
             .ThrottleFirst(TimeSpan.FromMilliseconds(500)).Subscribe(_ =>
             {
-                if (_interaction.TryGetComponent(out Interaction interaction))
+                CheckLogic();
+                GetInteract();
+                if (_interaction != null && _interaction.TryGetComponent(out Interaction interaction))
                 {
                     Singleton<ACSoundSupporter>.s_Instance.InteractActionList("DocSelect");
                     interaction.Interact();
@@ -210,7 +212,7 @@ public class DocDiagramView : MonoBehaviour
         //文章を追記するボタンを押せるか
         if (SelrotecCommonFunc.GetPeopleBadgeCount() > 0)
         {
-            _writingButton.gameObject.SetActive(false);
+            _writingButton.gameObject.SetActive(true);
             return true;
         }
         else

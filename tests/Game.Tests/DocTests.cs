@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using AC;
 using UnityEngine;
@@ -20,15 +21,19 @@ namespace Game.Tests
         /// picture and memo documents.</summary>
         static string Views => Path.Combine(Data(), "Views");
 
-        void Open(bool introduced = true)
+        void Open(bool introduced = true, string unassignedView = null)
         {
             Start("DocScene", "ACSoundSupporter", "AddressableImageManager");
+            if (unassignedView != null) Unassign(unassignedView);
             Run("add _Cutscenes/20_DocOpen Cutscene");
             GlobalVariables.GetVariable(21).BooleanValue = introduced;
             Run("menu Doc on", "wait 1");
         }
 
         static T Get<T>(string path) where T : Component => HostScene.Find(path).GetComponent<T>();
+        /// <summary>A research view (episodeResearchNormal, episodeResearchFinal) left empty in the inspector.</summary>
+        static void Unassign(string view) =>
+            typeof(DocResearch).GetField(view, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Get<DocResearch>("Doc/Research"), null);
         static string Tab => Get<DocUIManager_Modify>("Doc").ShowingTab.ToString();
 
         [Fact]
@@ -46,6 +51,8 @@ namespace Game.Tests
             Assert.False(HostScene.Find("Doc/Toshikai/Box").activeSelf);
             Run("menu Doc on", "wait 1"); // reopened on the tab it closed on, the hidden Research photos reloaded
             Assert.Equal("SELROTEC", Tab);
+            Run("menu Doc off", "menu Doc on", "wait 1", "menu Doc off", "wait 2"); // closed and at once reopened, then closed
+            Assert.False(HostScene.Find("Doc/Toshikai/Box").activeSelf);
             Assert.DoesNotContain("NullReferenceException", Output.ToString());
         }
 
@@ -63,7 +70,7 @@ namespace Game.Tests
         [Fact]
         public void Research_PhotoOpensMemoRows_PictureEnlarges_NewIconsClearedOnceRead()
         {
-            Open();
+            Open(unassignedView: "episodeResearchFinal"); // the final episode's view left empty: episode 1 needs only the normal one
             Run("click Doc/Research/Normal/Photos/P1/Btn", "wait 1");
             var rows = Program.Show(HostScene.Find("Doc/Research/Scroller/enhancedScroller"));
             Assert.Contains("\"Scene survey\"", rows);
@@ -80,6 +87,20 @@ namespace Game.Tests
             KickStarter.runtimeInventory.Add(102);
             Run("wait 2");
             Assert.Contains("ActionList not found: DocResearchWrite", Output.ToString());
+            // a page with no memo and no heading opens as an empty list
+            var scroller = Get<DocResearchScroller>("Doc/Research/Scroller");
+            scroller.episodeIndex = 3;
+            var empty = scroller.SetView().GetAwaiter();
+            Run("wait 1");
+            empty.GetResult();
+            Assert.Empty(scroller.GetModels());
+            // the next episode: the open memo closes and the episode's photos are read again
+            Run("menu Doc off");
+            GlobalVariables.GetVariable(27).IntegerValue = 2;
+            Run("menu Doc on", "wait 1");
+            Assert.Equal(0f, Get<CanvasGroup>("Doc/Research/Detail").alpha);
+            Assert.Equal(0f, Get<CanvasGroup>("Doc/Research/Normal/Photos/P1").alpha);
+            Assert.DoesNotContain("NullReferenceException", Output.ToString());
         }
 
         [Fact]
@@ -98,6 +119,13 @@ namespace Game.Tests
             Assert.Equal("Clue", Get<TMPro.TMP_Text>("Doc/Research/Jump/J0/Label").text);
             Run("click Doc/Research/Jump/J0", "wait 1");
             Assert.True(scroller.ScrollPosition > before);
+            // the final episode with only its own view assigned
+            Unassign("episodeResearchNormal");
+            Run("menu Doc off");
+            GlobalVariables.GetVariable(27).IntegerValue = 6;
+            Run("menu Doc on", "wait 1");
+            Assert.True(HostScene.Find("Doc/Research/Final").activeSelf);
+            Assert.DoesNotContain("NullReferenceException", Output.ToString());
         }
 
         [Fact]
@@ -110,6 +138,10 @@ namespace Game.Tests
             Assert.Equal(1f, Get<CanvasGroup>("Doc/Diagram/Detail").alpha);
             Assert.Contains("jobText [RubyTextMeshProUGUI \"Guard\"]", Show("Doc/Diagram/Detail"));
             Assert.True(KickStarter.runtimeInventory.GetInstance(202).AlreadyRead);
+            // the write button runs the scene's interaction for a person not yet found
+            Run("add _SetGeometry/人物相関図/_Logic/Interaction: Mika Interaction", "click Doc/Diagram/View/_writingButton", "wait 1");
+            Assert.Contains("ActionList not found: DocSelect", Output.ToString());
+            Assert.DoesNotContain("NullReferenceException", Output.ToString());
         }
 
         [Fact]
@@ -135,6 +167,9 @@ namespace Game.Tests
             Assert.Equal("latipsoH" /* RTL text held shaped */, Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/titleTextAR").text);
             Run("press -DocVertical", "wait 1");
             Assert.Equal("1920 ni tliuB", Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/bodyTextAR").text);
+            Time.timeScale = 0; // the game paused: the pad still moves up, down and up again
+            Run("press DocVertical", "wait 1", "press -DocVertical", "wait 1", "press DocVertical", "wait 1");
+            Assert.Equal("1999 ni desolC", Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/bodyTextAR").text);
             Assert.True(KickStarter.runtimeInventory.GetInstance(402).AlreadyRead);
         }
 

@@ -13,6 +13,8 @@ public class DocPictureCellView : EnhancedScrollerCellView
     [SerializeField]
     RubyTextMeshProUGUI bodyText;
 
+    string loadingKey;
+
     /// <summary>
     /// セルの内容を登録する.
     /// </summary>
@@ -30,7 +32,12 @@ public class DocPictureCellView : EnhancedScrollerCellView
     public async UniTask LoadPicture(string key, CancellationToken token)
     {
         pictureImage.color = new Color(1f, 1f, 1f, 0);
+        loadingKey = key;
         var image = await Singleton<AddressableImageManager>.s_Instance.LoadImage(key);
+        if (token.IsCancellationRequested || loadingKey != key)
+        {
+            return;
+        }
         pictureImage.sprite = image;
         pictureImage.color = new Color(1f, 1f, 1f, 1);
     }

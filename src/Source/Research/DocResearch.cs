@@ -94,8 +94,8 @@ public class DocResearch : MonoBehaviour
             episodeResearchFinal.DocResearch = this;
             episodeResearchFinal.DocResearchDetail = detail;
         }
-        episodeResearchNormal.gameObject.SetActive(false);
-        episodeResearchFinal.gameObject.SetActive(false);
+        if (episodeResearchNormal != null) episodeResearchNormal.gameObject.SetActive(false);
+        if (episodeResearchFinal != null) episodeResearchFinal.gameObject.SetActive(false);
 
         //閉じるボタンにコールバック登録.
         closeButton.OnClickAsObservable()
@@ -191,7 +191,7 @@ public class DocResearch : MonoBehaviour
             if (episodeResearchNormal != null)
             {
                 episodeResearchNormal.gameObject.SetActive(true);
-                episodeResearchFinal.gameObject.SetActive(false);
+                if (episodeResearchFinal != null) episodeResearchFinal.gameObject.SetActive(false);
                 CloseDetail();
                 episodeResearchNormal.ReinitEpisode();
             }
@@ -200,7 +200,7 @@ public class DocResearch : MonoBehaviour
         {
             if (episodeResearchFinal != null)
             {
-                episodeResearchNormal.gameObject.SetActive(false);
+                if (episodeResearchNormal != null) episodeResearchNormal.gameObject.SetActive(false);
                 episodeResearchFinal.gameObject.SetActive(true);
                 CloseDetail();
                 episodeResearchFinal.ReinitEpisode_6();

@@ -33,7 +33,7 @@ public class DocInput : BaseInput
         this.UpdateAsObservable()
             .Where(_ => ACInputRewired.instance.GetButton("DocVertical"))
             .TakeUntilDestroy(this)
-            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f))
+            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f), Scheduler.MainThreadIgnoreTimeScale)
             .Subscribe(x =>
             {
                 _docInputs[_id].VerticalUp();
@@ -42,7 +42,7 @@ public class DocInput : BaseInput
         this.UpdateAsObservable()
             .Where(_ => ACInputRewired.instance.GetNegativeButton("DocVertical"))
             .TakeUntilDestroy(this)
-            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f))
+            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f), Scheduler.MainThreadIgnoreTimeScale)
             .Subscribe(x =>
             {
                 _docInputs[_id].VerticalDown();
@@ -51,7 +51,7 @@ public class DocInput : BaseInput
         this.UpdateAsObservable()
             .Where(_ => ACInputRewired.instance.GetButton("DocHorizontal"))
             .TakeUntilDestroy(this)
-            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f))
+            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f), Scheduler.MainThreadIgnoreTimeScale)
             .Subscribe(x =>
             {
                 _docInputs[_id].HorizontalRight();
@@ -60,7 +60,7 @@ public class DocInput : BaseInput
         this.UpdateAsObservable()
             .Where(_ => ACInputRewired.instance.GetNegativeButton("DocHorizontal"))
             .TakeUntilDestroy(this)
-            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f))
+            .ThrottleFirst(System.TimeSpan.FromSeconds(0.3f), Scheduler.MainThreadIgnoreTimeScale)
             .Subscribe(x =>
             {
                 _docInputs[_id].HorizontalLeft();

@@ -23,6 +23,7 @@ public class DocResearchCellViewSp : EnhancedScrollerCellView, ResearchCellView
             _textMeshPro.gameObject.SetActive(false);
             _textAR.gameObject.SetActive(true);
             _textAR.text = lines[1];
+            _textAR.ForceMeshUpdate();
         }
         else
         {

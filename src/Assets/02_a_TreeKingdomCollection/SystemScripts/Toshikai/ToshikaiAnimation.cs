@@ -67,9 +67,9 @@ public class ToshikaiAnimation : MonoBehaviour
             _cts.Cancel();
         }
 
-        if (_cts == null || _canceld)
+        if (_cts == null || _cts.IsCancellationRequested)
         {
-            // アニメーション中で無い、もしくはCancelled(多分可能性ないけど念のため)だったら作る
+            // アニメーション中で無い、もしくはCancel済み(表示中に上でCancelした)だったら作る
             _cts = new System.Threading.CancellationTokenSource();
         }
 

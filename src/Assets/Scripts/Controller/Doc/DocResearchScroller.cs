@@ -130,7 +130,7 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         LoadModel();
 
         await WaitForScrollViewRepaint();
-        JumpToDataIndexImmediate(models.Count() - 1);
+        if (models.Count() > 0) JumpToDataIndexImmediate(models.Count() - 1);
     }
 
     private async UniTask WaitForScrollViewRepaint()
