@@ -42,7 +42,7 @@ public class DocResearchCellView : EnhancedScrollerCellView
                 titlePrefab.SetActive(false);
                 specificPrefab.SetActive(false);
                 RubyTextMeshProUGUI ruby = txtLine.GetComponentInChildren<RubyTextMeshProUGUI>();
-                ruby.UnditedText = splitModel[1];
+                ruby.UnditedText = string.Join(":", splitModel, 1, splitModel.Length - 1);
 
                 if (calcurateSize)
                 {
@@ -58,13 +58,13 @@ public class DocResearchCellView : EnhancedScrollerCellView
                 specificPrefab.SetActive(false);
                 imgLine.GetComponentInChildren<LoadImageDelay>().LoadSprite(splitModel[1]);
                 RubyTextMeshProUGUI ruby = imgLine.GetComponentInChildren<RubyTextMeshProUGUI>();
-                ruby.UnditedText = splitModel[2];
+                ruby.UnditedText = string.Join(":", splitModel, 2, splitModel.Length - 2);
 
                 DocResearchSendPictureInfo sendInfo;
                 if (imgLine.TryGetComponent(out sendInfo))
                 {
                     sendInfo._pictureName = splitModel[1];
-                    _Infos.Add(sendInfo);
+                    if (!_Infos.Contains(sendInfo)) _Infos.Add(sendInfo);
                 }
 
                 if (calcurateSize)
@@ -80,7 +80,7 @@ public class DocResearchCellView : EnhancedScrollerCellView
                 titlePrefab.SetActive(true);
                 specificPrefab.SetActive(false);
                 RubyTextMeshProUGUI ruby = titlePrefab.GetComponentInChildren<RubyTextMeshProUGUI>();
-                ruby.UnditedText = splitModel[1];
+                ruby.UnditedText = string.Join(":", splitModel, 1, splitModel.Length - 1);
 
                 if (calcurateSize)
                 {
@@ -95,7 +95,7 @@ public class DocResearchCellView : EnhancedScrollerCellView
                 specificPrefab.SetActive(true);
                 titlePrefab.SetActive(false);
                 RubyTextMeshProUGUI ruby = specificPrefab.GetComponentInChildren<RubyTextMeshProUGUI>();
-                ruby.UnditedText = splitModel[1];
+                ruby.UnditedText = string.Join(":", splitModel, 1, splitModel.Length - 1);
 
                 if (calcurateSize)
                 {

@@ -57,6 +57,10 @@ public class DocResearchViewLagerPicture : MonoBehaviour
     {
         pictureImage.color = new Color(1, 1, 1, 0);
         var result = await Singleton<AddressableImageManager>.s_Instance.LoadImage(key);
+        if (token.IsCancellationRequested)
+        {
+            return;
+        }
         pictureImage.sprite = result;
         pictureImage.color = new Color(1, 1, 1, 1);
 

@@ -65,7 +65,7 @@ public class DocResearchCellViewImg : EnhancedScrollerCellView, ResearchCellView
         var loadingKey = key;
         pictureImage.color = new Color(1, 1, 1, 0);
         var picture = await AddressableImageManager.s_Instance.LoadImage(key);
-        if (loadingKey != _info._pictureName)
+        if (token.IsCancellationRequested || loadingKey != _info._pictureName)
         {
             return;
         }

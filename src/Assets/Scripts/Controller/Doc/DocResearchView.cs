@@ -218,6 +218,10 @@ public class DocResearchView : MonoBehaviour
     {
         pictureImage.color = new Color(1, 1, 1, 0);
         Sprite img = await AddressableImageManager.s_Instance.LoadImage(key);
+        if (token.IsCancellationRequested)
+        {
+            return;
+        }
         pictureImage.sprite = img;
         pictureImage.color = new Color(1, 1, 1, 1);
     }

@@ -23,7 +23,7 @@ public class DocDataBaseInput : MonoBehaviour, IDocInput
     }
     public void VerticalDown()
     {
-        if (_selectNum == _maxIndex) return;
+        if (_selectNum >= _maxIndex) return;
         _selectNum++;
         _docDataBaseIndexScroller.JumpToDataIndex(_selectNum, OnSubmit);
     }

@@ -244,7 +244,7 @@ public class DocUIManager : MonoBehaviour
         var temp = AC.KickStarter.inventoryManager.items.Where(x => x.GetProperty(2).IntegerValue == 998).ToList();
         if (photo_count<temp.Count)
         {
-            for (int i = photo_count+1; i < temp.Count; i++)
+            for (int i = photo_count; i < temp.Count; i++)
             {
                 GameObject photo_block = Instantiate(prefab_photo_base, people_list_container.transform);
             }

@@ -38,7 +38,7 @@ public class DocResearchInput_Old : MonoBehaviour, IDocInput
 
     public void VerticalUp()
     {
-        if (_selectMemo == 0)
+        if (_selectMemo <= 0)
         {
            return; 
         }
@@ -120,6 +120,10 @@ public class DocResearchInput_Old : MonoBehaviour, IDocInput
     {
         //　処理順の影響か、Activateになるのが遅いので少し待つ
         await UniTask.Delay(System.TimeSpan.FromSeconds(0.5));
+        if (this == null)
+        {
+            return;
+        }
         _maxIndex = GetNumberItems();
         SetEnableSelectables();
         _selectMemo = _maxIndex;

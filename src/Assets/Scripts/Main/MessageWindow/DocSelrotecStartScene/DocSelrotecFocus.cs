@@ -10,7 +10,7 @@ public class DocSelrotecFocus : MonoBehaviour
 
     private Sequence showSequence;
 
-    private void Start()
+    private void Awake()
     {
         _upTransform.DOScale(new Vector3(1.07f, 1.07f, 1.07f), 0.8f)
             .SetLoops(-1, LoopType.Yoyo);
