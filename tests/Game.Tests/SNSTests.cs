@@ -37,22 +37,34 @@ namespace Game.Tests
             Assert.Contains("今日 赤い傘 の女を 駅 で見た", Timelines);
             Assert.Contains("第二タイムラインの投稿", Timelines);
             Assert.Contains("赤い傘の女を探せ", Show("Info"));
+            Run("add SNSCounter SNSCountUpManager", "set SNSCounter SNSCountUpManager.enabledProperty 22", "call SNSCounter SNSCountUpManager.AfterUpdate", "wait 0.5");
+            Assert.Equal("/3", HostScene.Find("SNSCounter/totalCountText").GetComponent<TMPro.TMP_Text>().text); // a counter set to count the search words counts them in its total too
 
             Run("press TimelineSubmit", "wait 4"); // the first post is selected: talk to it
             Assert.Contains("<size=140%>1</size>/1", Show("UI/evidenceNumText"));
             Assert.DoesNotContain("赤い傘の女を探せ", Show("Info"));
             Assert.Contains("pickIconOff", Timelines);
 
-            Run("press SNSGlasses", "wait 4"); // the second keyword is coloured where it stands
-            Assert.Contains("今日 赤い傘 の女を <color=#FFC926>駅</color> で見た", Timelines);
+            Run("press SNSGlasses", "wait 4"); // each keyword is coloured where it stands
+            Assert.Contains("今日 <color=#FFC926>赤い傘</color> の女を <color=#FFC926>駅</color> で見た", Timelines);
+            Run("press SNSGlasses", "wait 4"); // and a second look colours nothing twice
+            Assert.Contains("今日 <color=#FFC926>赤い傘</color> の女を <color=#FFC926>駅</color> で見た", Timelines);
 
             Run("press -TimelineVertical", "wait 1.5");
             Assert.Contains("ApplyShakeffect", Output.ToString()); // the reply selected shakes
             var talks = Output.ToString().Split("SNSPostInteraction").Length;
             Run("press TimelineSubmit", "wait 2"); // and, not talkable, is not submitted, as a click does not
             Assert.Equal(talks, Output.ToString().Split("SNSPostInteraction").Length);
+            Run("press SNSGlasses", "wait 4"); // the reply's keywords too
+            Assert.Contains("それって<color=#FFC926>噂</color>の<color=#FFC926>女</color>?", Timelines);
             Run("press TimelineHorizontal", "wait 1.5");
             Assert.Equal(1, SelectedTimeline);
+
+            Time.timeScale = 0; // paused: the animated show runs on unscaled time, and ends
+            var second = HostScene.Find("SNS/Tab/Scroller/Container/Timeline#1");
+            _ = second.GetComponent<SNSTimelineView>().ShowTimeline(false);
+            Run("wait 1.5");
+            Assert.True(second.transform.Find("TL").GetComponent<CanvasGroup>().interactable);
         }
 
         [Fact]
@@ -131,6 +143,10 @@ namespace Game.Tests
             Assert.Contains("\"0/1\"", Show("SNSBoard/questSin"));
             Run("click [Tweet] post_a", "wait 1"); // selected at start: a click opens it, its Interaction adds evidence 10
             Assert.Contains("\"1/1\"", Show("SNSBoard/questSin"));
+
+            Run("click Tags/Tag2", "wait 0.5", "click btnSearchWindow", "wait 3"); // 女 finds the third thread, shown second
+            Run("click SNSBoard/Threads/T2/Scroller/Container/[ReplyRight] post_b", "wait 1"); // a click there selects its post
+            Assert.Contains("backgroundImage [Image selectedImage", Show("SNSBoard/Threads/T2/Scroller/Container/[ReplyRight] post_b"));
         }
     }
 }

@@ -314,7 +314,7 @@ public class SNSTimelineScroller : MonoBehaviour, IEnhancedScrollerDelegate {
 
     public void SelectStart() {
         isShaked = false;
-        scrollStopDisposable?.Dispose();
+        if (scrollStopDisposable != null) subscriptions.Remove(scrollStopDisposable);
 
         StopFocusViewProcessing();
 

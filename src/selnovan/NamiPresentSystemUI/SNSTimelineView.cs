@@ -217,7 +217,7 @@ public class SNSTimelineView : EnhancedScrollerCellView
                         .SetUpdate(true)
                         .OnComplete(callBack);
         
-        await UniTask.Delay(showDurationMillSec);
+        await UniTask.Delay(showDurationMillSec, true);
 
         viewCanvasGroup.blocksRaycasts = true;
         viewCanvasGroup.interactable = true;

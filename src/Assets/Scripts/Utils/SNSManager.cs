@@ -376,6 +376,7 @@ public class SNSManager : MonoBehaviour, IEnhancedScrollerDelegate
         scroller[scrIdx].transform.parent.gameObject.transform.SetSiblingIndex(_now_count - 1);
 
         scroller[scrIdx].transform.parent.gameObject.SetActive(true);
+        scroller[scrIdx].ReloadData();
 
         SearchOff();
 
@@ -485,7 +486,7 @@ public class SNSManager : MonoBehaviour, IEnhancedScrollerDelegate
                 else // このデータを選択状態にし、そのセルを再描画、グループ内一つ前に選択していたセルを再描画
                 {
                     _selectedIndex[idx] = cellView.dataIndex;
-                    SelectedReload(idx + 1);
+                    SelectedReload(_mappingSearchPageIndex.IndexOf(idx) + 1);
                 }
             }).AddTo(cellView.btn);   
 

@@ -116,6 +116,7 @@ public class SNSPostView : MonoBehaviour
         }
 
         var seq = DOTween.Sequence();
+        TweenCallback insertTags = null;
         foreach (var wordPos in wordPositions)
         {
             int start = wordPos.start, end = wordPos.end;
@@ -135,9 +136,11 @@ public class SNSPostView : MonoBehaviour
             }
 
 
-            seq.OnComplete(() =>
+            TweenCallback insertBefore = insertTags; // later words first, so the earlier words' positions hold
+            seq.OnComplete(insertTags = () =>
             {
                 InsertColorTags(AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR, start, end, targetColor);
+                insertBefore?.Invoke();
             });
         }
     }
@@ -157,9 +160,9 @@ public class SNSPostView : MonoBehaviour
             return;
         }
 
-        // Check if the text already has color tags
-        string textSubstring = originalText;
-        if (textSubstring.Contains("<color=") && textSubstring.Contains("</color>"))
+        // Check if the text up to this word already has tags
+        string textSubstring = originalText.Substring(0, end + 1);
+        if (textSubstring.Contains("<"))
         {
             Debug.Log("The specified text range already contains color tags. Skipping insertion.");
             return;

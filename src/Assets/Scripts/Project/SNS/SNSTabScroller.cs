@@ -286,7 +286,7 @@ public class SNSTabScroller : MonoBehaviour, IEnhancedScrollerDelegate
             if (timeline.playShowAnimationAfterStartEvent == true)
             {
                 var timelineview = enhancedScroller.GetCellViewAtDataIndex(timelineModels.IndexOf(timeline)) as SNSTimelineView;
-                timelineview.ShowTimeline(false, delegate 
+                timelineview?.ShowTimeline(false, delegate 
                 {
                     onJumpedTimelineCompleteSubject.OnNext(Unit.Default);
                     onJumpedTimelineCompleteSubject.OnCompleted();

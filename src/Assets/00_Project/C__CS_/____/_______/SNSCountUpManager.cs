@@ -37,7 +37,8 @@ public class SNSCountUpManager : MonoBehaviour
     {
         currentObjectiveID = FindObjectOfType<SNSSceneManager>().GetQuestID;
         totalCountText.SetText($"/{CalcTotalCount()}");
-        currentCountText.SetText($"{CalcCurrentCount()}");
+        lastCount = CalcCurrentCount();
+        currentCountText.SetText($"{lastCount}");
     }
 
     /// <summary>
@@ -84,7 +85,7 @@ public class SNSCountUpManager : MonoBehaviour
         var count = 0;
         foreach (var item in AC.KickStarter.inventoryManager.items)
         {
-            if (item.GetProperty(2).IntegerValue == currentObjectiveID && item.GetProperty(11).BooleanValue)
+            if (item.GetProperty(objectiveIDProperty).IntegerValue == currentObjectiveID && item.GetProperty(enabledProperty).BooleanValue)
                 count++;
         }
 

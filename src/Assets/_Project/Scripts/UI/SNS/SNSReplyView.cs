@@ -96,6 +96,7 @@ public class SNSReplyView : MonoBehaviour
     public void ApplyShakeEffect()
     {
         Debug.Log("ApplyShakeffect");
+        shakeTween.Clear();
         foreach (var pos in wordPositions)
         {
             int start = pos.Item1;
@@ -105,7 +106,6 @@ public class SNSReplyView : MonoBehaviour
             Vector3 shakeScale = new Vector3(.3f, .3f, 0f);
             float duration = 1.0f;
     
-            shakeTween.Clear();
 
             for (int i = start; i <= end; i++)
             {
@@ -144,6 +144,7 @@ public class SNSReplyView : MonoBehaviour
         }
         
         Sequence sequence = DOTween.Sequence();
+        TweenCallback insertTags = null;
 
         foreach (var pos in wordPositions)
         {
@@ -161,9 +162,11 @@ public class SNSReplyView : MonoBehaviour
                 delayOrder ++;
                 sequence.Join(shakeDone);
             }
-            sequence.OnComplete(() =>
+            TweenCallback insertBefore = insertTags; // 뒤의 단어부터 넣어 앞 단어의 위치가 밀리지 않게
+            sequence.OnComplete(insertTags = () =>
             {
                 InsertColorTags((AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic ? bodyText : bodyText_AR), start, end, targetColor);
+                insertBefore?.Invoke();
             });
         }
     }    
@@ -179,9 +182,9 @@ public class SNSReplyView : MonoBehaviour
             return;
         }
 
-        // 대상 텍스트에 색상 태그가 이미 없는지 확인
-        string segmentToModify = text;
-        if (segmentToModify.Contains("<color=") && segmentToModify.Contains("</color>"))
+        // 대상 텍스트(이 단어까지)에 태그가 이미 없는지 확인
+        string segmentToModify = text.Substring(0, end + 1);
+        if (segmentToModify.Contains("<"))
         {
             Debug.Log("The specified text range already contains color tags. Skipping insertion.");
             return;
