@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The in-game SNS. Data/SNS: the scene (SNS.json: UI, manager, tab scroller, input, search window, pop-up, timeline
-    /// and post templates), timelines 1 and 2 at start (posts "今日 赤い傘 の女を 駅 で見た" talkable + a reply; one post),
+    /// and post templates), timelines 1 and 2 at start (posts "今日 赤い傘 の女を 駅 で見た" talkable + a reply with the keywords 噂, 女; one post),
     /// timeline 3 found by the words 赤い傘+駅; talking to post_a adds evidence 10 of quest 5.
     /// </summary>
     public class SNSTests : GameTest
@@ -132,7 +132,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OldBoardListsTimelinePostsAndOpensOne() // SNSBoard.json: SNSManager's scene, timeline 1, quest 5
+        public void OldBoardListsTimelinePostsAndOpensOne() // SNSBoard.json: SNSManager's scene, timeline 1 (and threads found by 赤い傘+駅, by 女), quest 5
         {
             Start("SNSBoard", "SNSManager");
             Run("wait 2");
