@@ -31,7 +31,7 @@ public class ItemGetUIManage : MonoBehaviour
                 Singleton<ACSoundSupporter>.s_Instance.InteractActionList("EvidenceGetInfo");
                 canvasInfo.GetComponent<EvidenceGetUIManager>().AnimeStart();
                 canvasInfo.DOFade(1,0.5f).SetUpdate(true).OnComplete(async() => {
-                if(Options.GetLanguage() == 5){
+                if(Options.GetLanguage() == (int)LocalizeLanguage.Arabic){
                 	    txtInfo.gameObject.SetActive(false);
                         txtInfoAR.gameObject.SetActive(true);
                         txtInfoAR.text = txtInfoUI.text;
@@ -50,7 +50,7 @@ public class ItemGetUIManage : MonoBehaviour
                 txtEasy.text = "";
                 txtEasyAR.text = "";
                 canvasEasy.DOFade(1,0.5f).SetUpdate(true).OnComplete(async() => {
-                    if(Options.GetLanguage() == 5){
+                    if(Options.GetLanguage() == (int)LocalizeLanguage.Arabic){
                     txtEasy.gameObject.SetActive(false);
                     txtEasyAR.gameObject.SetActive(true);
                     txtEasyAR.text = showText;

@@ -17,21 +17,21 @@ public class PlayerMoveRestriction : MonoBehaviour
 
     void SceneWidth()
     {
-        int temp = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition).IntegerValue;
+        int halfWidth = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition).IntegerValue;
         if (KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Left) != null)
         {
-            int temp2 = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Left).IntegerValue;
-            int temp3 = temp2;
+            int leftLimit = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Left).IntegerValue;
+            int rightLimit = leftLimit;
             if (KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Right) != null)
             {
-                temp3 = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Right).IntegerValue;
+                rightLimit = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Right).IntegerValue;
             }
 
-            horizontalLimits = new Vector2(-1 * temp2, temp3);
+            horizontalLimits = new Vector2(-1 * leftLimit, rightLimit);
         }
         else
         {
-            horizontalLimits = new Vector2(-1 * temp, temp);
+            horizontalLimits = new Vector2(-1 * halfWidth, halfWidth);
         }
 
     }

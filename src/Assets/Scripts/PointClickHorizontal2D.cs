@@ -98,22 +98,22 @@ public class PointClickHorizontal2D : MonoBehaviour
 
     void SceneWidth()
     {
-        int temp = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition).IntegerValue;
+        int halfWidth = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition).IntegerValue;
         if (KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Left) != null)
         {
-            int temp2 = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Left).IntegerValue;
-            int temp3 = temp2;
+            int leftLimit = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Left).IntegerValue;
+            int rightLimit = leftLimit;
             if (KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Right) != null)
             {
-                temp3 = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Right)
+                rightLimit = KickStarter.sceneSettings.GetAttribute((int)AttributeType.HorizontalPosition_Right)
                     .IntegerValue;
             }
 
-            horizontalLimits = new Vector2(-1 * temp2, temp3);
+            horizontalLimits = new Vector2(-1 * leftLimit, rightLimit);
         }
         else
         {
-            horizontalLimits = new Vector2(-1 * temp, temp);
+            horizontalLimits = new Vector2(-1 * halfWidth, halfWidth);
         }
 
 
@@ -121,8 +121,8 @@ public class PointClickHorizontal2D : MonoBehaviour
         {
             var cinematics = mCamera.GetComponent<ProCamera2DCinematics>().ProCamera2D;
 
-            cinematics.GetComponent<ProCamera2DNumericBoundaries>().LeftBoundary  = -1 * temp;
-            cinematics.GetComponent<ProCamera2DNumericBoundaries>().RightBoundary = temp;
+            cinematics.GetComponent<ProCamera2DNumericBoundaries>().LeftBoundary  = -1 * halfWidth;
+            cinematics.GetComponent<ProCamera2DNumericBoundaries>().RightBoundary = halfWidth;
          
             cinematics.GetComponent<ProCamera2DContentFitter>().ContentFitterMode =
                 ContentFitterMode.AspectRatio;

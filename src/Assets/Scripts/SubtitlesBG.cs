@@ -112,7 +112,7 @@ public class SubtitlesBG : MonoBehaviour
             seq.Join(sp_char_right.rectTransform.DOAnchorPosX(r_pos_x, 0.3f).SetEase(Ease.OutSine));
             seq.Play().OnComplete(() =>
                {
-                   Sequence si = DOTween.Sequence().Join(sp_char_left.material.DOColor(setGray, 0.1f)).Join(sp_char_right.material.DOColor(setGray, 0.1f)).Play();
+                   DOTween.Sequence().Join(sp_char_left.material.DOColor(setGray, 0.1f)).Join(sp_char_right.material.DOColor(setGray, 0.1f)).Play();
                });
         });
     }
@@ -670,7 +670,7 @@ public class SubtitlesBG : MonoBehaviour
 
             var properties = KickStarter.inventoryManager.GetItem(inv1).GetProperty("details");
             var details = KickStarter.runtimeLanguages.GetTranslation(properties.TextValue, properties.textValLineID, Options.GetLanguage());
-            if (Options.GetLanguage() == 5)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 item1.GetComponentInChildren<RTLTMPro.RTLTextMeshPro>().text = details;
             }
@@ -685,7 +685,7 @@ public class SubtitlesBG : MonoBehaviour
 
             var properties = KickStarter.inventoryManager.GetItem(inv2).GetProperty("details");
             var details = KickStarter.runtimeLanguages.GetTranslation(properties.TextValue, properties.textValLineID, Options.GetLanguage());
-            if (Options.GetLanguage() == 5)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 item2.GetComponentInChildren<RTLTMPro.RTLTextMeshPro>().text = details;
             }
@@ -700,7 +700,7 @@ public class SubtitlesBG : MonoBehaviour
 
             var properties = KickStarter.inventoryManager.GetItem(inv3).GetProperty("details");
             var details = KickStarter.runtimeLanguages.GetTranslation(properties.TextValue, properties.textValLineID, Options.GetLanguage());
-            if (Options.GetLanguage() == 5)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 item3.GetComponentInChildren<RTLTMPro.RTLTextMeshPro>().text = details;
             }
@@ -715,7 +715,7 @@ public class SubtitlesBG : MonoBehaviour
 
             var properties = KickStarter.inventoryManager.GetItem(inv4).GetProperty("details");
             var details = KickStarter.runtimeLanguages.GetTranslation(properties.TextValue, properties.textValLineID, Options.GetLanguage());
-            if (Options.GetLanguage() == 5)
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 item4.GetComponentInChildren<RTLTMPro.RTLTextMeshPro>().text = details;
             }
@@ -762,8 +762,7 @@ public class SubtitlesBG : MonoBehaviour
 
         if (item.GetProperty(15).GameObjectValue != null && item.GetProperty(15).GameObjectValue.GetComponent<Image>())
         {
-            var t_img = item.GetProperty(15).GameObjectValue.GetComponent<Image>().sprite;
-            sp_photo_image.sprite = t_img;
+            sp_photo_image.sprite = item.GetProperty(15).GameObjectValue.GetComponent<Image>().sprite;
         }
 
         var duration = 0.3f;

@@ -246,16 +246,16 @@ public class IntractIconManager : PersistentSingleton<IntractIconManager>
 
     void OnInventoryAdd(InvItem invItem , int value)
     {
-        bool flag = false;
+        bool isItem = false;
         if (invItem.GetProperty(21).BooleanValue)
         {
             // Itemだった
-            flag = true;
+            isItem = true;
         }
 
 
         Scene scene = SceneManager.GetActiveScene();
-        if (!(scene.name.Contains("Thinking") || scene.name.Contains("Specific") || scene.name.Contains("Debug") || scene.name.Contains("Title")) & flag)
+        if (!(scene.name.Contains("Thinking") || scene.name.Contains("Specific") || scene.name.Contains("Debug") || scene.name.Contains("Title")) & isItem)
         {
             //ItemGetアイコン出して
             Debug.Log("ItemGet Turn on");

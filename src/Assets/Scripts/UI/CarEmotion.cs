@@ -30,11 +30,11 @@ public class CarEmotion : MonoBehaviour
     /// <param name="token"> スプライトのキー </param>
     public void Change(string token)
     {
-        foreach (var narration in spriteList)
+        foreach (var pair in spriteList)
         {
-            if (narration.key == token)
+            if (pair.key == token)
             {
-                image.sprite = narration.value;
+                image.sprite = pair.value;
             }
         }
     }

@@ -51,7 +51,7 @@ public class EvidenceGetUIManager : MonoBehaviour
         //info で色分けしているので、normalの黒色に戻すため
         string normalHexColor = ColorUtility.ToHtmlStringRGB(normalTextColor);
         string text = "<color=#" + normalHexColor + ">証拠</color>「" + evidenceText + "」<color=#" + normalHexColor + ">を入手！</color>";
-        if (Options.GetLanguage() == 5)
+        if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             getTextAR.text = text;
         }
@@ -83,7 +83,7 @@ public class EvidenceGetUIManager : MonoBehaviour
         getEffectFade.Animate(getEffect);             // エフェクトのフェード開始
         getEffectRotate.Animate(getEffect.rectTransform);   // エフェクトを回転開始
         getBandScale.Animate(getBand.rectTransform);         // 帯を広げる演出
-        if (Options.GetLanguage() == 5)
+        if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             getTextFade.Animate(getTextAR);     // 証拠名テキストをフェードイン
         }

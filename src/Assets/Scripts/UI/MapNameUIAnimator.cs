@@ -55,7 +55,7 @@ public class MapNameUIAnimator : MonoBehaviour
         mapNameBandFade.Animate(mapNameBand);                // 帯をフェードイン
         mapIconFade.Animate(mapIcon);                        // マップアイコンをフェードイン
 
-        if (Options.GetLanguage() == 5)
+        if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             mapNameTextMove.Animate(mapNameTextAR.rectTransform); // テキストをスライド
             mapNameTextFade.Animate(mapNameTextAR);               // テキストをフェードイン

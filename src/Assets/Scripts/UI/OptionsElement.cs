@@ -155,7 +155,7 @@ public class OptionsElement : MonoBehaviour
 
             if(isTextChange)
             {
-                if (AC.Options.GetLanguage() == 5)
+                if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                 {
                     bodyTextAR.gameObject.SetActive(true);
                     bodyText.gameObject.SetActive(false);
@@ -190,8 +190,7 @@ public class OptionsElement : MonoBehaviour
 
     public UnityEngine.UI.Selectable GetElementContentSelectable()
     {
-        ElementType type = this.elementType;
-        switch (type)
+        switch (this.elementType)
         {
             case ElementType.Slider:
                 return this.slider;
@@ -260,7 +259,7 @@ public class OptionsElement : MonoBehaviour
             AC_PrevNext.label = text;
             AC_PrevNext.UpdateLabel(AC.Options.GetLanguage());
 
-            if (AC.Options.GetLanguage() == 5)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 if (bodyTextAR != null)
                     bodyTextAR.gameObject.SetActive(true);
@@ -298,7 +297,7 @@ public class OptionsElement : MonoBehaviour
     {
         try
         {
-            if (langID == 5)
+            if (langID == (int)LocalizeLanguage.Arabic)
             {
                 //解像度だけ引数が特殊
                 if (this.headerButtonElementName == "ResolutionHeaderButton")

@@ -210,7 +210,7 @@ public class SNSManager : MonoBehaviour, IEnhancedScrollerDelegate
 
         snsRandom = UtilGameObject.Find<GameObject>("SNSRandom");
 
-        var iii = 0;
+        var scrollerNumber = 0;
         foreach (EnhancedScroller go in scroller) 
         {
             go.Delegate = this;
@@ -224,14 +224,14 @@ public class SNSManager : MonoBehaviour, IEnhancedScrollerDelegate
             };
             go.GetComponent<CanvasGroup>().alpha = 0;
 
-            go.identify = iii;
+            go.identify = scrollerNumber;
 
             go.GetComponent<ValueTextMeshProUGUIProperty>().value.transform.parent.gameObject.SetActive(false);
 
             _data.Add(new SmallList<SNSData>());
             _selectedIndex.Add(0);
 
-            iii++;
+            scrollerNumber++;
         }
         btnUp.GetComponent<CanvasGroup>().alpha = 0;
         btnDown.GetComponent<CanvasGroup>().alpha = 0;

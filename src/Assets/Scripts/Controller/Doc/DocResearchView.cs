@@ -132,7 +132,7 @@ public class DocResearchView : MonoBehaviour
                     GVar checkProperty = listItem.GetProperty("line3");
                     var photoText = KickStarter.runtimeLanguages.GetTranslation(checkProperty.TextValue, 
                         checkProperty.textValLineID, Options.GetLanguage());
-                    if (Options.GetLanguage() == 5)
+                    if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                     {
                         photo.labelText.gameObject.SetActive(false);
                         photo.labelTextAR.gameObject.SetActive(true);
@@ -162,7 +162,7 @@ public class DocResearchView : MonoBehaviour
                         photoText = photoText.Split(':')[1];
                     }
                     
-                    if (Options.GetLanguage() == 5)
+                    if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
                     {
                         photo.labelText.gameObject.SetActive(false);
                         photo.labelTextAR.gameObject.SetActive(true);

@@ -19,7 +19,7 @@ public class DocSelrotecDetail : MonoBehaviour
 	public void ShowDetail(string title, string body, Sprite pict)
     {
 		//アラビア語は別のフォントをセットしているのでUGUIテキストに変わる
-		if (AC.Options.GetLanguage() == 5)
+		if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
 		{
 			titleText.gameObject.SetActive(false);
 			titleTextAR.gameObject.SetActive(true);

@@ -23,7 +23,7 @@ public class DocSelrotecIndexCellView : EnhancedScrollerCellView
     {
 
 		//アラビア語は別のフォントをセットしているのでUGUIテキストに変わる
-		if (AC.Options.GetLanguage() == 5)
+		if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
 		{
 			buttonLabel.gameObject.SetActive(false);
 			buttonLabelAR.gameObject.SetActive(true);
@@ -48,7 +48,7 @@ public class DocSelrotecIndexCellView : EnhancedScrollerCellView
         //日本語時のみフォントをボールドへ
         if (selected)
         {
-            if (AC.Options.GetLanguage() == 0)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.日本語)
             {
                 buttonLabel.font = font_bold;
                 buttonLabel.fontMaterial = fontMat_bold;
@@ -58,7 +58,7 @@ public class DocSelrotecIndexCellView : EnhancedScrollerCellView
         }
         else
         {
-            if (AC.Options.GetLanguage() == 0)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.日本語)
             {
                 buttonLabel.font = font_normal;
                 buttonLabel.fontMaterial = fontMat_normal;

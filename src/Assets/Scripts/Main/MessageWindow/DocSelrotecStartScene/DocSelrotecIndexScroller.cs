@@ -99,7 +99,7 @@ public class DocSelrotecIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
 
                 var model = models[cell.dataIndex];
                 model.selected = true;
-                (cellView as DocSelrotecIndexCellView).ChangeSelectedState(true);
+                cell.ChangeSelectedState(true);
                 DocSelrotec.ShowDetail(model.title, model.body, model.pictIndex);
                 Singleton<ACSoundSupporter>.s_Instance.InteractActionList("DocSelect");
 
