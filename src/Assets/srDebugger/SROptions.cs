@@ -125,12 +125,12 @@ public class SROptions : INotifyPropertyChanged
 				{
 					if (docReserchItems.memoFlags.Count > 0)
 					{
-						int itemID = docReserchItems.memoFlags[0].fusenID;
-						if (KickStarter.runtimeInventory.GetCount(itemID) == 0)
+						int item = docReserchItems.memoFlags[0].fusenID;
+						if (KickStarter.runtimeInventory.GetCount(item) == 0)
 						{
-							KickStarter.runtimeInventory.Add(itemID, 1, false);
+							KickStarter.runtimeInventory.Add(item, 1, false);
 							int questID =
-								KickStarter.inventoryManager.GetItem(itemID).GetProperty(2).IntegerValue;
+								KickStarter.inventoryManager.GetItem(item).GetProperty(2).IntegerValue;
 							KickStarter.runtimeObjectives.SetObjectiveState(questID, ObjectiveStateType.Active, false);
 						}
 
@@ -173,12 +173,12 @@ public class SROptions : INotifyPropertyChanged
 				{
 					if (docReserchItems.memoFlags.Count > 1)
 					{
-						int itemID = docReserchItems.memoFlags[1].fusenID;
-						if (KickStarter.runtimeInventory.GetCount(itemID) == 0)
+						int item = docReserchItems.memoFlags[1].fusenID;
+						if (KickStarter.runtimeInventory.GetCount(item) == 0)
 						{
-							KickStarter.runtimeInventory.Add(itemID, 1, false);
+							KickStarter.runtimeInventory.Add(item, 1, false);
 							int questID =
-								KickStarter.inventoryManager.GetItem(itemID).GetProperty(2).IntegerValue;
+								KickStarter.inventoryManager.GetItem(item).GetProperty(2).IntegerValue;
 							KickStarter.runtimeObjectives.SetObjectiveState(questID, ObjectiveStateType.Active, false);
 						}
 
@@ -253,12 +253,12 @@ public class SROptions : INotifyPropertyChanged
 							if (act is ActionInventoryCheckAdd)
 							{
 								var act1 = act as ActionInventoryCheckAdd;
-								int itemID = act1.invID;
-								if (KickStarter.runtimeInventory.GetCount(itemID) == 0)
+								int item = act1.invID;
+								if (KickStarter.runtimeInventory.GetCount(item) == 0)
 								{
-									KickStarter.runtimeInventory.Add(itemID, 1, false);
+									KickStarter.runtimeInventory.Add(item, 1, false);
 									int questID =
-										KickStarter.inventoryManager.GetItem(itemID).GetProperty(2)
+										KickStarter.inventoryManager.GetItem(item).GetProperty(2)
 											.IntegerValue;
 									KickStarter.runtimeObjectives.SetObjectiveState(questID, ObjectiveStateType.Active, false);
 								}
@@ -293,12 +293,12 @@ public class SROptions : INotifyPropertyChanged
 								if (act is ActionInventoryCheckAdd)
 								{
 									var act1 = act as ActionInventoryCheckAdd;
-									int itemID = act1.invID;
-									if (KickStarter.runtimeInventory.GetCount(itemID) == 0)
+									int item = act1.invID;
+									if (KickStarter.runtimeInventory.GetCount(item) == 0)
 									{
-										KickStarter.runtimeInventory.Add(itemID, 1, false);
+										KickStarter.runtimeInventory.Add(item, 1, false);
 										int questID =
-											KickStarter.inventoryManager.GetItem(itemID).GetProperty(2)
+											KickStarter.inventoryManager.GetItem(item).GetProperty(2)
 												.IntegerValue;
 										KickStarter.runtimeObjectives.SetObjectiveState(questID, ObjectiveStateType.Active, false);
 									}
@@ -333,12 +333,12 @@ public class SROptions : INotifyPropertyChanged
 							if (act is ActionInventoryCheckAdd)
 							{
 								var act1 = act as ActionInventoryCheckAdd;
-								int itemID = act1.invID;
-								if (KickStarter.runtimeInventory.GetCount(itemID) == 0)
+								int item = act1.invID;
+								if (KickStarter.runtimeInventory.GetCount(item) == 0)
 								{
-									KickStarter.runtimeInventory.Add(itemID, 1, false);
+									KickStarter.runtimeInventory.Add(item, 1, false);
 									int questID =
-										KickStarter.inventoryManager.GetItem(itemID).GetProperty(2)
+										KickStarter.inventoryManager.GetItem(item).GetProperty(2)
 											.IntegerValue;
 									KickStarter.runtimeObjectives.SetObjectiveState(questID, ObjectiveStateType.Active, false);
 								}
@@ -365,19 +365,19 @@ public class SROptions : INotifyPropertyChanged
 	{
 		int questID = GlobalVariables.GetVariable("QuestID", false).IntegerValue;
 
-		foreach (var itemID in KickStarter.inventoryManager.items)
+		foreach (var item in KickStarter.inventoryManager.items)
 		{
-			if (itemID.GetProperty(2).IntegerValue == questID)
+			if (item.GetProperty(2).IntegerValue == questID)
 			{
-				if (KickStarter.runtimeInventory.GetCount(itemID.id) == 0)
+				if (KickStarter.runtimeInventory.GetCount(item.id) == 0)
 				{
-					KickStarter.runtimeInventory.Add(itemID.id, 1, false);
+					KickStarter.runtimeInventory.Add(item.id, 1, false);
 					int itemquestID =
-						KickStarter.inventoryManager.GetItem(itemID.id).GetProperty(2).IntegerValue;
+						KickStarter.inventoryManager.GetItem(item.id).GetProperty(2).IntegerValue;
 					KickStarter.runtimeObjectives.SetObjectiveState(itemquestID, ObjectiveStateType.Active, false);
 				}
 
-				Debug.Log(itemID.label);
+				Debug.Log(item.label);
 				await UniTask.Delay(TimeSpan.FromMilliseconds(1500));
 			}
 		}
@@ -388,19 +388,19 @@ public class SROptions : INotifyPropertyChanged
 	{
 		int questID = GlobalVariables.GetVariable("QuestID", false).IntegerValue;
 
-		foreach (var itemID in KickStarter.inventoryManager.items)
+		foreach (var item in KickStarter.inventoryManager.items)
 		{
-			if (itemID.GetProperty(2).IntegerValue == questID && itemID.id != 567)
+			if (item.GetProperty(2).IntegerValue == questID && item.id != 567)
 			{
-				if (KickStarter.runtimeInventory.GetCount(itemID.id) == 0)
+				if (KickStarter.runtimeInventory.GetCount(item.id) == 0)
 				{
-					KickStarter.runtimeInventory.Add(itemID.id, 1, false);
+					KickStarter.runtimeInventory.Add(item.id, 1, false);
 					int itemquestID =
-						KickStarter.inventoryManager.GetItem(itemID.id).GetProperty(2).IntegerValue;
+						KickStarter.inventoryManager.GetItem(item.id).GetProperty(2).IntegerValue;
 					KickStarter.runtimeObjectives.SetObjectiveState(itemquestID, ObjectiveStateType.Active, false);
 				}
 
-				Debug.Log(itemID.label);
+				Debug.Log(item.label);
 				await UniTask.Delay(TimeSpan.FromMilliseconds(1500));
 			}
 		}

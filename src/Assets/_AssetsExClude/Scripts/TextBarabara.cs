@@ -60,9 +60,8 @@ public class TextBarabara : MonoBehaviour
     {
         for (int i = 0; i < tmproAnimator.textInfo.characterCount && i < list.Count; ++i)
         {
-            var val0 = list[i];
-            var val1 = new Vector2(val0.x * interest, val0.y * interest);
-            tmproAnimator.SetCharOffset(i, val1);
+            var offset = list[i];
+            tmproAnimator.SetCharOffset(i, new Vector2(offset.x * interest, offset.y * interest));
         }
     }
 }

@@ -59,7 +59,7 @@ public class FooterIndicate : MonoBehaviour
     private void Start()
     {
         // アラビア語なら流用出来ないガイド画像を活性化する。
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _footerBand.SetActive(false);
             _footerBandAR.SetActive(true);
@@ -100,7 +100,7 @@ public class FooterIndicate : MonoBehaviour
     public void ChangeFont(int langID)
     {
         // アラビア語時 
-        if (langID == 5)
+        if (langID == (int)LocalizeLanguage.Arabic)
         {
             _footerBandAR.SetActive(true);
             _footerBand.SetActive(false);

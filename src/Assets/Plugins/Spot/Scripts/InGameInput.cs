@@ -54,7 +54,7 @@ public class InGameInput : BaseInput
 
         if (OpenDocButton != null && input.GetButtonDown(OpenDocActionName) 
                                   && OpenDocButton.IsVisible()
-                                  && GlobalVariables.GetBooleanValue(13))
+                                  && GlobalVariables.GetBooleanValue((int)GlobalVariables.General.オンライン捜査))
         {
             Debug.Log("InGameInputAdapter OpenDocButton.onClick.Invoke()");
             OpenDocButton.onClick.Invoke();
@@ -67,7 +67,7 @@ public class InGameInput : BaseInput
         }
         else if (GlassesButton != null && input.GetButtonDown(GlassesActionName) 
                                        && GlassesButton.IsVisible()
-                                       && GlobalVariables.GetBooleanValue(14))
+                                       && GlobalVariables.GetBooleanValue((int)GlobalVariables.General.センス))
         {
             GlassesButton.onClick.Invoke();
         }

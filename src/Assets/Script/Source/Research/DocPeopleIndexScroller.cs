@@ -48,16 +48,16 @@ public class DocPeopleIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
         var peopleId = SelrotecCommonFunc.GetDocType("人物");
 
         //取得したアイテムの並び順を整理・修正
-        foreach (var menus in KickStarter.runtimeInventory.localItems.Where(x => x.GetProperty(3).IntegerValue == peopleId).ToList())
+        foreach (var item in KickStarter.runtimeInventory.localItems.Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == peopleId).ToList())
         {
             //テキストの変換
-            var nm = KickStarter.runtimeLanguages.GetTranslation(menus.altLabel, menus.lineID, Options.GetLanguage());
-            var vartemp1 = menus.GetProperty(1);
-            var vartemp2 = menus.GetProperty(0);
-            var vartemp3 = menus.GetProperty(16);
-            var job = KickStarter.runtimeLanguages.GetTranslation(vartemp1.TextValue, vartemp1.textValLineID, Options.GetLanguage());
-            var age = KickStarter.runtimeLanguages.GetTranslation(vartemp2.TextValue, vartemp2.textValLineID, Options.GetLanguage());
-            var memo = KickStarter.runtimeLanguages.GetTranslation(vartemp3.TextValue, vartemp3.textValLineID, Options.GetLanguage());
+            var nm = KickStarter.runtimeLanguages.GetTranslation(item.altLabel, item.lineID, Options.GetLanguage());
+            var jobProperty = item.GetProperty(1);
+            var ageProperty = item.GetProperty(0);
+            var memoProperty = item.GetProperty(16);
+            var job = KickStarter.runtimeLanguages.GetTranslation(jobProperty.TextValue, jobProperty.textValLineID, Options.GetLanguage());
+            var age = KickStarter.runtimeLanguages.GetTranslation(ageProperty.TextValue, ageProperty.textValLineID, Options.GetLanguage());
+            var memo = KickStarter.runtimeLanguages.GetTranslation(memoProperty.TextValue, memoProperty.textValLineID, Options.GetLanguage());
 
             //タグを追加
             nm = SelrotecCommonFunc.CustomTagReplace(nm);
@@ -65,7 +65,7 @@ public class DocPeopleIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
             age = SelrotecCommonFunc.CustomTagReplace(age);
             memo = SelrotecCommonFunc.CustomTagReplace(memo);
 
-            Texture tex = menus.tex;
+            Texture tex = item.tex;
 
             // 選択状態かどうか
             DocPeopleModel model = new()
@@ -75,7 +75,7 @@ public class DocPeopleIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
                 age = age,
                 memo = memo,
                 picture = tex,
-                order = menus.GetProperty(13).IntegerValue,
+                order = item.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
                 selected = false,
             };
 

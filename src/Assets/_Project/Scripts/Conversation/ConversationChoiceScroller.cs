@@ -371,8 +371,7 @@ public class ConversationChoiceScroller : MonoBehaviour, IEnhancedScrollerDelega
 
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
     {
-        EnhancedScrollerCellView cellView = scroller.GetCellView(viewPrefab);
-        return cellView;
+        return scroller.GetCellView(viewPrefab);
     }
 
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)

@@ -39,7 +39,7 @@ public class ConversationChoiceView : EnhancedScrollerCellView
 
         buttonImage.material = new Material(buttonImage.material);
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             labelText.gameObject.SetActive(false);
             labelTextAR.gameObject.SetActive(true);

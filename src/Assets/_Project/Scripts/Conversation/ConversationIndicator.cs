@@ -17,11 +17,10 @@ public class ConversationIndicator : Indicator
 
         if (isConversation)
         {
-            var gridLayoutGroup = dotParent.GetComponent<VerticalLayoutGroup>();
-            var rectTransform = GetComponent<RectTransform>();
+            var verticalLayoutGroup = dotParent.GetComponent<VerticalLayoutGroup>();
             if (dotInstances.Count < 9)
             {
-                gridLayoutGroup.spacing = 50f;
+                verticalLayoutGroup.spacing = 50f;
             }
             else
             {
@@ -32,7 +31,7 @@ public class ConversationIndicator : Indicator
                     diffHeight = 5;
                 }
 
-                gridLayoutGroup.spacing = diffHeight;
+                verticalLayoutGroup.spacing = diffHeight;
 
 
             }

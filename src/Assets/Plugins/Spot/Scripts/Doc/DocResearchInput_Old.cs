@@ -178,10 +178,10 @@ public class DocResearchInput_Old : MonoBehaviour, IDocInput
         var researchId = SelrotecCommonFunc.GetDocType("調査");
         var episodeID = GlobalVariables.GetVariable("Episode", false).IntegerValue;
         var items = KickStarter.runtimeInventory.localItems
-            .Where(x => x.GetProperty(3).IntegerValue == researchId)
+            .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
             .Where(x => x.GetProperty(5).IntegerValue == episodeID)
             .OrderBy(x => 
-                x.GetProperty(13).IntegerValue)
+                x.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue)
             .ToList();
         return items.Count -1;
     }

@@ -414,7 +414,7 @@ public class InGameManage : MonoBehaviour
             if(docArrow.activeSelf == true)
             {
                 docArrow.SetActive(false);
-                GlobalVariables.SetBooleanValue(20, false, true);
+                GlobalVariables.SetBooleanValue((int)GlobalVariables.General.オンライン捜査矢印, false, true);
             }
         });
 
@@ -455,7 +455,7 @@ public class InGameManage : MonoBehaviour
             if(senseArrow.activeSelf == true)
             {
                 senseArrow.SetActive(false);
-                GlobalVariables.SetBooleanValue(18, false, true);
+                GlobalVariables.SetBooleanValue((int)GlobalVariables.General.センス矢印, false, true);
             }
                         // チュートリアル中の場合は、強制的にセンスONにする機能を作る
             if(GlobalVariables.GetBooleanValue((int)GlobalVariables.General.完成フラグ, true) == false)
