@@ -33,7 +33,7 @@ public class DocDataBaseIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
 
         int dataBaseId = SelrotecCommonFunc.GetDocType("データベース");
 
-        var items = KickStarter.runtimeInventory.localItems.Where(x => { return x.GetProperty(3).IntegerValue == dataBaseId; }).ToList();
+        var items = KickStarter.runtimeInventory.localItems.Where(x => { return x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == dataBaseId; }).ToList();
         foreach (var item in items)
         {
             var titleVar = item.GetProperty(18);
@@ -52,7 +52,7 @@ public class DocDataBaseIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
                 invId = item.id,
                 title = title,
                 body = body,
-                order = item.GetProperty(13).IntegerValue,
+                order = item.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
                 selected = false,
             };
             models.Add(model);

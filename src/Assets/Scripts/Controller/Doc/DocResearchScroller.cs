@@ -60,9 +60,9 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         int episodeID = GlobalVariables.GetVariable("Episode").IntegerValue;
         Debug.Log("DocResearchScroller GetResearchItems researchId:" + researchId + " episodeID:" + episodeID + " ");
         researchItems = KickStarter.runtimeInventory.localItems
-            .Where(x => x.GetProperty(3).IntegerValue == researchId)
+            .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
             .Where(x => x.GetProperty(5).IntegerValue == episodeID)
-            .OrderBy(x => x.GetProperty(13).IntegerValue)
+            .OrderBy(x => x.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue)
             .ToList();
     }
 
@@ -150,7 +150,7 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
         int episodeID = GlobalVariables.GetVariable("Episode").IntegerValue;
 
         InvItem researchTop = KickStarter.inventoryManager.items
-            .Where(x => x.GetProperty(3).IntegerValue == researchId)
+            .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
             .Where(x => x.GetProperty(5).IntegerValue == episodeID)
             .Where(x => x.GetProperty(8).IntegerValue == episodeIndex * 10)
             .FirstOrDefault();
@@ -206,7 +206,7 @@ public class DocResearchScroller : MonoBehaviour, IEnhancedScrollerDelegate
                 title = item.altLabel,
                 body = body,
                 cellSize = cellSize,
-                order = item.GetProperty(13).IntegerValue,
+                order = item.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
                 isView = true,
                 invID = item.id,
                 tag = type

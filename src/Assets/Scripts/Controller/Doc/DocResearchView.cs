@@ -51,7 +51,7 @@ public class DocResearchView : MonoBehaviour
             {
                 
                 var researchPhotos = KickStarter.runtimeInventory.localItems
-                    .Where(x => x.GetProperty(3).IntegerValue == researchId)
+                    .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
                     .Where(x => x.GetProperty(5).IntegerValue == episodeID)
                     .Where(x => x.GetProperty(8).IntegerValue == photo.no);
                 int cnt = researchPhotos.Count();
@@ -149,7 +149,7 @@ public class DocResearchView : MonoBehaviour
             else if (!photo.textNoChange)
             {
                 InvItem invItem = KickStarter.inventoryManager.items
-                    .Where(x => x.GetProperty(3).IntegerValue == researchId)
+                    .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
                     .Where(x => x.GetProperty(5).IntegerValue == episodeID)
                     .Where(x => x.GetProperty(8).IntegerValue == photo.no * 10)
                     .FirstOrDefault();
@@ -178,10 +178,10 @@ public class DocResearchView : MonoBehaviour
                     if (invItem != null && photo.imageChanged)
                     {
                         var invItems = KickStarter.runtimeInventory.localItems
-                            .Where(x => x.GetProperty(3).IntegerValue == researchId)
+                            .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
                             .Where(x => x.GetProperty(5).IntegerValue == episodeID)
                             .Where(x => x.GetProperty(8).IntegerValue == photo.no)
-                            .OrderBy(x => x.GetProperty(13).IntegerValue)
+                            .OrderBy(x => x.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue)
                             .ToList();
 
                         foreach (var item in invItems)
@@ -238,10 +238,10 @@ public class DocResearchView : MonoBehaviour
             if (photo.imageChanged)
             {
                 var invItems = KickStarter.runtimeInventory.localItems
-                    .Where(x => x.GetProperty(3).IntegerValue == researchId)
+                    .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
                     .Where(x => x.GetProperty(5).IntegerValue == episodeID)
                     .Where(x => x.GetProperty(8).IntegerValue == photo.no)
-                    .OrderBy(x => x.GetProperty(13).IntegerValue)
+                    .OrderBy(x => x.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue)
                     .ToList();
 
                 foreach (var item in invItems)

@@ -33,7 +33,7 @@ public class DocSelrotecIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
         int selrotecId = SelrotecCommonFunc.GetDocType("都市伝説");
 
         //都市伝説に関連する情報を取り出す
-        var items = KickStarter.runtimeInventory.localItems.Where(x => { return x.GetProperty(3).IntegerValue == selrotecId; }).ToList();
+        var items = KickStarter.runtimeInventory.localItems.Where(x => { return x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == selrotecId; }).ToList();
         //順番を逆転させる
         items.Reverse();
         foreach (var item in items)
@@ -59,7 +59,7 @@ public class DocSelrotecIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
                 title = title,
                 body = body,
                 pictIndex = index,
-                order = item.GetProperty(13).IntegerValue,
+                order = item.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
                 selected = false,
             };
             models.Add(model);
