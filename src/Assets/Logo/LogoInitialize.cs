@@ -19,15 +19,15 @@ public class LogoInitialize : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!this.isStart && (bool)KickStarter.saveSystem)
+        if (!this.isStart && KickStarter.saveSystem)
         {
             this.isStart = true;
 
-            KickStarter.saveSystem.CheckSaveDataExistence(new System.Action(() =>
+            KickStarter.saveSystem.CheckSaveDataExistence(() =>
             {
                 systemInput.isInput = true;
                 Debug.Log("LogoInitialize Start end timescale:"+Time.timeScale);
-            }));
+            });
         }
     }
 }

@@ -147,11 +147,9 @@ public class DocResearchJampButton : MonoBehaviour
 		int researchId = SelrotecCommonFunc.GetDocType("調査");
 		int episodeID = AC.GlobalVariables.GetVariable("Episode").IntegerValue;
 
-		var researchItems = AC.KickStarter.player.Inventory.InvItems
-			.Where(x => x.GetProperty(3).IntegerValue == researchId)
+		_GetedResearchItems = AC.KickStarter.player.Inventory.InvItems
+			.Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == researchId)
 			.Where(x => x.GetProperty(5).IntegerValue == episodeID)
-			.OrderBy(x => x.GetProperty(13).IntegerValue).ToList();
-		
-		_GetedResearchItems = researchItems;
+			.OrderBy(x => x.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue).ToList();
 	}
 }

@@ -269,9 +269,8 @@ public class DocUIManager : MonoBehaviour
                     btnSet();
                     btnDoc.image.sprite = button_on;
                     doc_now_page_idx = 0;
-                    var a = KickStarter.runtimeInventory.localItems
+                    readItems = KickStarter.runtimeInventory.localItems
                         .Where(x => x.GetProperty(2).IntegerValue < 900 && x.GetProperty(26).BooleanValue).ToList();
-                    readItems = a;
                     loadDoc(doc_now_page_idx);
                     break;
                 case 2:
@@ -281,9 +280,8 @@ public class DocUIManager : MonoBehaviour
                     closeView(now_idx);
                     btnSet();
                     btnPeople.image.sprite = button_on;
-                    var temp = KickStarter.runtimeInventory.localItems
-                        .Where(x => x.GetProperty(2).IntegerValue == 998).ToList();
-                    loadPeople(temp);
+                    loadPeople(KickStarter.runtimeInventory.localItems
+                        .Where(x => x.GetProperty(2).IntegerValue == 998).ToList());
                     break;
                 case 3:
                     panelSELROTEC.alpha = 1;

@@ -16,7 +16,7 @@ public class DocResearchCellViewTitle : EnhancedScrollerCellView,ResearchCellVie
             var spl = model.body.Split(":");
             string str = SelrotecCommonFunc.CustomTagReplace(spl.Length > 1 ? spl[1] : model.body);
 
-            if (AC.Options.GetLanguage() == 5)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 _textMeshPro.gameObject.SetActive(false);
                 _textAR.gameObject.SetActive(true);

@@ -95,8 +95,7 @@ public class DocResearchDetail : MonoBehaviour
 
 	void SetInitPosition()
 	{
-		Vector2 next = new Vector2(-395, -420);
-		_transform.anchoredPosition = next;
+		_transform.anchoredPosition = new Vector2(-395, -420);
 		_transform.rotation = Quaternion.Euler(0, 0, 50);
 	}
 }

@@ -32,7 +32,7 @@ public class DocResearchCellViewTxt : EnhancedScrollerCellView,ResearchCellView
             str = SelrotecCommonFunc.CustomTagReplace(model.body.Substring(index + searchString.Length));
         }
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _textMeshPro.gameObject.SetActive(false);
             _textAR.gameObject.SetActive(true);
@@ -66,7 +66,7 @@ public class DocResearchCellViewTxt : EnhancedScrollerCellView,ResearchCellView
 
     private void OnDisable()
     {
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _textAR.text = "";
         }
@@ -86,7 +86,7 @@ public class DocResearchCellViewTxt : EnhancedScrollerCellView,ResearchCellView
     {
         int bodySize = 210;
         var line = 0;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             line = _textAR.textInfo.lineCount;
         }
@@ -129,7 +129,7 @@ public class DocResearchCellViewTxt : EnhancedScrollerCellView,ResearchCellView
     {
         int cellMergin = 170;
         var line = 0;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             line = _textAR.textInfo.lineCount;
         }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class SNSPopUp : MonoBehaviour
 {
-    private const int ArabicLanguageIndex = 5;
+    private const int ArabicLanguageIndex = (int)LocalizeLanguage.Arabic;
 
     [SerializeField] private RectTransform window;
     [SerializeField] private TMP_Text bodyLabel_FailedResultOver;

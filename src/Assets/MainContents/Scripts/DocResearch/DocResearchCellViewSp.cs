@@ -18,7 +18,7 @@ public class DocResearchCellViewSp : EnhancedScrollerCellView, ResearchCellView
     {
         string[] lines = model.body.Split(":");
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _textMeshPro.gameObject.SetActive(false);
             _textAR.gameObject.SetActive(true);
@@ -50,7 +50,7 @@ public class DocResearchCellViewSp : EnhancedScrollerCellView, ResearchCellView
     {
         int cellSize = 124;//本文の基準サイズ1行
         var line = 0;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             line = _textAR.textInfo.lineCount;
         }
@@ -69,7 +69,7 @@ public class DocResearchCellViewSp : EnhancedScrollerCellView, ResearchCellView
     {
         float cellMergin = 83.45f;
         var line = 0;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             line = _textAR.textInfo.lineCount;
         }

@@ -60,26 +60,24 @@ public class DocTodoScroller : MonoBehaviour, IEnhancedScrollerDelegate
             var gvar = item.GetProperty((int)SelrotecDocClassEnum.Label);
             string tmpLabel = KickStarter.runtimeLanguages.GetTranslation(gvar.TextValue, gvar.textValLineID, Options.GetLanguage());
             tmpLabel = SelrotecCommonFunc.CustomTagReplace(tmpLabel);
-            var tmp = new DocTodoModel()
+            models.Add(new DocTodoModel()
             {
                 isChecked = false,
                 label = tmpLabel,
                 order = item.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue
-            };
-            models.Add(tmp);
+            });
         }
         foreach (var item in checkedList)
         {
             var gvar = item.GetProperty((int)SelrotecDocClassEnum.Label);
             string tmpLabel = KickStarter.runtimeLanguages.GetTranslation(gvar.TextValue, gvar.textValLineID, Options.GetLanguage());
             tmpLabel = SelrotecCommonFunc.CustomTagReplace(tmpLabel);
-            var tmp = new DocTodoModel()
+            models.Add(new DocTodoModel()
             {
                 isChecked = true,
                 label = tmpLabel,
                 order = item.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue
-            };
-            models.Add(tmp);
+            });
         }
         models = models.OrderBy(x => x.order).ToList();   // ソートで順番を入れ替える
         enhancedScroller.ReloadData(0);

@@ -27,7 +27,7 @@ public class DocResearchCellViewImg : EnhancedScrollerCellView, ResearchCellView
         string imageName = lines[1];
         var text = SelrotecCommonFunc.CustomTagReplace(string.Join(":", lines.Skip(2)));
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             _textMeshPro.gameObject.SetActive(false);
             _textAR.gameObject.SetActive(true);
@@ -80,7 +80,7 @@ public class DocResearchCellViewImg : EnhancedScrollerCellView, ResearchCellView
     {
         int bodySize = 240;
         var line = 0;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             line = _textAR.textInfo.lineCount;
         }
@@ -118,7 +118,7 @@ public class DocResearchCellViewImg : EnhancedScrollerCellView, ResearchCellView
     {
         int cellMergin = 188;
         var line = 0;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             line = _textAR.textInfo.lineCount;
         }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class SNSInfo : MonoBehaviour
 {
-    private const int ArabicLanguageIndex = 5;
+    private const int ArabicLanguageIndex = (int)LocalizeLanguage.Arabic;
 
     public GameObject cell;
     public SNSUIController snsUIController;
