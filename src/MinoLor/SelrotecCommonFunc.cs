@@ -120,7 +120,7 @@ public static class SelrotecCommonFunc
         string startToken1 = "<word1>";
         string endToken1 = "</word1>";
 
-        if (AC.Options.GetLanguage() == 0)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.日本語)
         {
             //カギ括弧の中の、を半角スペースにする
             temp = temp.Replace("、", " ");

@@ -31,7 +31,7 @@ public class SNSSearchWindow : MonoBehaviour
     [SerializeField] private Sprite _selectImage;
     [SerializeField] public TMPro.TMP_Text keyWordSearch;
 
-    public TMPro.TMP_Text SearchButtonText => AC.Options.GetLanguage() == 5 ? searchButtonTextAR : searchButtonText;
+    public TMPro.TMP_Text SearchButtonText => AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic ? searchButtonTextAR : searchButtonText;
     public Button SearchButton => searchButton;
     public bool DuringSearch => duringSearch;
     public IObservable<Unit> OnPositivePopupClose => onPositivePopupCloseSubject;
@@ -91,7 +91,7 @@ public class SNSSearchWindow : MonoBehaviour
             .Where(x => x == 0 || x == 1)
             .Subscribe(x => ChangeSearchButton(x))
             .AddTo(searchButton);
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             searchButtonText.gameObject.SetActive(false);
             searchButtonTextAR.gameObject.SetActive(true);

@@ -69,7 +69,7 @@ public class SNSSearchWordToggle : MonoBehaviour
     {
         this.searchWordItem = searchWordItem;
         AC.InvVar searchWordProperty = searchWordItem.GetProperty("SearchWord");
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             wordText.gameObject.SetActive(false);
             wordTextAR.gameObject.SetActive(true);
@@ -100,7 +100,7 @@ public class SNSSearchWordToggle : MonoBehaviour
         {
             icon.sprite = icon_on;
             button.sprite = button_on;
-            if (AC.Options.GetLanguage() == 5)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 checkAR.sprite = check_on;
             }
@@ -113,7 +113,7 @@ public class SNSSearchWordToggle : MonoBehaviour
         {
             icon.sprite = icon_off;
             button.sprite = button_off;
-            if (AC.Options.GetLanguage() == 5)
+            if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
             {
                 checkAR.sprite = check_off;
             }

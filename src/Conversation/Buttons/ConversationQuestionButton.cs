@@ -57,7 +57,7 @@ public class ConversationQuestionButton : MonoBehaviour
     private void TextInit()
     {
 
-        if (Options.GetLanguage().Equals(5))
+        if (Options.GetLanguage().Equals((int)LocalizeLanguage.Arabic))
         {
             label.gameObject.SetActive(false);
             labelAR.gameObject.SetActive(true);

@@ -59,14 +59,14 @@ public class TranslationTextSpacing : MonoBehaviour
     /// <summary>
     /// 言語IDに一致するスペーシングを適用する
     /// </summary>
-    /// <param name="lineID"> 言語ID </param>
-    private void ChangeSpacing(int lineID)
+    /// <param name="languageId"> 言語ID </param>
+    private void ChangeSpacing(int languageId)
     {
         var spacingData = defaultSpacing;
 
         foreach (var data in spacingDatas)
         {
-            if (data.langID == lineID)
+            if (data.langID == languageId)
             {
                 spacingData = data.spacingData;
             }

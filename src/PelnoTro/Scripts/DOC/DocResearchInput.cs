@@ -97,8 +97,8 @@ public class DocResearchInput : MonoBehaviour,IDocInput
         {
             case DocResearch.DocResearchState.Index:
 
-                Selectable down = _currentButton.navigation.selectOnRight;
-                IndexSelect(down);
+                Selectable right = _currentButton.navigation.selectOnRight;
+                IndexSelect(right);
                 break;
         }
     }
@@ -109,8 +109,8 @@ public class DocResearchInput : MonoBehaviour,IDocInput
         {
             case DocResearch.DocResearchState.Index:
 
-                Selectable down = _currentButton.navigation.selectOnLeft;
-                IndexSelect(down);
+                Selectable left = _currentButton.navigation.selectOnLeft;
+                IndexSelect(left);
                 break;
         }
     }

@@ -37,7 +37,7 @@ namespace AC
                 if (KickStarter.runtimeInventory)
                 {
                     int invCount = -1;
-                    if ((int)KickStarter.runtimeInventory.GetCount(invID) == 0)
+                    if (KickStarter.runtimeInventory.GetCount(invID) == 0)
                     {
                         //まずはじめに追加してしまう。
                         KickStarter.runtimeInventory.Add(invID, 1, false, invCount, false);

@@ -218,7 +218,7 @@ public class SNSPostView : MonoBehaviour
             Initialize();
         }
 
-        string selectedLanguage = AC.KickStarter.runtimeLanguages.GetTranslation(postItem.altLabel, postItem.lineID, AC.Options.GetLanguage(), AC.AC_TextType.InventoryItem);
+        string userName = AC.KickStarter.runtimeLanguages.GetTranslation(postItem.altLabel, postItem.lineID, AC.Options.GetLanguage(), AC.AC_TextType.InventoryItem);
 
         // Get and parse body text
         var bodyTextId = postItem.GetProperty(0);
@@ -239,16 +239,16 @@ public class SNSPostView : MonoBehaviour
 
         // Apply base layout
         bool textExist = !string.IsNullOrEmpty(bodyContent);
-        bool photoExist1 = photoSprite != null;
+        bool photoExist = photoSprite != null;
         bool burningExist = burningCount > 0;
 
         bodyText.GetComponent<LocalizeFontChanger>().StartProc();
 
         // Texts
         if (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
-            userNameText.SetText(selectedLanguage);
+            userNameText.SetText(userName);
         else
-            userNameText_AR.text = selectedLanguage;
+            userNameText_AR.text = userName;
 
 
         if (AC.Options.GetLanguage() != (int)LocalizeLanguage.Arabic)
@@ -258,7 +258,7 @@ public class SNSPostView : MonoBehaviour
 
         // Images
         this.userIcon.sprite = userIcon;
-        if (photoExist1)
+        if (photoExist)
         {
             photo.enabled = true;
             photoFrame.enabled = true;
@@ -279,7 +279,7 @@ public class SNSPostView : MonoBehaviour
 
         SetGlassIcon(glassAleadyRead);
 
-        SetLayout(textExist, photoExist1, burningExist);
+        SetLayout(textExist, photoExist, burningExist);
     }
 
     // Set view element positions and view's height

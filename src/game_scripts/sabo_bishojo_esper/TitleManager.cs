@@ -682,16 +682,16 @@ public class TitleManager : MonoBehaviour
                 int syoIndex = 0;
                 foreach (var e in list)
                 {
-                    GameObject obj2 = Instantiate(debugButtonPrefab, transformTitleDebug);
+                    GameObject debugButton = Instantiate(debugButtonPrefab, transformTitleDebug);
 
                     // 最初に生成したボタンを記録
                     if (debugFirstButton == null)
                     {
-                        debugFirstButton = obj2;
+                        debugFirstButton = debugButton;
                     }
 
-                    Button button = obj2.GetComponent<Button>();
-                    obj2.GetComponentInChildren<TMP_Text>().text = $"{waIndex.ToString()}話 {e.text}";
+                    Button button = debugButton.GetComponent<Button>();
+                    debugButton.GetComponentInChildren<TMP_Text>().text = $"{waIndex.ToString()}話 {e.text}";
                     int set_wa = waIndex;
                     int set_syo = syoIndex;
                     int list_count = list.Count;

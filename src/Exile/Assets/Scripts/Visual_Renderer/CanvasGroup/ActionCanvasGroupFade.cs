@@ -101,10 +101,9 @@ namespace AC
 			{
 				isRunning = true;
 
-				var value = runtimeCanvasGroupFader;
 				float newAlpha = fadeType == FadeType.fadeIn ? 1 : 0;
 
-				value.DOFade(newAlpha, _fadeSpeed).OnComplete(() => {
+				runtimeCanvasGroupFader.DOFade(newAlpha, _fadeSpeed).OnComplete(() => {
 					if (isAnimationChange && _animator != null)
 					{
 						_animator.speed = 1f;
