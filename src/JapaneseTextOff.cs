@@ -6,7 +6,7 @@ public class JapaneseTextOff : MonoBehaviour
     void Start()
     {
         CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-        if (Options.GetLanguage() == 0) { 
+        if (Options.GetLanguage() == (int)LocalizeLanguage.日本語) { 
             canvasGroup.alpha = 0;
         } else {
             canvasGroup.alpha = 1;

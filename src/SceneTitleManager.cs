@@ -10,7 +10,7 @@ public class SceneTitleManager : MonoBehaviour
     TMP_Text rtextGroup;
 
     public void SetCanvas(string title){
-        if(AC.Options.GetLanguage() == 5){
+        if(AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic){
             rtext.gameObject.SetActive(false);
             rtextAR.gameObject.SetActive(true);
             rtextAR.text = title;

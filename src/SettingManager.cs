@@ -53,16 +53,16 @@ public class SettingManager : PersistentSingleton<SettingManager>
         string title = "Urban Myth Dissolution Center";
         switch(Options.GetLanguage())
         {
-            case 0:
+            case (int)LocalizeLanguage.日本語:
                 title = "都市伝説解体センター";
                 break;
-            case 2:
+            case (int)LocalizeLanguage.韓国語:
                 title = "도시전설 해체센터";
                 break;
-            case 3:
+            case (int)LocalizeLanguage.簡体字:
                 title = "都市传说解体中心";
                 break;
-            case 4:
+            case (int)LocalizeLanguage.繁体字:
                 title = "都市傳說解體中心";
                 break;
         }
@@ -212,14 +212,12 @@ public class SettingManager : PersistentSingleton<SettingManager>
 
     private bool IsFirstLaunch()
     {
-        bool result = !AC.KickStarter.runtimeVariables.globalVars.Find(x => x.id == 43).BooleanValue;
-        return result;
+        return !AC.KickStarter.runtimeVariables.globalVars.Find(x => x.id == 43).BooleanValue;
     }
 
     private bool IsFirstSave()
     {
-        bool result = !AC.KickStarter.runtimeVariables.globalVars.Find(x => x.id == 44).BooleanValue;
-        return result;
+        return !AC.KickStarter.runtimeVariables.globalVars.Find(x => x.id == 44).BooleanValue;
     }
 
     private void InitializeSavedata(){
@@ -244,59 +242,59 @@ public class SettingManager : PersistentSingleton<SettingManager>
         {
             case "english":
                 Debug.Log("Setting language to English.");
-                Options.SetLanguage(1);
+                Options.SetLanguage((int)LocalizeLanguage.English);
                 break;
             case "japanese":
                 Debug.Log("Setting language to Japanese.");
-                Options.SetLanguage(0);
+                Options.SetLanguage((int)LocalizeLanguage.日本語);
                 break;
             case "korean":
                 Debug.Log("Setting language to Korean.");
-                Options.SetLanguage(2);
+                Options.SetLanguage((int)LocalizeLanguage.韓国語);
                 break;
             case "simplified_chinese":
                 Debug.Log("Setting language to Simplified Chinese.");
-                Options.SetLanguage(3);
+                Options.SetLanguage((int)LocalizeLanguage.簡体字);
                 break;
             case "traditional_chinese":
                 Debug.Log("Setting language to Traditional Chinese.");
-                Options.SetLanguage(4);
+                Options.SetLanguage((int)LocalizeLanguage.繁体字);
                 break;
             case "arabic":
                 Debug.Log("Setting language to Arabic.");
-                Options.SetLanguage(5);
+                Options.SetLanguage((int)LocalizeLanguage.Arabic);
                 break;
             case "german":
                 Debug.Log("Setting language to German.");
-                Options.SetLanguage(6);
+                Options.SetLanguage((int)LocalizeLanguage.Deutsch);
                 break;
             case "spanish":
                 Debug.Log("Setting language to Spanish.");
-                Options.SetLanguage(8);
+                Options.SetLanguage((int)LocalizeLanguage.Spanish);
                 break;
             case "french":
                 Debug.Log("Setting language to French.");
-                Options.SetLanguage(7);
+                Options.SetLanguage((int)LocalizeLanguage.France);
                 break;
             case "italian":
                 Debug.Log("Setting language to Italian.");
-                Options.SetLanguage(12);
+                Options.SetLanguage((int)LocalizeLanguage.Italian);
                 break;
             case "portuguese":
                 Debug.Log("Setting language to Portuguese.");
-                Options.SetLanguage(11);
+                Options.SetLanguage((int)LocalizeLanguage.Brazilian);
                 break;
             case "hindi":
                 Debug.Log("Setting language to Hindi.");
-                Options.SetLanguage(9);
+                Options.SetLanguage((int)LocalizeLanguage.Hindi);
                 break;
             case "russian":
                 Debug.Log("Setting language to Russian.");
-                Options.SetLanguage(10);
+                Options.SetLanguage((int)LocalizeLanguage.Russian);
                 break;
             default:
                 Debug.Log("Setting language to Default (English).");
-                Options.SetLanguage(1);
+                Options.SetLanguage((int)LocalizeLanguage.English);
                 break;
         }
     }

@@ -32,8 +32,8 @@ public class DiscordBugReporter : MonoBehaviour
         UnityWebRequest www = new UnityWebRequest(webhookUrl, "POST");
         byte[] jsonData = Encoding.UTF8.GetBytes("{\"content\":\"" + EscapeJson(message) + "\"}");
 
-        www.uploadHandler = (UploadHandler)new UploadHandlerRaw(jsonData);
-        www.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+        www.uploadHandler = new UploadHandlerRaw(jsonData);
+        www.downloadHandler = new DownloadHandlerBuffer();
         www.SetRequestHeader("Content-Type", "application/json");
 
         yield return www.SendWebRequest();

@@ -41,7 +41,7 @@ public class ConversationSentenceButton : MonoBehaviour
 	public void SetButton(int index)
 	{
 		gameObject.SetActive(true);
-		if (Options.GetLanguage() == 5)
+		if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
 		{
 			label.gameObject.SetActive(false);
 			labelAR.gameObject.SetActive(true);

@@ -58,7 +58,7 @@ public class ConversationSentenceSelectPanel : MonoBehaviour
 			if (i < _sentences.Count)
 			{
 				button.gameObject.SetActive(true);
-				if (Options.GetLanguage() == 5)
+				if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
 				{
 					button.GetComponentInChildren<RTLTMPro.RTLTextMeshPro>().text = _sentences[i].text;
 				}
@@ -87,7 +87,7 @@ public class ConversationSentenceSelectPanel : MonoBehaviour
 		foreach (var button in _sentenceSelects)
 		{
 			var str = "";
-			if (Options.GetLanguage() == 5)
+			if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
 			{
 				str = button.GetComponentInChildren<RTLTMPro.RTLTextMeshPro>().text;
 			}

@@ -32,7 +32,7 @@ public class DocDiagramIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
         models.Clear();
         var peopleId = SelrotecCommonFunc.GetDocType("人物");
         foreach (var invItem in KickStarter.runtimeInventory.localItems
-                     .Where(x => x.GetProperty(3).IntegerValue == peopleId).ToList())
+                     .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == peopleId).ToList())
         {
             var name = KickStarter.runtimeLanguages.GetTranslation(invItem.altLabel, invItem.lineID, Options.GetLanguage());
             var job = invItem.GetProperty(1);
@@ -57,7 +57,7 @@ public class DocDiagramIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
                 age = ageValue,
                 memo = memoValue,
                 picture = picture,
-                order = invItem.GetProperty(13).IntegerValue,
+                order = invItem.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
                 selected = false,
             };
             models.Add(model);
@@ -87,7 +87,7 @@ public class DocDiagramIndexScroller : MonoBehaviour, IEnhancedScrollerDelegate
             
             var model = models[scrollerCellView.dataIndex];
             model.selected = true;
-            (cellView as DocPeopleIndexCellView).ChangeSelectedState(true);
+            scrollerCellView.ChangeSelectedState(true);
             DocDiagram.ShowDetail(model.name, model.job, model.age, model.memo, model.picture);
 
             Singleton<ACSoundSupporter>.s_Instance.InteractActionList("DocSelect");

@@ -118,7 +118,7 @@ public class DocDiagramView : MonoBehaviour
                         age = ageValue,
                         memo = memoValue,
                         picture = picture,
-                        order = invItem.GetProperty(13).IntegerValue,
+                        order = invItem.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
                         selected = false,
                     };
                     photo.model = model;

@@ -24,7 +24,7 @@ public class DocDiaryScroller : MonoBehaviour, IEnhancedScrollerDelegate
         models.Clear();
         var diaryId = SelrotecCommonFunc.GetDocType("日記");
         foreach (var invItem in KickStarter.runtimeInventory.localItems
-                     .Where(x => x.GetProperty(3).IntegerValue == diaryId).ToList())
+                     .Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == diaryId).ToList())
         {
             var title = invItem.GetProperty(18);
             var body = invItem.GetProperty(19); 
@@ -39,7 +39,7 @@ public class DocDiaryScroller : MonoBehaviour, IEnhancedScrollerDelegate
             {
                 title = titleValue,
                 body = bodyValue,
-                order = invItem.GetProperty(13).IntegerValue,
+                order = invItem.GetProperty((int)SelrotecDocClassEnum.Index).IntegerValue,
             };
             
             models.Add(model);

@@ -13,9 +13,9 @@ public class ConversationNumberFocus : MonoBehaviour
     private void OnEnable()
     {
 
-        int lastSiblingIndex = this.transform.parent.childCount;
+        int childCount = this.transform.parent.childCount;
 
-        this.gameObject.transform.SetSiblingIndex(lastSiblingIndex - 1);
+        this.gameObject.transform.SetSiblingIndex(childCount - 1);
 
     }
 

@@ -35,11 +35,11 @@ public class DocPictureScroller : MonoBehaviour, IEnhancedScrollerDelegate
         models.Clear();
 
         var pictureId = SelrotecCommonFunc.GetDocType("画像");
-        foreach (var item in KickStarter.runtimeInventory.localItems.Where(x => x.GetProperty(3).IntegerValue == pictureId).ToList())
+        foreach (var item in KickStarter.runtimeInventory.localItems.Where(x => x.GetProperty((int)SelrotecDocClassEnum.DocType).IntegerValue == pictureId).ToList())
         {
             var picture = item.GetProperty(18);
             var body = item.GetProperty(19);
-            var order = item.GetProperty(13);
+            var order = item.GetProperty((int)SelrotecDocClassEnum.Index);
             var pictureKey = picture.TextValue;
             var bodyString = KickStarter.runtimeLanguages.GetTranslation(body.TextValue, body.textValLineID, Options.GetLanguage());
             var bodyOrder = order.IntegerValue;

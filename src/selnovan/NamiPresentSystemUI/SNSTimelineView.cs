@@ -65,7 +65,7 @@ public class SNSTimelineView : EnhancedScrollerCellView
 
     public TMP_Text SearchBoxText {
         get {
-            if (Options.GetLanguage() == 5) {  //AR language
+            if (Options.GetLanguage() == (int)LocalizeLanguage.Arabic) {  //AR language
                 return this.searchBoxTextAR;
             } else {
                 return this.searchBoxText;
@@ -96,7 +96,7 @@ public class SNSTimelineView : EnhancedScrollerCellView
                             })
                             .AddTo(this.searchBoxButton);
         
-        if(Options.GetLanguage() == 5) {  //AR language
+        if(Options.GetLanguage() == (int)LocalizeLanguage.Arabic) {  //AR language
             this.searchBoxText.gameObject.SetActive(false);
             this.searchBoxTextAR.gameObject.SetActive(true);
             this.searchBoxTextAR.text = this.controller.SearchWindow.keyWordSearch.text;
@@ -251,8 +251,7 @@ public class SNSTimelineView : EnhancedScrollerCellView
     }
 
     public void SetTimelinePosition() {
-        float setPosition = snsTimelineModel.scrollPosition;
-        this.timelineScroller.SetScrollPosition(setPosition);
+        this.timelineScroller.SetScrollPosition(snsTimelineModel.scrollPosition);
     }
 
 

@@ -30,7 +30,6 @@ public class DocTodoCellView : EnhancedScrollerCellView
         labelText.text = label;
 
 		//チェックがある項目は取り消し線にする
-		FontStyles style = isChecked ? FontStyles.Strikethrough : FontStyles.Normal;
-		labelText.fontStyle = style;
+		labelText.fontStyle = isChecked ? FontStyles.Strikethrough : FontStyles.Normal;
     }
 }

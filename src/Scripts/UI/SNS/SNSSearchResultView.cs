@@ -82,7 +82,7 @@ public class SNSSearchResultView : MonoBehaviour
 
     void SetLayout()
     {
-        float currentHeight = 0;
+        float currentX = 0;
         RectTransform resultFix;
 
         if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
@@ -98,8 +98,8 @@ public class SNSSearchResultView : MonoBehaviour
             resultFix = resultFixText.GetComponent<RectTransform>();
         }
         resultFix.sizeDelta = new Vector2(resultFix.GetComponent<TMP_Text>().preferredWidth, resultFix.sizeDelta.y);
-        currentHeight += resultFix.sizeDelta.x;
-        currentHeight += spacing;
+        currentX += resultFix.sizeDelta.x;
+        currentX += spacing;
 
         foreach (SearchWordView searchWordItem in searchWordViews)
         {
@@ -107,9 +107,9 @@ public class SNSSearchResultView : MonoBehaviour
                 break;
 
             searchWordItem.searchWordRectTrGroup.sizeDelta = new Vector2(searchWordItem.searchWordTextGroup.preferredWidth, searchWordItem.searchWordRectTrGroup.sizeDelta.y);
-            searchWordItem.searchWordRectTrGroup.anchoredPosition = new Vector2(currentHeight, searchWordItem.searchWordRectTrGroup.anchoredPosition.y);
-            currentHeight += searchWordItem.searchWordRectTrGroup.sizeDelta.x;
-            currentHeight += spacing;
+            searchWordItem.searchWordRectTrGroup.anchoredPosition = new Vector2(currentX, searchWordItem.searchWordRectTrGroup.anchoredPosition.y);
+            currentX += searchWordItem.searchWordRectTrGroup.sizeDelta.x;
+            currentX += spacing;
         }
     }
     

@@ -9,10 +9,10 @@ public class testButton : MonoBehaviour
         Debug.Log("BadgeButton");
 
         // バッジ更新
-        int count = SelrotecCommonFunc.GetResearchBadgeCount();
-        Debug.Log("count: " + count.ToString());
+        int researchBadgeCount = SelrotecCommonFunc.GetResearchBadgeCount();
+        Debug.Log("count: " + researchBadgeCount.ToString());
 
-        int count2 = SelrotecCommonFunc.GetPeopleBadgeCount();
-        Debug.Log("count2: " + count2.ToString());
+        int peopleBadgeCount = SelrotecCommonFunc.GetPeopleBadgeCount();
+        Debug.Log("count2: " + peopleBadgeCount.ToString());
     }
 }

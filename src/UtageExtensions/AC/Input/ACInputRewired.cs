@@ -27,7 +27,7 @@ public class ACInputRewired : MonoBehaviour
         var obj = Resources.Load("RewiredInputManager") as GameObject;
         if (obj != null)
         {
-            var inputObj = Instantiate(obj);
+            Instantiate(obj);
         }
     }
 
@@ -144,8 +144,7 @@ public class ACInputRewired : MonoBehaviour
         if (enabledMapCategories.Count == 0) return "No Map Enabled";
 
         // 全ての有効なマップのカテゴリを返す。それぞれの文字列をコンマで区切って返す
-        string enabledMaps = string.Join(", ", enabledMapCategories);
-        return enabledMaps;
+        return string.Join(", ", enabledMapCategories);
     }
 
     public bool IsEnabledMap(string categoryName)

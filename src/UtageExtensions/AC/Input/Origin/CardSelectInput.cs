@@ -34,7 +34,7 @@ public class CardSelectInput : BaseInput
         base.OnEnable();
         ACInputRewired.instance.ChangeMap("Menu");
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             text_CanvasGroup.gameObject.SetActive(false);
             text_CanvasGroupAR.gameObject.SetActive(true);

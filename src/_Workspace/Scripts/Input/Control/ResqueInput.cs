@@ -54,7 +54,7 @@ public class ResqueInput : MonoBehaviour
 						firstButton = btn;
 					}
 
-					if (AC.Options.GetLanguage() == 5)
+					if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
 					{
 						TMP_Text txt = btn.GetComponentInChildren<OptionsElement>().bodyTextAR;
 						txt.text = string.Format(resqueManager.formatTextAR.text, currentEpisode);

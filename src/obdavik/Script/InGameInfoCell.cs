@@ -47,7 +47,7 @@ public class InGameInfoCell : MonoBehaviour
     {
         isView = true;
         item = _item;
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             text.gameObject.SetActive(false);
             textAR.gameObject.SetActive(true);
@@ -383,7 +383,7 @@ public class InGameInfoCell : MonoBehaviour
         _cts?.Cancel();
 
         UnityEngine.UI.Image image = this.gameObject.GetComponent<UnityEngine.UI.Image>();
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             textAR.DOColor(Color.black, 0.1f).OnComplete(() => image.sprite = bands[1]);
         }
@@ -398,7 +398,7 @@ public class InGameInfoCell : MonoBehaviour
     {
         UnityEngine.UI.Image image = this.gameObject.GetComponent<UnityEngine.UI.Image>();
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             textAR.DOColor(Color.white, 0.1f).OnComplete(() => image.sprite = bands[0]);
         }
@@ -418,14 +418,14 @@ public class InGameInfoCell : MonoBehaviour
             AC.EventManager.OnInventoryAdd -= OnInventoryAdd;
         }
 
-        int childrenArray = this.transform.parent.childCount;
+        int childCount = this.transform.parent.childCount;
 
-        this.gameObject.transform.SetSiblingIndex(childrenArray - 1);
+        this.gameObject.transform.SetSiblingIndex(childCount - 1);
 
         isView = false;
 
         Sequence sequence = DOTween.Sequence();
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             sequence.Append(textAR.DOColor(Color.red, 0.3f).SetEase(Ease.OutBack));
         }
@@ -608,7 +608,7 @@ public class InGameInfoCell : MonoBehaviour
         isNew = false;
         UnityEngine.UI.Image image = this.gameObject.GetComponent<UnityEngine.UI.Image>();
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             textAR.color = Color.red;
         }
@@ -640,7 +640,7 @@ public class InGameInfoCell : MonoBehaviour
 
         image.sprite = bands[0];
 
-        if (AC.Options.GetLanguage() == 5)
+        if (AC.Options.GetLanguage() == (int)LocalizeLanguage.Arabic)
         {
             textAR.color = Color.white;
         }
