@@ -186,14 +186,14 @@ public static class Program
         if (type == typeof(Vector2)) { var v = s.Split(','); return new Vector2(Float(v[0]), Float(v[1])); }
         if (type == typeof(Vector3)) { var v = s.Split(','); return new Vector3(Float(v[0]), Float(v[1]), v.Length > 2 ? Float(v[2]) : 0f); }
         if (type == typeof(Color)) { var v = s.Split(','); return new Color(Float(v[0]), Float(v[1]), Float(v[2]), v.Length > 3 ? Float(v[3]) : 1f); }
-        if ((s.StartsWith("[") || s.StartsWith("{")) && !Serial(type)) return Json(System.Text.Json.JsonDocument.Parse(s).RootElement, type);
+        if ((s.StartsWith("[") || s.StartsWith("{")) && !IsPlainValue(type)) return Json(System.Text.Json.JsonDocument.Parse(s).RootElement, type);
         if (type == typeof(GameObject)) return HostScene.Find(s) ?? Resources.Load<GameObject>(s) ?? Get(s); // a scene object, or a prefab
         if (typeof(Component).IsAssignableFrom(type)) return Get(s).GetComponent(type);
         if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(s, type); // an asset (sprite, clip...) by name
         return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
 
-    static bool Serial(Type t) => t.IsPrimitive || t == typeof(string) || t.IsEnum || t == typeof(Vector2) || t == typeof(Vector3);
+    static bool IsPlainValue(Type t) => t.IsPrimitive || t == typeof(string) || t.IsEnum || t == typeof(Vector2) || t == typeof(Vector3);
 
     // a JSON value (lists, [Serializable] classes) as the inspector holds it; object references by scene path
     static object Json(System.Text.Json.JsonElement e, Type type)

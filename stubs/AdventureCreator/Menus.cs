@@ -74,7 +74,7 @@ namespace AC
 			isOn = true;
 			if (!Fades(doFade)) transitionProgress = 1f;
 			RuntimeCanvas.gameObject.SetActive(true);
-			Show();
+			ApplyFadeAlpha();
 			foreach (MenuSlider s in elements.OfType<MenuSlider>()) s.ShowVolume(this);
 			foreach (MenuCycle c in elements.OfType<MenuCycle>()) c.UpdateLabel(Options.GetLanguage());
 			EventManager.Raise_MenuTurnOn(this, !doFade);
@@ -108,11 +108,11 @@ namespace AC
 			if (isOn ? transitionProgress >= 1f : transitionProgress <= 0f) return;
 			float step = fadeSpeed > 0f ? dt / fadeSpeed : 1f;
 			transitionProgress = Mathf.Clamp01(transitionProgress + (isOn ? step : -step));
-			Show();
+			ApplyFadeAlpha();
 			if (!isOn && transitionProgress <= 0f) HideCanvas();
 		}
 
-		void Show()
+		void ApplyFadeAlpha()
 		{
 			if (runtimeCanvas == null || (transitionType != MenuTransition.Fade && transitionType != MenuTransition.FadeAndPan)) return;
 			CanvasGroup g = runtimeCanvas.GetComponent<CanvasGroup>();

@@ -44,19 +44,19 @@ namespace DG.Tweening.Core
         public static Func<T, T, float, T> Lerp;
         public static Func<T, T, T> Add, Sub;
         public static Func<T, T, float> Dist;
-        static void S<U>(Func<U, U, float, U> l, Func<U, U, U> a, Func<U, U, U> s, Func<U, U, float> d)
+        static void Use<U>(Func<U, U, float, U> l, Func<U, U, U> a, Func<U, U, U> s, Func<U, U, float> d)
         { Lerp = (Func<T, T, float, T>)(object)l; Add = (Func<T, T, T>)(object)a; Sub = (Func<T, T, T>)(object)s; Dist = (Func<T, T, float>)(object)d; }
         static Ops()
         {
             var t = typeof(T);
-            if (t == typeof(float)) S<float>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => Math.Abs(b - a));
-            else if (t == typeof(double)) S<double>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => (float)Math.Abs(b - a));
-            else if (t == typeof(int)) S<int>((a, b, x) => (int)Math.Round(a + (b - a) * (double)x), (a, b) => a + b, (a, b) => a - b, (a, b) => Math.Abs(b - a));
-            else if (t == typeof(long)) S<long>((a, b, x) => (long)Math.Round(a + (b - a) * (double)x), (a, b) => a + b, (a, b) => a - b, (a, b) => Math.Abs(b - a));
-            else if (t == typeof(Vector2)) S<Vector2>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => (b - a).magnitude);
-            else if (t == typeof(Vector3)) S<Vector3>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => (b - a).magnitude);
-            else if (t == typeof(Color)) S<Color>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => MathF.Abs(b.a - a.a) + MathF.Abs(b.r - a.r) + MathF.Abs(b.g - a.g) + MathF.Abs(b.b - a.b));
-            else if (t == typeof(Quaternion)) S<Quaternion>(Quaternion.SlerpUnclamped, (a, b) => a * b, (a, b) => Quaternion.Inverse(a) * b, Quaternion.Angle);
+            if (t == typeof(float)) Use<float>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => Math.Abs(b - a));
+            else if (t == typeof(double)) Use<double>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => (float)Math.Abs(b - a));
+            else if (t == typeof(int)) Use<int>((a, b, x) => (int)Math.Round(a + (b - a) * (double)x), (a, b) => a + b, (a, b) => a - b, (a, b) => Math.Abs(b - a));
+            else if (t == typeof(long)) Use<long>((a, b, x) => (long)Math.Round(a + (b - a) * (double)x), (a, b) => a + b, (a, b) => a - b, (a, b) => Math.Abs(b - a));
+            else if (t == typeof(Vector2)) Use<Vector2>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => (b - a).magnitude);
+            else if (t == typeof(Vector3)) Use<Vector3>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => (b - a).magnitude);
+            else if (t == typeof(Color)) Use<Color>((a, b, x) => a + (b - a) * x, (a, b) => a + b, (a, b) => a - b, (a, b) => MathF.Abs(b.a - a.a) + MathF.Abs(b.r - a.r) + MathF.Abs(b.g - a.g) + MathF.Abs(b.b - a.b));
+            else if (t == typeof(Quaternion)) Use<Quaternion>(Quaternion.SlerpUnclamped, (a, b) => a * b, (a, b) => Quaternion.Inverse(a) * b, Quaternion.Angle);
             else throw new NotSupportedException("DOTween stand-in: cannot tween " + t);
         }
     }

@@ -9,52 +9,52 @@ using DG.Tweening.Plugins.Options;
 
 namespace DG.Tweening
 {
-    static class Mk
+    static class TweenMaker
     {
         public static TweenerCore<T, T, NoOptions> Of<T>(object target, DOGetter<T> g, DOSetter<T> s, T end, float d)
         { var t = DOTween.To(g, s, end, d); t.target = target; return t; }
-        public static float R(float v, bool snap) => snap ? MathF.Round(v) : v;
-        public static Vector3 R(Vector3 v, bool snap) => snap ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v;
+        public static float Snap(float v, bool snap) => snap ? MathF.Round(v) : v;
+        public static Vector3 Snap(Vector3 v, bool snap) => snap ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v;
         static readonly System.Random rnd = new System.Random();
-        static float Rn() => (float)(rnd.NextDouble() * 2 - 1);
+        static float RandomSigned() => (float)(rnd.NextDouble() * 2 - 1);
         public static TweenerCore<T, T, NoOptions> Custom<T>(object target, DOGetter<T> g, DOSetter<T> s, float d, Func<T, T, float, T> f)
         { var t = Of(target, g, s, default, d); t.custom = f; return t; }
         public static TweenerCore<Vector3, Vector3, NoOptions> Shake(object target, DOGetter<Vector3> g, DOSetter<Vector3> s, float d, Vector3 strength, bool fadeOut)
-            => Custom(target, g, s, d, (a, _, e) => e >= 1 ? a : a + Vector3.Scale(new Vector3(Rn(), Rn(), Rn()), strength) * (fadeOut ? 1 - e : 1));
+            => Custom(target, g, s, d, (a, _, e) => e >= 1 ? a : a + Vector3.Scale(new Vector3(RandomSigned(), RandomSigned(), RandomSigned()), strength) * (fadeOut ? 1 - e : 1));
         public static TweenerCore<Vector3, Vector3, NoOptions> Rot(object target, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d, RotateMode mode)
         {
             var t = Of(target, g, s, end, d);
             if (mode >= RotateMode.WorldAxisAdd) t.relative = true;
-            else if (mode == RotateMode.Fast) t.onInit = c => { if (!c.relative) { var x = c.endValue - c.startValue; c.endValue = c.startValue + new Vector3(W(x.x), W(x.y), W(x.z)); } };
+            else if (mode == RotateMode.Fast) t.onInit = c => { if (!c.relative) { var x = c.endValue - c.startValue; c.endValue = c.startValue + new Vector3(WrapAngle(x.x), WrapAngle(x.y), WrapAngle(x.z)); } };
             return t;
         }
-        static float W(float a) { a %= 360; return a > 180 ? a - 360 : a < -180 ? a + 360 : a; }
+        static float WrapAngle(float a) { a %= 360; return a > 180 ? a - 360 : a < -180 ? a + 360 : a; }
     }
 
     public static class ShortcutExtensions
     {
         public static TweenerCore<Vector3, Vector3, NoOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.position, x => target.position = Mk.R(x, snapping), endValue, duration);
+            => TweenMaker.Of(target, () => target.position, x => target.position = TweenMaker.Snap(x, snapping), endValue, duration);
         public static TweenerCore<float, float, NoOptions> DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.localPosition.x, x => { var p = target.localPosition; p.x = Mk.R(x, snapping); target.localPosition = p; }, endValue, duration);
+            => TweenMaker.Of(target, () => target.localPosition.x, x => { var p = target.localPosition; p.x = TweenMaker.Snap(x, snapping); target.localPosition = p; }, endValue, duration);
         public static TweenerCore<float, float, NoOptions> DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.localPosition.y, x => { var p = target.localPosition; p.y = Mk.R(x, snapping); target.localPosition = p; }, endValue, duration);
+            => TweenMaker.Of(target, () => target.localPosition.y, x => { var p = target.localPosition; p.y = TweenMaker.Snap(x, snapping); target.localPosition = p; }, endValue, duration);
         public static TweenerCore<Vector3, Vector3, NoOptions> DOScale(this Transform target, Vector3 endValue, float duration)
-            => Mk.Of(target, () => target.localScale, x => target.localScale = x, endValue, duration);
+            => TweenMaker.Of(target, () => target.localScale, x => target.localScale = x, endValue, duration);
         public static TweenerCore<Vector3, Vector3, NoOptions> DOScale(this Transform target, float endValue, float duration)
             => target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         public static TweenerCore<Vector3, Vector3, NoOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => Mk.Rot(target, () => target.eulerAngles, x => target.eulerAngles = x, endValue, duration, mode);
+            => TweenMaker.Rot(target, () => target.eulerAngles, x => target.eulerAngles = x, endValue, duration, mode);
         public static TweenerCore<Vector3, Vector3, NoOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => Mk.Rot(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration, mode);
+            => TweenMaker.Rot(target, () => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration, mode);
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
-            => Mk.Custom(target, () => target.localScale, x => target.localScale = x, duration,
+            => TweenMaker.Custom(target, () => target.localScale, x => target.localScale = x, duration,
                 (a, _, e) => a + punch * ((1 - e) * MathF.Sin(e * MathF.PI * Math.Max(1, vibrato))));
 
         public static TweenerCore<Color, Color, NoOptions> DOColor(this Material target, Color endValue, float duration)
-            => Mk.Of(target, () => target.color, x => target.color = x, endValue, duration);
+            => TweenMaker.Of(target, () => target.color, x => target.color = x, endValue, duration);
         public static TweenerCore<float, float, NoOptions> DOFloat(this Material target, float endValue, string property, float duration)
-            => Mk.Of(target, () => target.GetFloat(property), x => target.SetFloat(property, x), endValue, duration);
+            => TweenMaker.Of(target, () => target.GetFloat(property), x => target.SetFloat(property, x), endValue, duration);
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
         public static int DOComplete(this Component target, bool withCallbacks = false) => DOTween.Complete(target, withCallbacks);
@@ -67,26 +67,26 @@ namespace DG.Tweening
     public static class DOTweenModuleUI
     {
         public static TweenerCore<float, float, NoOptions> DOFade(this CanvasGroup target, float endValue, float duration)
-            => Mk.Of(target, () => target.alpha, x => target.alpha = x, endValue, duration);
+            => TweenMaker.Of(target, () => target.alpha, x => target.alpha = x, endValue, duration);
         public static TweenerCore<float, float, NoOptions> DOFade(this Graphic target, float endValue, float duration)
-            => Mk.Of(target, () => target.color.a, x => { var c = target.color; c.a = x; target.color = c; }, endValue, duration);
+            => TweenMaker.Of(target, () => target.color.a, x => { var c = target.color; c.a = x; target.color = c; }, endValue, duration);
         public static TweenerCore<Color, Color, NoOptions> DOColor(this Graphic target, Color endValue, float duration)
-            => Mk.Of(target, () => target.color, x => target.color = x, endValue, duration);
+            => TweenMaker.Of(target, () => target.color, x => target.color = x, endValue, duration);
         public static TweenerCore<Vector2, Vector2, NoOptions> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.anchoredPosition, x => target.anchoredPosition = Mk.R(x, snapping), endValue, duration);
+            => TweenMaker.Of(target, () => target.anchoredPosition, x => target.anchoredPosition = TweenMaker.Snap(x, snapping), endValue, duration);
         public static TweenerCore<float, float, NoOptions> DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(Mk.R(x, snapping), target.anchoredPosition.y), endValue, duration);
+            => TweenMaker.Of(target, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(TweenMaker.Snap(x, snapping), target.anchoredPosition.y), endValue, duration);
         public static TweenerCore<float, float, NoOptions> DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.anchoredPosition.y, x => target.anchoredPosition = new Vector2(target.anchoredPosition.x, Mk.R(x, snapping)), endValue, duration);
+            => TweenMaker.Of(target, () => target.anchoredPosition.y, x => target.anchoredPosition = new Vector2(target.anchoredPosition.x, TweenMaker.Snap(x, snapping)), endValue, duration);
         public static TweenerCore<Vector2, Vector2, NoOptions> DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-            => Mk.Of(target, () => target.sizeDelta, x => target.sizeDelta = Mk.R(x, snapping), endValue, duration);
+            => TweenMaker.Of(target, () => target.sizeDelta, x => target.sizeDelta = TweenMaker.Snap(x, snapping), endValue, duration);
         public static Tweener DOShakeAnchorPos(this RectTransform target, float duration, float strength = 100, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
             => target.DOShakeAnchorPos(duration, new Vector2(strength, strength), vibrato, randomness, snapping, fadeOut);
         public static Tweener DOShakeAnchorPos(this RectTransform target, float duration, Vector2 strength, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
-            => Mk.Shake(target, () => target.anchoredPosition, x => target.anchoredPosition = Mk.R(x, snapping), duration, strength, fadeOut);
+            => TweenMaker.Shake(target, () => target.anchoredPosition, x => target.anchoredPosition = TweenMaker.Snap(x, snapping), duration, strength, fadeOut);
         public static Tweener DOJumpAnchorPos(this RectTransform target, Vector2 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
         {
-            var t = Mk.Of<Vector2>(target, () => target.anchoredPosition, x => target.anchoredPosition = Mk.R(x, snapping), endValue, duration);
+            var t = TweenMaker.Of<Vector2>(target, () => target.anchoredPosition, x => target.anchoredPosition = TweenMaker.Snap(x, snapping), endValue, duration);
             t.custom = (a, b, e) => e >= 1 ? b : a + (b - a) * e + new Vector2(0, jumpPower * MathF.Abs(MathF.Sin(MathF.PI * e * Math.Max(1, numJumps))));
             return t;
         }
@@ -95,15 +95,15 @@ namespace DG.Tweening
     public static class DOTweenModuleSprite
     {
         public static TweenerCore<float, float, NoOptions> DOFade(this SpriteRenderer target, float endValue, float duration)
-            => Mk.Of(target, () => target.color.a, x => { var c = target.color; c.a = x; target.color = c; }, endValue, duration);
+            => TweenMaker.Of(target, () => target.color.a, x => { var c = target.color; c.a = x; target.color = c; }, endValue, duration);
     }
 
     public static class ShortcutExtensionsTMPText
     {
         public static TweenerCore<float, float, NoOptions> DOFontSize(this TMP_Text target, float endValue, float duration)
-            => Mk.Of(target, () => target.fontSize, x => target.fontSize = x, endValue, duration);
+            => TweenMaker.Of(target, () => target.fontSize, x => target.fontSize = x, endValue, duration);
         public static TweenerCore<int, int, NoOptions> DOCounter(this TMP_Text target, int fromValue, int endValue, float duration, bool addThousandsSeparator = true, CultureInfo culture = null)
-            => Mk.Of(target, () => fromValue, x => target.text = addThousandsSeparator ? x.ToString("N0", culture ?? CultureInfo.InvariantCulture) : x.ToString(), endValue, duration);
+            => TweenMaker.Of(target, () => fromValue, x => target.text = addThousandsSeparator ? x.ToString("N0", culture ?? CultureInfo.InvariantCulture) : x.ToString(), endValue, duration);
     }
 
     public class DOTweenTMPAnimator : IDisposable
@@ -140,18 +140,18 @@ namespace DG.Tweening
         public void SetCharColor(int i, Color v) { if (Ok(i)) ch[i].c = v; }
 
         public Tweener DOFadeChar(int i, float endValue, float duration)
-            => !Ok(i, true) ? null : Mk.Of(target, () => GetCharColor(i).a, x => { var c = GetCharColor(i); c.a = x; SetCharColor(i, c); }, endValue, duration);
+            => !Ok(i, true) ? null : TweenMaker.Of(target, () => GetCharColor(i).a, x => { var c = GetCharColor(i); c.a = x; SetCharColor(i, c); }, endValue, duration);
         public Tweener DOColorChar(int i, Color endValue, float duration)
-            => !Ok(i, true) ? null : Mk.Of(target, () => GetCharColor(i), x => SetCharColor(i, x), endValue, duration);
+            => !Ok(i, true) ? null : TweenMaker.Of(target, () => GetCharColor(i), x => SetCharColor(i, x), endValue, duration);
         public Tweener DOOffsetChar(int i, Vector3 endValue, float duration)
-            => !Ok(i, true) ? null : Mk.Of(target, () => GetCharOffset(i), x => SetCharOffset(i, x), endValue, duration);
+            => !Ok(i, true) ? null : TweenMaker.Of(target, () => GetCharOffset(i), x => SetCharOffset(i, x), endValue, duration);
         public Tweener DOScaleChar(int i, float endValue, float duration)
-            => !Ok(i, true) ? null : Mk.Of(target, () => GetCharScale(i), x => SetCharScale(i, x), Vector3.one * endValue, duration);
+            => !Ok(i, true) ? null : TweenMaker.Of(target, () => GetCharScale(i), x => SetCharScale(i, x), Vector3.one * endValue, duration);
         public Tweener DOShakeCharOffset(int i, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
-            => !Ok(i, true) ? null : Mk.Shake(target, () => GetCharOffset(i), x => SetCharOffset(i, x), duration, strength, fadeOut);
+            => !Ok(i, true) ? null : TweenMaker.Shake(target, () => GetCharOffset(i), x => SetCharOffset(i, x), duration, strength, fadeOut);
         public Tweener DOShakeCharRotation(int i, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
-            => !Ok(i, true) ? null : Mk.Shake(target, () => GetCharRotation(i), x => SetCharRotation(i, x), duration, strength, fadeOut);
+            => !Ok(i, true) ? null : TweenMaker.Shake(target, () => GetCharRotation(i), x => SetCharRotation(i, x), duration, strength, fadeOut);
         public Tweener DOShakeCharScale(int i, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
-            => !Ok(i, true) ? null : Mk.Shake(target, () => GetCharScale(i), x => SetCharScale(i, x), duration, strength, fadeOut);
+            => !Ok(i, true) ? null : TweenMaker.Shake(target, () => GetCharScale(i), x => SetCharScale(i, x), duration, strength, fadeOut);
     }
 }

@@ -93,9 +93,8 @@ namespace Rewired
 
         public class ControllerHelper
         {
-            readonly Player p;
             public readonly MapHelper maps;
-            internal ControllerHelper(Player p) { this.p = p; maps = new MapHelper(); }
+            internal ControllerHelper(Player p) { maps = new MapHelper(); }
             public Keyboard Keyboard => ReInput.controllers.Keyboard;
             public Mouse Mouse => ReInput.controllers.Mouse;
             public IList<Joystick> Joysticks => ReInput.controllers.Joysticks;

@@ -167,7 +167,6 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static Dictionary<string, JsonElement> s_Raw;
         static Dictionary<string, object> s_Data;
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
         internal static void Unload() => s_Data = null;
@@ -181,8 +180,8 @@ namespace UnityEngine
                 {
                     if (File.Exists(FilePath))
                     {
-                        s_Raw = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath));
-                        foreach (var kv in s_Raw)
+                        var raw = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath));
+                        foreach (var kv in raw)
                             s_Data[kv.Key] = kv.Value.ValueKind == JsonValueKind.String ? kv.Value.GetString()
                                 : kv.Value.TryGetInt32(out int i) && !kv.Value.GetRawText().Contains('.') ? i : (object)(float)kv.Value.GetDouble();
                     }

@@ -236,14 +236,14 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        static PointerEventData NewPointer(GameObject go, PointerEventData.InputButton button) =>
+        static PointerEventData NewPointer(PointerEventData.InputButton button) =>
             new PointerEventData(current) { button = button, pointerId = -1 - (int)button };
 
         /// Host entry: a mouse click on the object (enter, down, selection, up, click), as the input module sends them.
         public static bool SimulateClick(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (!Reachable(go, out var why)) { Debug.LogWarning("click: " + why); return false; }
-            var data = NewPointer(go, button);
+            var data = NewPointer(button);
             Hover(go, data);
             s_HoveredAt = Input.mousePosition;
             data.eligibleForClick = true; data.delta = Vector2.zero; data.dragging = false; data.useDragThreshold = true;

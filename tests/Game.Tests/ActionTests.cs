@@ -47,10 +47,10 @@ namespace Game.Tests
             Run("action ActionDialogueEndConversation");
             Assert.Null(KickStarter.playerInput.activeConversation);
 
-            Options.SetLanguage(1);
+            Options.SetLanguage((int)LocalizeLanguage.English);
             Run("action ActionHintRandomSpeech line_buffer=引き出しを調べよう lineID_1=700 var_number=8", "wait 0.1");
             Assert.Equal("Check the drawer", GlobalVariables.GetStringValue(8));
-            Options.SetLanguage(0);
+            Options.SetLanguage((int)LocalizeLanguage.日本語);
             Run("action ActionHintRandomSpeech line_buffer=引き出しを調べよう lineID_1=700 var_number=8", "wait 0.1");
             Assert.Equal("引き出しを調べよう", GlobalVariables.GetStringValue(8));
 

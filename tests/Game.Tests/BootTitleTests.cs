@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Boot, Steam check, title screen, debug chapter jump, demo timer and reset (issue 7). Data: Data/BootTitle
+    /// <summary>Boot, Steam check, title screen, debug chapter jump, demo timer and reset. Data: Data/BootTitle
     /// (every item the debug jump grants, one "questN" item per quest id, the _UI title buttons and debug button prefabs).</summary>
     public class BootTitleTests : GameTest
     {
@@ -78,7 +78,7 @@ namespace Game.Tests
         public void SceneTitleShowsTheLocalTitleInTheArabicTextForLanguage5()
         {
             Start("SceneTitleManager", "_SceneManager");
-            Options.SetLanguage(5);
+            Options.SetLanguage((int)LocalizeLanguage.Arabic);
             Run("menu SceneTitle on");
             Assert.False(Obj("SceneTitleManager/rtext").activeSelf);
             Assert.Contains("rtextAR [RTLTextMeshPro \"男の下のドッベ\"]", Show("SceneTitleManager"));

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The document notebook and its tabs (issue 12). Data/Doc: the notebook as a scene prefab (DocScene) and
+    /// <summary>The document notebook and its tabs. Data/Doc: the notebook as a scene prefab (DocScene) and
     /// AC documents (property 3 doc type: 1006 research with 5 episode and 8 photo number, 998 people, 1004 urban legend,
     /// 1007 database).</summary>
     public class DocTests : GameTest
@@ -162,7 +162,7 @@ namespace Game.Tests
         public void DataBase_ArabicShowsRtlText_PadMovesToNextEntry()
         {
             Open();
-            Options.SetLanguage(5);
+            Options.SetLanguage((int)LocalizeLanguage.Arabic);
             Run("press DocNext", "wait 1", "press DocNext", "wait 1", "press DocNext", "wait 1");
             Assert.Equal("latipsoH" /* RTL text held shaped */, Get<RTLTMPro.RTLTextMeshPro>("Doc/DataBase/Detail/titleTextAR").text);
             Run("press -DocVertical", "wait 1");

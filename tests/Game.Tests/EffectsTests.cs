@@ -15,11 +15,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Effects, localisation helpers, input base classes and debug tools (issue 14).</summary>
+    /// <summary>Effects, localisation helpers, input base classes and debug tools.</summary>
     public class EffectsTests : GameTest
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "Effects");
-        static T C<T>(string path) => HostScene.Find(path).GetComponent<T>();
+        static T Get<T>(string path) => HostScene.Find(path).GetComponent<T>();
         public EffectsTests() => Resources.Folders.Insert(0, Data()); // AC inventory, a font
 
         [Fact]
@@ -42,30 +42,30 @@ namespace Game.Tests
                 "call CanvasPanelMove CanvasPanelMove.MoveX", "call CardTurnAnimation CardTurnAnimation.CardTurn",
                 "call EvidenceGetUIManager EvidenceGetUIManager.AnimeStart", "call Indicator Indicator.SetIndcatorDisplay 2 3",
                 "call CarEmotionChange CarEmotionChange.SetAnimation true angry", "wait 0.5");
-            var icon = C<RectTransform>("EvidenceGetUIManager/getIcon");
+            var icon = Get<RectTransform>("EvidenceGetUIManager/getIcon");
             Assert.InRange(icon.anchoredPosition.y, -150f, -50f);
-            Assert.InRange(C<RectTransform>("EvidenceGetUIManager/getBand").localScale.y, 0.3f, 0.8f);
+            Assert.InRange(Get<RectTransform>("EvidenceGetUIManager/getBand").localScale.y, 0.3f, 0.8f);
             Run("wait 3");
-            Assert.Equal(2f, C<_2dxFX_Blur>("OpeningBlur/blur").Blur);
-            Assert.Equal(0f, C<_2dxFX_DestroyedFX>("DestroyedFXController/destroyedFX").Destroyed);
-            Assert.Equal(250f, C<RectTransform>("CanvasPanelMove").anchoredPosition.x);
-            Assert.Equal("_turnEndSprite", C<Image>("CardTurnAnimation/_image").sprite.name);
+            Assert.Equal(2f, Get<_2dxFX_Blur>("OpeningBlur/blur").Blur);
+            Assert.Equal(0f, Get<_2dxFX_DestroyedFX>("DestroyedFXController/destroyedFX").Destroyed);
+            Assert.Equal(250f, Get<RectTransform>("CanvasPanelMove").anchoredPosition.x);
+            Assert.Equal("_turnEndSprite", Get<Image>("CardTurnAnimation/_image").sprite.name);
             Assert.Equal(Vector2.zero, icon.anchoredPosition);
-            Assert.Equal(0.5f, C<Image>("EvidenceGetUIManager/background").color.a);
-            Assert.Equal(Vector3.one, C<RectTransform>("EvidenceGetUIManager/getBand").localScale);
-            Assert.NotEqual(0f, C<RectTransform>("EvidenceGetUIManager/getEffect").localEulerAngles.z);
+            Assert.Equal(0.5f, Get<Image>("EvidenceGetUIManager/background").color.a);
+            Assert.Equal(Vector3.one, Get<RectTransform>("EvidenceGetUIManager/getBand").localScale);
+            Assert.NotEqual(0f, Get<RectTransform>("EvidenceGetUIManager/getEffect").localEulerAngles.z);
             var dots = HostScene.Find("Indicator/dotParent").GetComponentsInChildren<IndicatorDot>();
             Assert.Equal(new[] { false, true, false }, dots.Select(d => d.transform.Find("onObject").gameObject.activeSelf));
-            Assert.Equal("angry", C<Image>("CarEmotion").sprite.name);
-            Assert.Equal(6, C<SpriteRenderer>("MapPin/pinRend").sortingOrder);
+            Assert.Equal("angry", Get<Image>("CarEmotion").sprite.name);
+            Assert.Equal(6, Get<SpriteRenderer>("MapPin/pinRend").sortingOrder);
             var drag = new PointerEventData(EventSystem.current) { pointerDrag = HostScene.Find("DisableDragHandler") };
-            C<DisableDragHandler>("DisableDragHandler").OnBeginDrag(drag);
+            Get<DisableDragHandler>("DisableDragHandler").OnBeginDrag(drag);
             Assert.Null(drag.pointerDrag);
 
             // a subtitle line types to its end over one dark box; the scattered name restarts without errors
             Run("add Sub/Line TextMeshProUGUI", "add Sub/Line TextAnimatorPlayer", "add Sub/Line TextMeshProSubtitles", "add Sub/Line/nextCursor CanvasGroup",
                 "call Sub/Line TextAnimatorPlayer.ShowText こんにちは", "wait 1", "call Sub/Line TextAnimatorPlayer.ShowText さようなら", "wait 1");
-            Assert.True(C<Febucci.UI.TextAnimator>("Sub/Line").allLettersShown);
+            Assert.True(Get<Febucci.UI.TextAnimator>("Sub/Line").allLettersShown);
             Assert.Single(HostScene.Find("Sub").GetComponentsInChildren<Image>());
             Run("add Barabara TextMeshProUGUI", "add Barabara TextBarabara", "action ActionVarSet variableID=8 stringValue=赤い傘の女",
                 "call Barabara TextBarabara.Restart", "wait 0.2");
@@ -78,7 +78,7 @@ namespace Game.Tests
             Start();
             Run("add Fade CanvasGroup", "add Fade PlayableDirector", "set Fade PlayableDirector.playableAsset Timelines/Fade",
                 "call Fade PlayableDirector.Play", "wait 0.25");
-            var group = C<CanvasGroup>("Fade");
+            var group = Get<CanvasGroup>("Fade");
             Assert.Equal(1f, group.alpha);
             Run("wait 0.5"); // 0.77 s: the first two clips blend
             Assert.InRange(group.alpha, 0.55f, 0.6f);
@@ -97,25 +97,25 @@ namespace Game.Tests
                 "set LocalizeFontSizeChanger LocalizeFontSizeChanger.fontSizeDatas [{\"langID\":5,\"fontSize\":28}]",
                 "set LocalizeRectTrChanger LocalizeRectTrChanger.rectDatas [{\"langID\":5,\"rectData\":{\"anchoredPosition\":{\"x\":-120,\"y\":40}}}]");
             Run("set LocalizeFontChanger LocalizeFontChanger.fontDatas [{\"langID\":5,\"font\":\"Fonts/ArabicFont\"}]");
-            var clip = (AnimationPlayableAsset)((TimelineAsset)C<PlayableDirector>("Logo").playableAsset).GetOutputTracks().Single().GetClips().Single().asset;
+            var clip = (AnimationPlayableAsset)((TimelineAsset)Get<PlayableDirector>("Logo").playableAsset).GetOutputTracks().Single().GetClips().Single().asset;
             Assert.Equal("logo_en", clip.clip.name);
             void Apply() => Run("call LocalizeFontChanger LocalizeFontChanger.StartProc", "call LocalizeFontSizeChanger LocalizeFontSizeChanger.StartProc",
                 $"call LocalizeRectTrChanger LocalizeRectTrChanger.ChangeRectTr {Options.GetLanguage()}");
-            var text = C<TextMeshProUGUI>("LocalizeFontSizeChanger");
+            var text = Get<TextMeshProUGUI>("LocalizeFontSizeChanger");
             Apply();
             Assert.Equal(36f, text.fontSize);
 
             Run("call SettingManager SettingManager.SetGameLanguage arabic", "call LoadImageDelay LoadImageDelay.LoadSprite Photo/ep1_ar");
             Apply();
-            Assert.Equal(-20f, C<TextMeshProUGUI>("TranslationTextSpacing").lineSpacing);
-            Assert.Equal("ArabicFont", C<TextMeshProUGUI>("LocalizeFontChanger").font.name);
+            Assert.Equal(-20f, Get<TextMeshProUGUI>("TranslationTextSpacing").lineSpacing);
+            Assert.Equal("ArabicFont", Get<TextMeshProUGUI>("LocalizeFontChanger").font.name);
             Assert.Equal(28f, text.fontSize);
-            Assert.Equal(new Vector2(-120, 40), C<RectTransform>("LocalizeRectTrChanger").anchoredPosition);
+            Assert.Equal(new Vector2(-120, 40), Get<RectTransform>("LocalizeRectTrChanger").anchoredPosition);
             Assert.Equal("logo_ar", clip.clip.name);
-            Assert.Equal("ep1_ar", C<Image>("LoadImageDelay").sprite.name);
-            Assert.True(C<Image>("LoadImageDelay").sprite != null); // still loaded while it is shown
+            Assert.Equal("ep1_ar", Get<Image>("LoadImageDelay").sprite.name);
+            Assert.True(Get<Image>("LoadImageDelay").sprite != null); // still loaded while it is shown
             Run("call LoadImageDelay LoadImageDelay.LoadSpriteCompletion Photo/ep1_en");
-            Assert.True(C<Image>("LoadImageDelay").sprite != null);
+            Assert.True(Get<Image>("LoadImageDelay").sprite != null);
             Sprite loaded = null;
             async void Load() => loaded = await AddressableImageManager.s_Instance.LoadImage("Photo/ep1_en");
             Load();
@@ -124,16 +124,16 @@ namespace Game.Tests
 
             Run("call SettingManager SettingManager.SetGameLanguage english");
             Apply();
-            Assert.Equal(0f, C<TextMeshProUGUI>("TranslationTextSpacing").lineSpacing);
-            Assert.Null(C<TextMeshProUGUI>("LocalizeFontChanger").font);
+            Assert.Equal(0f, Get<TextMeshProUGUI>("TranslationTextSpacing").lineSpacing);
+            Assert.Null(Get<TextMeshProUGUI>("LocalizeFontChanger").font);
             Assert.Equal(36f, text.fontSize);
-            Assert.Equal(Vector2.zero, C<RectTransform>("LocalizeRectTrChanger").anchoredPosition);
+            Assert.Equal(Vector2.zero, Get<RectTransform>("LocalizeRectTrChanger").anchoredPosition);
             Assert.Equal("logo_en", clip.clip.name);
 
             Run("call SettingManager SettingManager.SetGameLanguage japanese", "add LocalizeRectTrChanger CanvasGroup", "add LocalizeRectTrChanger JapaneseTextOff",
                 "add LoadImageDelay CanvasGroup", "add LoadImageDelay NotJapaneseString");
-            Assert.Equal(0f, C<CanvasGroup>("LocalizeRectTrChanger").alpha);
-            Assert.Equal(0f, C<CanvasGroup>("LoadImageDelay").alpha);
+            Assert.Equal(0f, Get<CanvasGroup>("LocalizeRectTrChanger").alpha);
+            Assert.Equal(0f, Get<CanvasGroup>("LoadImageDelay").alpha);
         }
 
         [Fact]
@@ -151,9 +151,9 @@ namespace Game.Tests
 
             Run("set LogoVideoPlayer/player VideoPlayer.clip Movie/Logo", "call LogoVideoPlayer LogoVideoPlayer.ManualStart", "wait 0.1");
             Assert.Contains("LogoVideoPlayer Start end", Output.ToString());
-            Assert.Equal(0f, C<CanvasGroup>("LogoVideoPlayer/coverGroup").alpha);
+            Assert.Equal(0f, Get<CanvasGroup>("LogoVideoPlayer/coverGroup").alpha);
             Run("wait 3");
-            Assert.False(C<UnityEngine.Video.VideoPlayer>("LogoVideoPlayer/player").isPlaying);
+            Assert.False(Get<UnityEngine.Video.VideoPlayer>("LogoVideoPlayer/player").isPlaying);
         }
 
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>In-game HUD, acquisition pop-ups, input glyphs, exploration (issue 9). Scene and data: Data/InGame.</summary>
+    /// <summary>In-game HUD, acquisition pop-ups, input glyphs, exploration. Scene and data: Data/InGame.</summary>
     public class InGameTests : GameTest, IDisposable
     {
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "InGame");

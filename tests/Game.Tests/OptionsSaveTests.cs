@@ -19,7 +19,6 @@ namespace Game.Tests
         static string Data([CallerFilePath] string f = "") => Path.Combine(Path.GetDirectoryName(f), "Data", "OptionsSave");
 
         public OptionsSaveTests() => Resources.Folders.Insert(0, Data());
-        public new void Dispose() { Resources.Folders.Remove(Data()); base.Dispose(); }
 
         static GameObject Find(string path) => HostScene.Find(path);
         static string Selected => EventSystem.current.currentSelectedGameObject?.GetFullPath();
