@@ -21,7 +21,6 @@ public static class Program
             if (args[i] == "--data" && i + 1 < args.Length) Resources.Folders.Add(Path.GetFullPath(args[++i]));
             else components.Add(args[i]);
         }
-        if (components.Count == 0) components.Add("LogoInitialize");
 
         Start(components);
         string line;
@@ -33,12 +32,16 @@ public static class Program
         return 0;
     }
 
-    /// <summary>What Unity does at start: the before-scene initialize methods, the first scene (Awake, OnEnable), the after-scene ones, its first frame.</summary>
+    /// <summary>What Unity does at start. No components: the game's first scene, LogoInitialize, with the before-scene initialize
+    /// methods, the scene (Awake, OnEnable), the after-scene ones, its first frame. Named components: a scene loaded after the
+    /// boot, which finds the initialize methods' objects there (both kinds run first), then its first frame.</summary>
     public static List<Component> Start(IEnumerable<string> components)
     {
+        bool first = !components.Any();
         HostScene.RunInitializeMethods(false);
-        var made = HostScene.Build(components);
-        HostScene.RunInitializeMethods(true);
+        if (!first) HostScene.RunInitializeMethods(true);
+        var made = HostScene.Build(first ? new[] { "LogoInitialize" } : components);
+        if (first) HostScene.RunInitializeMethods(true);
         EngineLoop.Frame();
         return made;
     }

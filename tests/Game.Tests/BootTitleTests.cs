@@ -24,7 +24,7 @@ namespace Game.Tests
         public void BootRunsSettingsAndLogoThenTheSecondStartIsNotTheFirstLaunch()
         {
             string dir = Application.persistentDataPath;
-            Start("LogoInitialize");
+            Start();
             var roots = new System.Collections.Generic.List<GameObject>(HostScene.Roots());
             Assert.True(roots.IndexOf(Obj("LogoInitialize")) < roots.IndexOf(Obj("SettingManager")));   // the after-scene initialize methods run once the scene is made
             Run("wait 1");
@@ -37,7 +37,7 @@ namespace Game.Tests
 
             EngineLoop.Reset();
             Application.persistentDataPath = dir;
-            Start("LogoInitialize");
+            Start();
             Run("wait 1");
             string second = Output.ToString().Substring(first.Length);
             Assert.Contains("This is NOT the first launch.", second);

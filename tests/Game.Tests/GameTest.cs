@@ -28,17 +28,6 @@ namespace Game.Tests
 
         protected List<Component> Start(params string[] components) => Program.Start(components);
 
-        /// <summary>A scene loaded after the boot, as the in-game scenes are: the objects that the initialize methods make
-        /// (settings, Rewired's input manager) are there before its Awake and OnEnable.</summary>
-        protected static List<Component> StartLater(params string[] components)
-        {
-            HostScene.RunInitializeMethods(false);
-            HostScene.RunInitializeMethods(true);
-            var made = HostScene.Build(components);
-            EngineLoop.Frame();
-            return made;
-        }
-
         protected void Run(params string[] commands)
         {
             foreach (var command in commands) Program.Command(command);

@@ -81,7 +81,7 @@ namespace Game.Tests
         [Fact]
         public void InputSourceSwitchesTheGuidesGlyphsAndCursors()
         {
-            StartLater("InGameInfoGuide", "Footer");
+            Start("InGameInfoGuide", "Footer");
             Run("mouse 300 200", "wait 0.1");
             Assert.Equal(InputSourceType.MouseOrTap, InputSourceSeeker.instance.CurrentInputSource);
             Assert.False(Obj("InGameInfoGuide/_inGamePanel").activeSelf || Obj("InGameInfoGuide/_TODOPanel").activeSelf);

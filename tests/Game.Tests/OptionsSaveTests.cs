@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using AC;
@@ -24,42 +23,10 @@ namespace Game.Tests
         static string Selected => EventSystem.current.currentSelectedGameObject?.GetFullPath();
         static OptionsElement Row(string name) => Find("OptionsManager/" + name).GetComponent<OptionsElement>();
 
-        static void Set(object o, string field, object value)
-        {
-            for (var t = o.GetType(); t != null; t = t.BaseType)
-                if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(o, value); return; }
-            throw new ArgumentException(field);
-        }
-
-        /// <summary>The host's start, with the inspector values the scene holds set before the first frame.</summary>
-        static void Scene(System.Action inspector, params string[] components)
-        {
-            HostScene.RunInitializeMethods(false);
-            HostScene.RunInitializeMethods(true); // a later scene: the boot's objects are there
-            HostScene.Build(components);
-            inspector();
-            foreach (var go in components.Select(c => Find(c.Split('+')[0]))) { go.SetActive(false); go.SetActive(true); } // enabled with those values, as in a scene
-            EngineLoop.Frame();
-        }
-
-        void OptionsScene(params string[] extra) => Scene(() =>
-        {
-            var m = Find("OptionsManager").GetComponent<OptionsManager>();
-            Set(m, "menuName", "Options_Title");
-            Set(m, "presetResolutions", new List<Vector2Int> { new Vector2Int(1280, 720), new Vector2Int(1600, 900), new Vector2Int(1920, 1080), new Vector2Int(2560, 1440) });
-            Row("screenOption").elementType = OptionsElement.ElementType.Toggles;
-            foreach (var (row, cycle) in new[] { ("resolutionOption", "ResolutionCycle"), ("language", "LanguageCycle") })
-            {
-                Row(row).elementType = OptionsElement.ElementType.PrevNext;
-                Row(row).cycleButtonElementName = cycle;
-            }
-            Set(Find("OptionsManager").GetComponent<OptionsInput>(), "firstSelectableObject", Row("speech").elementHeaderButton);
-        }, extra.Append("OptionsManager+OptionsInput").ToArray());
-
         [Fact]
         public void OptionsMenuChangesVolumeScreenResolutionLanguageAndVibration()
         {
-            OptionsScene("_UI");
+            Start("_UI", "OptionsMenu"); // OptionsMenu.json: the options as the scene holds them
             Run("menu Options_Title on", "set OptionsManager/mainPanelGroup CanvasGroup.alpha 1", "wait 0.1");
             Assert.Equal(0.9f, Row("sfx").slider.value); // AC's stored SFX volume
             Assert.Equal("1920x1080", Row("resolutionOption").bodyText.text); // AC's cycle shows its label
@@ -116,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void BackToTitleIsHiddenWhileATimerRuns()
         {
-            Scene(() => { }, "TimerManager", "OptionsManager+OptionsInput");
+            Start("TimerManager", "OptionsManager+OptionsInput");
             Assert.False(Row("backTitleButton").gameObject.activeSelf);
             Assert.True(Row("exitGameButton").gameObject.activeSelf);
         }
@@ -166,7 +133,7 @@ namespace Game.Tests
         {
             var trial = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Trial")).FullName;
             File.WriteAllText(Path.Combine(trial, "UrbanMyth_3.save"), "{\"scene\":\"Main\",\"globalVars\":[{\"id\":1,\"val\":3}],\"inventory\":[[1,1,0]]}");
-            Start("LogoInitialize");
+            Start();
             Run("wait 0.1");
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "UrbanMyth_3.save")));
             Assert.True(Find("LogoInitialize/systemInput").GetComponent<SystemInput>().isInput);

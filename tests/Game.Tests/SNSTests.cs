@@ -121,7 +121,7 @@ namespace Game.Tests
         [Fact]
         public void IdentifyFinaleScattersTheNameAndRaisesThePillar()
         {
-            StartLater("SpecificManager", "TextBarabara+TextMeshProUGUI+CanvasGroup", "TokuteiKaitaiTextView+CanvasGroup", "DisassemblyManager");
+            Start("SpecificManager", "TextBarabara+TextMeshProUGUI+CanvasGroup", "TokuteiKaitaiTextView+CanvasGroup", "DisassemblyManager");
             GlobalVariables.SetStringValue(8, "赤い傘の女");
             var pillar = HostScene.Find("SpecificManager/pillar_left").GetComponent<RectTransform>();
             pillar.anchoredPosition = new Vector2(0, -300);
